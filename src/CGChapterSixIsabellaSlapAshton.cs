@@ -1,0 +1,63 @@
+using UnityEngine;
+using ObriTro;
+using Spine;
+
+public class CGChapterSixIsabellaSlapAshton : VNBackgroundControl
+{
+	[SerializeField]
+	private SkeletonAnimation m_SkeletonAnimation;
+
+	#region Use this for initialization
+	/// <summary>
+	/// Intro once, then the idle loop, when a skeleton is assigned.
+	/// </summary>
+	void Start ()
+	{
+		if(m_SkeletonAnimation != null)
+		{
+			m_SkeletonAnimation.gameObject.SetActive(true);
+			m_SkeletonAnimation.state.SetAnimation(0, "Scene0101Initial", false);
+			m_SkeletonAnimation.state.AddAnimation(0, "Scene0102Idle", true, 0f);
+		}
+	}
+	#endregion
+	#region Update is called once per frame
+	void Update ()
+	{
+	}
+	#endregion
+	#region Override function to initialize scene with the root node state.
+	/// <summary>
+	/// Only real changes reach the base class, and the switch always reapplies the animation and
+	/// checks the gallery entry.
+	/// </summary>
+	public override void changeState(int state)
+	{
+		if(state != m_state)
+		{
+			base.changeState(state);
+		}
+		
+		switch(state)
+		{
+			case 1:
+				{
+					m_SkeletonAnimation.state.SetAnimation(0, "Scene0201Initial", false);
+					m_SkeletonAnimation.state.AddAnimation(0, "Scene0202Idle", true, 0f);
+					if(!GameUtility.GetGameData().isGalleryUnlocked("CGChapter6/CGChapterSixIsabellaSlapAshton1"))
+					{
+						GameUtility.GetGameData().setGalleryUnlocked("CGChapter6/CGChapterSixIsabellaSlapAshton1");
+					}
+					
+				}
+				break;
+		}
+	}
+	#endregion
+	#region Click actions for storyboard animations.
+	public override void action_1()
+	{
+		changeState(1);
+	}
+	#endregion
+}
