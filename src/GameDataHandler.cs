@@ -6,7 +6,6 @@ using UnityEngine;
 using ObriTro;
 using UnityExtensions;
 using JsonFx.Json;
-using JsonFx;
 using Ionic.Zlib;
 
 public class GameDataHandler

@@ -5,27 +5,6 @@ using UnityEngine.UI;
 using ObriTro;
 
 /// <summary>
-/// Values double as indexes into m_JournalSectionControls and the journal data tabs, so Timeline,
-/// EMansion and Profiles must stay 0, 1 and 2. TotalSections is used as a "no section open" marker.
-/// </summary>
-public enum JournalSections
-{
-    Timeline,
-    EMansion,
-    Profiles,
-    TotalSections
-}
-
-/// <summary>
-/// Values index m_JournalSides, so Left must stay 0 and Right 1.
-/// </summary>
-public enum JournalSides
-{
-    Left,
-    Right
-}
-
-/// <summary>
 /// Shows the journal popup. Only one section's generated content exists at a time, and every
 /// instantiated item is tracked in m_CurrentSpreadContents so it can be destroyed on the next page
 /// or section change.

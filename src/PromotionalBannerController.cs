@@ -1,8 +1,6 @@
 using UnityEngine;
 using ObriTro;
 using UnityEngine.UI;
-using BELRENEXLocalization;
-using BELRENEXLocalization.Logic;
 using System;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine.Serialization;
 using System;
 using System.Xml.Serialization;
 using UnityEngine.UI;

@@ -1,8 +1,5 @@
 using UnityEngine;
-using BELRENEXUtil;
 using ObriTro;
-using BELRENEXLocalization;
-using BELRENEXLocalization.Logic;
 
 public class RunningCatScript : MonoBehaviour
 {

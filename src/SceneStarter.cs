@@ -3,13 +3,10 @@ using System;
 using System.IO;
 using UnityEngine;
 using System.Collections;
-using ObriTro.LocalizationHelper;
 using UnityEngine.Analytics;
-using Stores;
 using Firebase.Messaging;
 using System.Collections.Generic;
 using Spine;
-using Firebase.Unity;
 using JsonFx.Json;
 
 

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using ObriTro;
-using BELRENEXUtil;
-using EllaRo.LionDLCManager;
 
 /// <summary>
 /// Main shop. It picks one bundle based on which chapters are unlocked and lists chapters 2 to 7 as

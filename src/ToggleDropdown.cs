@@ -1,9 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ObriTro;
-using BELRENEXLocalization;
-using BELRENEXLocalization.Logic;
-using BELRENEXUtil;
 
 [RequireComponent (typeof(Toggle))]
 public class ToggleDropdown : MonoBehaviour

@@ -1,9 +1,7 @@
 using UnityEngine;
 using Spine.Unity;
 using Spine;
-using LitJson;
 using System;
-using CrazyMinnow.SALSA.OneShots;
 
 using ObriTro;
 /// <summary>

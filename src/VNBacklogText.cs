@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Sirenix.OdinInspector;
 using System;
-using Ink.Runtime;
 using UnityEngine.UI;
 using ObriTro;
 

@@ -1,10 +1,8 @@
 using UnityEngine;
 using Spine.Unity;
 using Spine;
-using LitJson;
 using System;
 using CrazyMinnow.SALSA;
-using CrazyMinnow.SALSA.OneShots;
 
 using ObriTro;
 public class VNCharacterControl : MonoBehaviour {

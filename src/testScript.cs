@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Spine;
-using SalsaInterface;
 
 /// <summary>
 /// Copy of one atlas region's UVs and packing sizes, so a single mesh attachment can be pointed at

@@ -1,7 +1,6 @@
 using AssetBundles;
 using System.Collections;
 using UnityEngine;
-using Ntreev.Library.Compression;
 using System.IO;
 using ObriTro;
 using System.Text.RegularExpressions;

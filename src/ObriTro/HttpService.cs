@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using Ionic;
 using JsonFx.Json;
 using UnityEngine;
 using UnityExtensions;

@@ -5,7 +5,6 @@ using UnityEngine;
 
 using System.IO;
 
-using SmartLocalization;
 using UnityEngine.Events;
 
 namespace ObriTro

@@ -1,0 +1,266 @@
+// Stand-in for the Unity engine's scene and prefab loading. A view is given in its plainest form: one
+// component type a line, optionally followed by field settings:
+//     TypeName field=value list=3 child=!Type1+Type2 items=TypeA,TypeB,-
+// A value sets a number, text, bool or enum field; for a GameObject or component field it names the
+// components of a new child ('!' makes it inactive, '-' leaves the field empty); a list field takes
+// its elements separated by commas, or a count. Every other serialized GameObject or component field
+// left empty is filled as Unity's serialized references would be: with the component of that type
+// already in the view, else with a new blank child holding it.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Prefab
+    {
+        static Dictionary<string, Type> s_types;
+
+        internal static Type FindType(string name)
+        {
+            if (s_types == null)
+            {
+                s_types = new Dictionary<string, Type>();
+                foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    Type[] types;
+                    try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                    foreach (Type t in types)
+                        if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition)
+                        {
+                            s_types[t.FullName] = t;
+                            if (!s_types.ContainsKey(t.Name) || t.Namespace == null) s_types[t.Name] = t;
+                        }
+                }
+            }
+            Type found;
+            if (!s_types.TryGetValue(name, out found))
+            {
+                s_types = null;
+                throw new ArgumentException("No component type named " + name);
+            }
+            return found;
+        }
+
+        class Build
+        {
+            public readonly List<Component> named = new List<Component>();
+            public readonly List<Component> all = new List<Component>();
+        }
+
+        /// <summary>A scene: each line is a root object holding that component.</summary>
+        internal static void BuildScene(IEnumerable<string> lines)
+        {
+            Build build = new Build();
+            List<GameObject> roots = new List<GameObject>();
+            Engine.s_building++;
+            try
+            {
+                List<(Component, string[])> settings = new List<(Component, string[])>();
+                foreach (string line in lines)
+                {
+                    string[] words = Split(line);
+                    if (words.Length == 0) continue;
+                    Type type = FindType(words[0]);
+                    GameObject go = new GameObject(type.Name);
+                    roots.Add(go);
+                    Component c = go.AddComponent(type);
+                    build.named.Add(c); build.all.Add(c);
+                    settings.Add((c, words));
+                }
+                foreach ((Component c, string[] words) in settings) Apply(c, words, build);
+                foreach (Component c in build.all.ToArray()) Fill(c, build);
+            }
+            finally { Engine.s_building--; }
+            Time.LevelLoaded();
+            foreach (GameObject go in roots) if (go.activeInHierarchy) Engine.WakeTree(go);
+        }
+
+        /// <summary>A prefab: every line is a component of the one root object. The result is an asset.</summary>
+        internal static GameObject BuildAsset(string name, IEnumerable<string> lines)
+        {
+            Build build = new Build();
+            GameObject go = new GameObject(name, true);
+            Engine.s_building++;
+            try
+            {
+                List<(Component, string[])> settings = new List<(Component, string[])>();
+                foreach (string line in lines)
+                {
+                    string[] words = Split(line);
+                    if (words.Length == 0 || words[0].StartsWith("#")) continue;
+                    Component c = go.GetComponent(FindType(words[0])) ?? go.AddComponent(FindType(words[0]));
+                    build.named.Add(c); build.all.Add(c);
+                    settings.Add((c, words));
+                }
+                foreach ((Component c, string[] words) in settings) Apply(c, words, build);
+                foreach (Component c in build.all.ToArray()) Fill(c, build);
+            }
+            finally { Engine.s_building--; }
+            return go;
+        }
+
+        static string[] Split(string line)
+        {
+            return line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        static void Apply(Component c, string[] words, Build build)
+        {
+            for (int i = 1; i < words.Length; i++)
+            {
+                int eq = words[i].IndexOf('=');
+                string fieldName = words[i].Substring(0, eq), value = words[i].Substring(eq + 1);
+                FieldInfo f = Serialized.Field(c.GetType(), fieldName);
+                if (f == null) throw new ArgumentException(c.GetType().Name + " has no serialized field " + fieldName);
+                f.SetValue(c, Parse(f.FieldType, value, c, f.Name, build));
+            }
+        }
+
+        static object Parse(Type type, string value, Component owner, string name, Build build)
+        {
+            Type element = Serialized.ElementType(type);
+            if (element != null)
+            {
+                string[] items = int.TryParse(value, out int count) && Serialized.IsObject(element)
+                    ? Enumerable.Repeat("", count).ToArray()
+                    : value.Split(new[] { ',' }, StringSplitOptions.None);
+                IList list = Serialized.NewList(type, items.Length);
+                for (int i = 0; i < items.Length; i++)
+                {
+                    object item = items[i] == "" ? Child(element, null, owner, name + i, build) : Parse(element, items[i], owner, name + i, build);
+                    if (type.IsArray) list[i] = item; else list.Add(item);
+                }
+                return list;
+            }
+            if (Serialized.IsObject(type))
+            {
+                if (value == "-") return null;
+                bool inactive = value.StartsWith("!");
+                string[] types = value.TrimStart('!').Split(new[] { '+' }, StringSplitOptions.RemoveEmptyEntries);
+                object o = Child(type, types.Select(FindType).ToArray(), owner, name, build);
+                if (inactive) ((o as GameObject) ?? ((Component)o).gameObject).m_active = false;
+                return o;
+            }
+            if (type == typeof(string)) return value.Replace('_', ' ');
+            if (type.IsEnum) return Enum.Parse(type, value);
+            return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A new child of the owner, holding the given components (or the one the field needs).</summary>
+        static object Child(Type fieldType, Type[] components, Component owner, string name, Build build)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(owner.transform, false);
+            if (components == null && typeof(Component).IsAssignableFrom(fieldType) && !typeof(Transform).IsAssignableFrom(fieldType))
+                components = new[] { fieldType };
+            foreach (Type t in components ?? Type.EmptyTypes)
+            {
+                Component c = go.GetComponent(t) ?? go.AddComponent(t);
+                build.all.Add(c);
+                Fill(c, build);
+            }
+            if (fieldType == typeof(GameObject)) return go;
+            return go.GetComponent(fieldType);
+        }
+
+        static void Fill(Component c, Build build)
+        {
+            foreach (FieldInfo f in Serialized.Fields(c.GetType()))
+            {
+                if (!Serialized.IsProjectType(f.DeclaringType) || f.IsDefined(typeof(HideInInspector), true)) continue;
+                object value = f.GetValue(c);
+                Type type = f.FieldType;
+                if (value != null && !(value is Object o && o == null)) continue;
+                if (type == typeof(string)) f.SetValue(c, "");
+                else if (Serialized.ElementType(type) != null) f.SetValue(c, Serialized.NewList(type, 0));
+                else if (Serialized.IsObject(type))
+                {
+                    if (type.IsAbstract || type.IsInterface) continue;
+                    Component reuse = build.named.FirstOrDefault(x => type.IsInstanceOfType(x));
+                    if (reuse == null && Serialized.IsProjectType(type)) reuse = build.all.FirstOrDefault(x => type.IsInstanceOfType(x));
+                    f.SetValue(c, reuse != null ? (object)reuse : Child(type, null, c, f.Name, build));
+                }
+                else if (Serialized.IsSerializableClass(type)) f.SetValue(c, Activator.CreateInstance(type, true));
+            }
+        }
+    }
+
+    /// <summary>Unity's view of a script's fields: what it serializes, and how Instantiate copies it.</summary>
+    internal static class Serialized
+    {
+        static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();
+
+        internal static bool IsProjectType(Type t) { return t.Assembly != typeof(Object).Assembly; }
+        internal static bool IsObject(Type t)
+        {
+            return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) || (t.IsInterface && t.Namespace == null);
+        }
+        internal static bool IsSerializableClass(Type t)
+        {
+            return t.IsClass && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
+                && !t.IsAbstract && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+        }
+        internal static Type ElementType(Type t)
+        {
+            if (t.IsArray) return t.GetElementType();
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return t.GetGenericArguments()[0];
+            return null;
+        }
+        internal static IList NewList(Type t, int count)
+        {
+            return t.IsArray ? Array.CreateInstance(t.GetElementType(), count) : (IList)Activator.CreateInstance(t);
+        }
+
+        internal static FieldInfo[] Fields(Type type)
+        {
+            if (s_fields.TryGetValue(type, out FieldInfo[] found)) return found;
+            List<FieldInfo> list = new List<FieldInfo>();
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly
+                        && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                        list.Add(f);
+            return s_fields[type] = list.ToArray();
+        }
+
+        internal static FieldInfo Field(Type type, string name) { return Fields(type).FirstOrDefault(f => f.Name == name); }
+
+        internal static void CopyFields(object from, object to, Dictionary<Object, Object> map)
+        {
+            foreach (FieldInfo f in Fields(from.GetType())) f.SetValue(to, Copy(f.GetValue(from), map, 0));
+        }
+
+        static object Copy(object value, Dictionary<Object, Object> map, int depth)
+        {
+            if (value == null) return null;
+            if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
+            Type t = value.GetType();
+            if (t.IsPrimitive || t.IsEnum || value is string || t.IsValueType) return value;
+            if (depth > 8) return value;
+            if (value is Array a)
+            {
+                Array copy = Array.CreateInstance(t.GetElementType(), a.Length);
+                for (int i = 0; i < a.Length; i++) copy.SetValue(Copy(a.GetValue(i), map, depth + 1), i);
+                return copy;
+            }
+            if (ElementType(t) != null)
+            {
+                IList copy = (IList)Activator.CreateInstance(t);
+                foreach (object item in (IList)value) copy.Add(Copy(item, map, depth + 1));
+                return copy;
+            }
+            if (IsSerializableClass(t))
+            {
+                object copy = Activator.CreateInstance(t, true);
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    f.SetValue(copy, Copy(f.GetValue(value), map, depth + 1));
+                return copy;
+            }
+            return value;
+        }
+    }
+}
