@@ -6,6 +6,7 @@ using ObriTro;
 using System.Security.Cryptography;
 using System;
 using JsonFx.Json;
+using UnityExtensions;
 
 /// <summary>
 /// Drives one chapter-package pipeline at a time: time check, register or session, manifest, then
@@ -269,8 +270,8 @@ public class DLCDownloader : MonoBehaviour, IMultiDecompresser, IMultiDownloader
     {
         // The two fades run one after the other, about 4 seconds in total, before OnClose fires
         // and the popups close.
-        yield return ui.contentCanvasGroup.FadeOutCoroutine(2).StartTask(this).UntilDone;
-        yield return ui.blackBackgroundTweenFade.FadeOutCoroutine(2).StartTask(this).UntilDone;
+        yield return this.StartTask(ui.contentCanvasGroup.FadeOutCoroutine(2)).UntilDone;
+        yield return this.StartTask(ui.blackBackgroundTweenFade.FadeOutCoroutine(2)).UntilDone;
 
         if (OnClose != null) OnClose(new object[0]);
 

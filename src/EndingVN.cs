@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
+using UnityExtensions;
 
 /// <summary>
 /// Plays one ending: fades in, types each narrated line word by word, advances on input, then fades

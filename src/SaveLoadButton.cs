@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UnityExtensions;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 using System;

@@ -445,7 +445,7 @@ public class SceneStarter : MonoBehaviour
 
 				Service.Get<SoundService>().PlayOneShot("GameNotificationSFX");
 
-				VNToastScript.m_VNToastController.InitiateNewNotification("Achievement Unlocked: Don’t Blink", "GameNotification/Circle_Achievement");
+				VNToastScript.m_VNToastController.InitiateNewNotification("Achievement Unlocked: Don’t Blink", "GameNotification/Circle_Achievement", 4f);
 				Debug.Log("Achievement Unlocked: Don’t Blink");
 			}
 		}
@@ -536,7 +536,7 @@ public class SceneStarter : MonoBehaviour
 		if (m_onSplashDone == true && !m_isBGMInitialized && m_isLoadingDone == true)
 		{
 			if(dlcDownloader != null) {
-				dlcDownloader.Init();
+				dlcDownloader.Init(1);
 			}else{
 				Service.Get<IAPService>().Initialize();
 			}

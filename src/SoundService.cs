@@ -134,7 +134,7 @@ public class SoundService : CSingleton<SoundService>
 	/// Background music is kept running unless clearBGM is set, so scene changes can stop effects
 	/// without cutting the music.
 	/// </summary>
-	public void clear(bool clearBGM)
+	public void clear(bool clearBGM = false)
 	{
 		if (GetComponents<AudioSource>() == null)
 			return;

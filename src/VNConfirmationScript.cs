@@ -2,6 +2,7 @@
 using ObriTro;
 using UnityEngine.Analytics;
 using UnityEngine.UI;
+using UnityExtensions;
 
 public class VNConfirmationScript : MonoBehaviour 
 {

@@ -1398,7 +1398,7 @@ public class VNManager : MonoBehaviour
 		GameUtility.GetGamePlayer().setPlayerVNVariable(content.variable1, tempStatus, isFromLoading);
 
 		//for logic
-		if (tempStatus == ((int)VNQuicktimeEventControl.Status.Success) &&
+		if (tempStatus == ((int)VNQuicktimeEventControl.Status.Completed) &&
 			PlayerPrefs.GetInt(GameData.PLAYER_PREFS_VERSION + "QuickTimeDifficulty", 0) == 1)
 		{
             // With difficulty 1, a success also sets "gameData" + the item Value to 1.

@@ -214,7 +214,7 @@ public class testScript : MonoBehaviour {
 	/// unknown emotionName makes FindAnimation return null, and reading Timelines then throws.
 	/// </summary>
 	public void ChangeEmotion(string emotionName){
-		Animation anim = skel.state.Data.skeletonData.FindAnimation (emotionName);
+		Spine.Animation anim = skel.state.Data.skeletonData.FindAnimation (emotionName);
 		foreach(Timeline t in anim.Timelines){
 			if(t is AttachmentTimeline){
 				AttachmentTimeline atTimeline = (AttachmentTimeline)t;

@@ -9,4 +9,12 @@ namespace ObriTro
     {
     	
     }
+
+    /// <summary>
+    /// Typed form for services that name themselves; it is still a CSingleton, so Service.Get takes
+    /// it.
+    /// </summary>
+    public class CSingleton<T> : CSingleton where T : CSingleton
+    {
+    }
 }

@@ -95,10 +95,14 @@ namespace ObriTro
 			if (ret == 1)
 			{
 				Debug.Log("Unzip Completed ");
+				if (m_delegate != null)
+					m_delegate.DecompressSuccess(this, m_outputPath);
 			}
 			else
 			{
 				Debug.LogError("Unzip Failed: " + ret.ToString());
+				if (m_delegate != null)
+					m_delegate.DecompressFailed(this, ret.ToString());
 			}
 		}
 	}

@@ -137,7 +137,7 @@ namespace ObriTro
 					D.Log ("File Downloader Timeout");
 					
 					if (m_delegate != null) {
-						m_delegate.OnDownloaderTimedOut(this);
+						m_delegate.DownloadFailed(this, www);
 					}
 					www.Dispose();
 					yield break;
@@ -151,7 +151,7 @@ namespace ObriTro
             	D.Warn ("file download failed. File URL: " + m_url);
 
 				if (m_delegate != null) {
-					m_delegate.OnDownloadFailed(this, www.url + ": " + www.error);
+					m_delegate.DownloadFailed(this, www);
 				}
 				www.Dispose();
 				yield break;
@@ -191,14 +191,15 @@ namespace ObriTro
 
 				// From here on, m_localPath holds the full file path, not the folder.
 				m_localPath = m_localPath + m_fileName;
+				System.IO.File.WriteAllBytes(m_localPath, www.bytes);
 				
 				// Both branches make the same callback.
 				if (m_delegate != null) {
 
 					if (decompress) {
-						m_delegate.OnDownloadSucceed (this);
+						m_delegate.DownloadSuccess (this, www, m_localPath);
 					} else {
-						m_delegate.OnDownloadSucceed (this);
+						m_delegate.DownloadSuccess (this, www, m_localPath);
 					}
 				}
 			}

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's assets: Resources.Load reads Resources/<path>.<ext> under dataPath, and
-// an AssetBundle is a folder of files. Text files give a TextAsset, images and sounds blank Sprite,
+// an AssetBundle is a folder of files (or a zip of them, as a downloaded bundle file). Text files give a TextAsset, images and sounds blank Sprite,
 // Texture2D and AudioClip placeholders, and a .prefab file a GameObject built from its component lines.
 using System;
 using System.Collections.Generic;
@@ -73,10 +73,17 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         readonly string m_folder;
-        AssetBundle(string folder) { m_folder = folder; name = Path.GetFileName(folder); }
+        AssetBundle(string folder) { m_folder = Path.GetFullPath(folder); name = Path.GetFileName(folder); }
 
+        /// <summary>A folder of asset files, or a bundle file: a zip archive of them, unpacked to the cache.</summary>
         public static AssetBundle LoadFromFile(string path)
         {
+            if (File.Exists(path))
+            {
+                string folder = Path.Combine(Application.temporaryCachePath, "Bundles", Path.GetFileName(path) + "-" + File.GetLastWriteTimeUtc(path).Ticks);
+                if (!Directory.Exists(folder)) System.IO.Compression.ZipFile.ExtractToDirectory(path, folder);
+                return new AssetBundle(folder);
+            }
             if (!Directory.Exists(path))
             {
                 Debug.LogWarning("Unable to open archive file: " + path);

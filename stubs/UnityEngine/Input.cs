@@ -42,6 +42,18 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
         public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
+        public static bool GetKeyDown(string name) { return GetKeyDown(Key(name)); }
+        public static bool GetKey(string name) { return GetKey(Key(name)); }
+        public static bool GetKeyUp(string name) { return GetKeyUp(Key(name)); }
+        /// <summary>Unity's key names: "a", "1", "space", "left shift", "enter" ...</summary>
+        static KeyCode Key(string name)
+        {
+            string n = (name ?? "").Trim().ToLowerInvariant();
+            if (n.Length == 1 && char.IsDigit(n[0])) return KeyCode.Alpha0 + (n[0] - '0');
+            if (n == "enter") return KeyCode.Return;
+            if (System.Enum.TryParse(n.Replace(" ", ""), true, out KeyCode k)) return k;
+            throw new System.ArgumentException("Input Key named: " + name + " is unknown");
+        }
         public static bool GetMouseButtonDown(int button) { return s_down.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButton(int button) { return s_held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return s_up.Contains(KeyCode.Mouse0 + button); }

@@ -24,7 +24,7 @@ namespace UnityEngine
             if (s_types == null)
             {
                 s_types = new Dictionary<string, Type>();
-                foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (Assembly a in Assemblies())
                 {
                     Type[] types;
                     try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
@@ -41,6 +41,20 @@ namespace UnityEngine
             {
                 s_types = null;
                 throw new ArgumentException("No component type named " + name);
+            }
+            return found;
+        }
+
+        /// <summary>The loaded assemblies and the others beside the program (the scripts).</summary>
+        static IEnumerable<Assembly> Assemblies()
+        {
+            List<Assembly> found = AppDomain.CurrentDomain.GetAssemblies().ToList();
+            HashSet<string> names = new HashSet<string>(found.Select(a => a.GetName().Name));
+            foreach (string file in System.IO.Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+            {
+                string name = System.IO.Path.GetFileNameWithoutExtension(file);
+                if (!name.StartsWith("System") && !name.StartsWith("Microsoft") && names.Add(name))
+                    try { found.Add(Assembly.LoadFrom(file)); } catch (BadImageFormatException) { }
             }
             return found;
         }
@@ -221,7 +235,7 @@ namespace UnityEngine
             List<FieldInfo> list = new List<FieldInfo>();
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly
                         && !typeof(Delegate).IsAssignableFrom(f.FieldType))
                         list.Add(f);
             return s_fields[type] = list.ToArray();

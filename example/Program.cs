@@ -1,0 +1,124 @@
+// The start: the Unity player's host part for this game and nothing more. It sets the stand-in's
+// folders, starts the game-server stand-in and points the game's server setting at it, names the root
+// components of each scene the code loads, loads the start scene and runs frames. It reads input
+// commands, one a line, from standard input or from the file named as its argument:
+//   send Type.Method args   calls what a scene wires to a button or pointer event on the live
+//                           component of that type (Type#2.Method for the second one)
+//   key Escape              presses a key for one frame
+//   wait 2                  runs two seconds of frames
+//   show                    prints the text of every active Text
+//   quit                    ends, calling OnApplicationQuit
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GameServerStandIn;
+using UnityEngine;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string data = Environment.GetEnvironmentVariable("GAME_DATA_PATH") ?? Path.Combine(AppContext.BaseDirectory, "PlayerData");
+        using (GameServer server = StartServer(Path.Combine(data, "..", "ServerData")))
+        {
+            Start(data);
+            using (TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In)
+            {
+                string line;
+                while (!Host.QuitRequested && (line = input.ReadLine()) != null)
+                    Command(line, Console.Out);
+            }
+            if (!Host.QuitRequested) Host.Quit();
+        }
+        return 0;
+    }
+
+    /// <summary>Starts the server stand-in and sets the game's server settings to it.</summary>
+    public static GameServer StartServer(string folder, string content = null)
+    {
+        GameServer server = new GameServer(folder, content);
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+        Environment.SetEnvironmentVariable("GAME_SERVER_SALT", server.Salt);
+        Environment.SetEnvironmentVariable("GAME_SERVER_KEY", server.Key);
+        Environment.SetEnvironmentVariable("GAME_SERVER_IV", server.IV);
+        return server;
+    }
+
+    /// <summary>Sets the folders, describes the scenes and loads the first one.</summary>
+    public static void Start(string persistentDataPath)
+    {
+        Host.Start(persistentDataPath);
+        Host.Scenes = Scene;
+        Host.LoadScene("MobileStartScene");
+    }
+
+    /// <summary>The root components of each scene the code loads.</summary>
+    public static string[] Scene(string name)
+    {
+        switch (name)
+        {
+            case "MobileStartScene":
+                return new[] { "SceneStarter", "MainMenuController" };
+            default:
+                return null;
+        }
+    }
+
+    public static void Command(string line, TextWriter output)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#")) return;
+        switch (words[0])
+        {
+            case "send": Send(words[1], words.Skip(2).ToArray()); Host.Step(); break;
+            case "key": Host.Press((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
+            case "wait": Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
+            case "show": foreach (string text in Texts()) output.WriteLine(text); break;
+            case "quit": Host.Quit(); break;
+            default: output.WriteLine("unknown command: " + words[0]); break;
+        }
+    }
+
+    /// <summary>Calls the method on the live component, as a button or pointer event in the scene would.</summary>
+    public static object Send(string target, params string[] args)
+    {
+        string[] parts = target.Split('.');
+        string typeName = parts[0];
+        int index = 1;
+        int hash = typeName.IndexOf('#');
+        if (hash >= 0)
+        {
+            index = int.Parse(typeName.Substring(hash + 1));
+            typeName = typeName.Substring(0, hash);
+        }
+        MonoBehaviour component = Host.Behaviours().Where(b => b.GetType().Name == typeName && b.isActiveAndEnabled).Skip(index - 1).FirstOrDefault();
+        if (component == null) throw new ArgumentException("No live " + typeName + " (#" + index + ")");
+        MethodInfo method = null;
+        for (Type t = component.GetType(); t != null && method == null; t = t.BaseType)
+            method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                .FirstOrDefault(m => m.Name == parts[1] && m.GetParameters().Length == args.Length);
+        if (method == null) throw new ArgumentException(typeName + " has no method " + parts[1] + " taking " + args.Length + " arguments");
+        object[] values = method.GetParameters().Select((p, i) => Parse(p.ParameterType, args[i])).ToArray();
+        object result = method.Invoke(component, values);
+        if (result is IEnumerator routine) component.StartCoroutine(routine);
+        return result;
+    }
+
+    static object Parse(Type type, string value)
+    {
+        if (type == typeof(string)) return value;
+        if (type.IsEnum) return Enum.Parse(type, value, true);
+        return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>The text of every active Text, in the order the texts were made.</summary>
+    public static IEnumerable<string> Texts()
+    {
+        return Host.Behaviours().OfType<UnityEngine.UI.Text>()
+            .Where(t => t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text)).Select(t => t.text);
+    }
+}

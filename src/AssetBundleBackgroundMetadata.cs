@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Which numbered "bgchapter" bundle holds each background, by asset name.
+/// </summary>
+public static class AssetBundleBackgroundMetadata
+{
+    public static Dictionary<string, string> data = new Dictionary<string, string>()
+    {
+    };
+}

@@ -1,0 +1,132 @@
+// Stand-in for the spine-unity runtime (global namespace, as the callers use it): SkeletonDataAsset,
+// SkeletonRenderer, SkeletonAnimation, SkeletonUtilityBone, UpdateBonesDelegate and the Slot.SetColor
+// extension. Nothing is drawn. A renderer with no data asset gets a blank one of its own, whose data
+// grows with the names asked for (see SkeletonData). SkeletonAnimation starts its serialized
+// _animationName on track 0, advances its AnimationState by Time.deltaTime each Update and poses its
+// skeleton, so entries start, complete and end in game time. The game's own ISkeletonAnimation lives
+// in the game assembly, above this one, and no caller needs SkeletonAnimation to be one; this file
+// gives it the UpdateBonesDelegate type it names.
+using Spine;
+using UnityEngine;
+
+namespace Spine.Unity
+{
+    // The callers import this namespace; the runtime they were written for keeps its types global.
+    internal static class NamespaceMarker { }
+}
+
+public delegate void UpdateBonesDelegate(SkeletonRenderer skeletonRenderer);
+
+/// <summary>The skeleton data of a renderer; with no skeleton file it starts blank, named after the asset.</summary>
+public class SkeletonDataAsset : UnityEngine.Object
+{
+    SkeletonData m_skeletonData;
+    AnimationStateData m_stateData;
+
+    public SkeletonData GetSkeletonData(bool quiet)
+    {
+        return m_skeletonData ?? (m_skeletonData = new SkeletonData { name = name });
+    }
+
+    internal AnimationStateData GetAnimationStateData()
+    {
+        return m_stateData ?? (m_stateData = new AnimationStateData(GetSkeletonData(false)));
+    }
+}
+
+public class SkeletonRenderer : MonoBehaviour
+{
+    [SerializeField] SkeletonDataAsset m_skeletonDataAsset;
+    bool m_valid;
+    Skeleton m_skeleton;
+
+    /// <summary>A blank asset of its own, named after the object, when none was given.</summary>
+    public SkeletonDataAsset skeletonDataAsset
+    {
+        get
+        {
+            if (m_skeletonDataAsset == null) m_skeletonDataAsset = new SkeletonDataAsset { name = gameObject.name + "_SkeletonData" };
+            return m_skeletonDataAsset;
+        }
+        set { m_skeletonDataAsset = value; }
+    }
+
+    /// <summary>Built on first use (or in Awake), so it is there even before the object is active.</summary>
+    public Skeleton skeleton { get { Initialize(false); return m_skeleton; } }
+    public Skeleton Skeleton { get { return skeleton; } }
+
+    protected virtual void Awake() { Initialize(false); }
+
+    /// <summary>Rebuilds the skeleton in its setup pose.</summary>
+    public virtual void Reset() { Initialize(true); }
+
+    protected bool Valid { get { return m_valid; } }
+
+    protected virtual void Initialize(bool overwrite)
+    {
+        if (m_valid && !overwrite) return;
+        m_skeleton = new Skeleton(skeletonDataAsset.GetSkeletonData(false));
+        m_valid = true;
+    }
+}
+
+public class SkeletonAnimation : SkeletonRenderer
+{
+    [SerializeField] string _animationName;
+    public bool loop;
+    Spine.AnimationState m_state;
+
+    public Spine.AnimationState state { get { Initialize(false); return m_state; } }
+
+    /// <summary>The animation playing on track 0. Setting a new name plays it there (looping as loop
+    /// says); an empty name clears the track.</summary>
+    public string AnimationName
+    {
+        get
+        {
+            TrackEntry entry = state.GetCurrent(0);
+            return entry == null ? null : entry.Animation.Name;
+        }
+        set
+        {
+            Spine.AnimationState s = state;
+            if (_animationName == value) return;
+            _animationName = value;
+            if (string.IsNullOrEmpty(value)) s.ClearTrack(0);
+            else s.SetAnimation(0, value, loop);
+        }
+    }
+
+    /// <summary>A new state as well as a new skeleton; the serialized animation name starts on track 0.</summary>
+    protected override void Initialize(bool overwrite)
+    {
+        if (Valid && !overwrite) return;
+        base.Initialize(overwrite);
+        m_state = new Spine.AnimationState(skeletonDataAsset.GetAnimationStateData());
+        if (!string.IsNullOrEmpty(_animationName)) m_state.SetAnimation(0, _animationName, loop);
+    }
+
+    void Update()
+    {
+        if (!Valid) return;
+        Skeleton s = skeleton;
+        s.Update(Time.deltaTime);
+        m_state.Update(Time.deltaTime);
+        m_state.Apply(s);
+        s.UpdateWorldTransform();
+    }
+}
+
+/// <summary>Names the bone a transform stands for.</summary>
+public class SkeletonUtilityBone : MonoBehaviour
+{
+    public string boneName;
+}
+
+public static class SkeletonExtensions
+{
+    public static void SetColor(this Slot slot, Color color)
+    {
+        slot.r = color.r; slot.g = color.g; slot.b = color.b; slot.a = color.a;
+    }
+}

@@ -1,0 +1,36 @@
+// Stand-in for the Unity engine's UnityEngine.Analytics: nothing is sent anywhere. Each custom event
+// that Unity would accept is recorded, with a copy of its values, in Analytics.Recorded for a test or
+// host to read (Unity refuses an event with no name or with more than ten values).
+using System.Collections.Generic;
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+
+    public sealed class RecordedEvent
+    {
+        public readonly string name;
+        public readonly Dictionary<string, object> values;
+        internal RecordedEvent(string name, Dictionary<string, object> values) { this.name = name; this.values = values; }
+        public override string ToString() { return name + " (" + values.Count + " values)"; }
+    }
+
+    public static class Analytics
+    {
+        /// <summary>Every custom event accepted so far, in order. A test may read or clear it.</summary>
+        public static readonly List<RecordedEvent> Recorded = new List<RecordedEvent>();
+
+        public static bool enabled { get; set; } = true;
+        public static bool limitUserTracking { get; set; }
+
+        public static AnalyticsResult CustomEvent(string customEventName) { return CustomEvent(customEventName, null); }
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        {
+            if (!enabled) return AnalyticsResult.AnalyticsDisabled;
+            if (string.IsNullOrEmpty(customEventName)) return AnalyticsResult.InvalidData;
+            if (eventData != null && eventData.Count > 10) return AnalyticsResult.TooManyItems;
+            Recorded.Add(new RecordedEvent(customEventName, eventData == null ? new Dictionary<string, object>() : new Dictionary<string, object>(eventData)));
+            return AnalyticsResult.Ok;
+        }
+    }
+}

@@ -1,0 +1,105 @@
+// Stand-in for the Unity engine's device side: Screen (a desktop window whose size and mode the
+// scripts set), SystemInfo, QualitySettings and the Android Java bridge, which does nothing off
+// Android: its calls return default values.
+using System;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace UnityEngine
+{
+    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+    public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
+
+    public sealed class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public struct Resolution
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+        public int refreshRate { get; set; }
+        public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
+    }
+
+    public static class Screen
+    {
+        static int s_width = 1280, s_height = 720;
+        static readonly Resolution[] s_resolutions =
+        {
+            new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1366, height = 768, refreshRate = 60 },
+            new Resolution { width = 1600, height = 900, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 }
+        };
+
+        public static int width { get { return s_width; } }
+        public static int height { get { return s_height; } }
+        public static float dpi { get { return 96f; } }
+        public static bool fullScreen { get; set; }
+        public static FullScreenMode fullScreenMode
+        {
+            get { return fullScreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
+            set { fullScreen = value != FullScreenMode.Windowed; }
+        }
+        public static Resolution[] resolutions { get { return (Resolution[])s_resolutions.Clone(); } }
+        public static Resolution currentResolution { get { return s_resolutions.Last(); } }
+        public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 0); }
+        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
+        {
+            s_width = Math.Max(1, width); s_height = Math.Max(1, height); fullScreen = fullscreen;
+        }
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static bool autorotateToPortrait { get; set; } = true;
+        public static bool autorotateToPortraitUpsideDown { get; set; } = true;
+        public static bool autorotateToLandscapeLeft { get; set; } = true;
+        public static bool autorotateToLandscapeRight { get; set; } = true;
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+    }
+
+    public static class SystemInfo
+    {
+        /// <summary>A stable id for this machine and data folder: the same every run with the same persistentDataPath.</summary>
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                byte[] hash = SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "|" + Application.persistentDataPath));
+                return Convert.ToHexString(hash).ToLowerInvariant();
+            }
+        }
+    }
+
+    public static class QualitySettings
+    {
+        static readonly string[] s_names = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
+        static int s_level = 5;
+
+        public static string[] names { get { return (string[])s_names.Clone(); } }
+        public static int GetQualityLevel() { return s_level; }
+        public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_level = Mathf.Clamp(index, 0, s_names.Length - 1); }
+    }
+
+    /// <summary>The Java side of Android. Off Android there is none: calls return default values.</summary>
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        internal string className { get; private set; }
+        public void Call(string methodName, params object[] args) { }
+        public T Call<T>(string methodName, params object[] args) { return default(T); }
+        public T Get<T>(string fieldName) { return default(T); }
+        public void Set<T>(string fieldName, T val) { }
+        public void CallStatic(string methodName, params object[] args) { }
+        public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
+        public T GetStatic<T>(string fieldName) { return default(T); }
+        public void SetStatic<T>(string fieldName, T val) { }
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+}

@@ -1,0 +1,48 @@
+// Stand-in for the Unity engine's UnityEngine.Events: UnityEvent and UnityAction. Listeners added from
+// code are called in the order they were added; a listener added or removed during Invoke takes
+// effect from the next Invoke. As in Unity, Instantiate does not copy listeners added from code.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        readonly List<Delegate> m_calls = new List<Delegate>();   // private: Instantiate leaves it out
+
+        internal void Add(Delegate call) { if (call != null) m_calls.Add(call); }
+        internal void Remove(Delegate call) { int i = m_calls.LastIndexOf(call); if (i >= 0) m_calls.RemoveAt(i); }
+        internal Delegate[] Calls() { return m_calls.ToArray(); }
+        public void RemoveAllListeners() { m_calls.Clear(); }
+        public int GetPersistentEventCount() { return 0; }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) { Add(call); }
+        public void RemoveListener(UnityAction call) { Remove(call); }
+        public void Invoke() { foreach (Delegate d in Calls()) ((UnityAction)d)(); }
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) { Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
+        public void Invoke(T0 arg0) { foreach (Delegate d in Calls()) ((UnityAction<T0>)d)(arg0); }
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) { Add(call); }
+        public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
+        public void Invoke(T0 arg0, T1 arg1) { foreach (Delegate d in Calls()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
+    }
+}

@@ -1,0 +1,104 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Runs the game as the example does: a server stand-in and a fresh data folder for each run, and
+/// the game's static fields put back as a new process has them.
+/// </summary>
+public sealed class GameRun : IDisposable
+{
+    public readonly string Folder;
+    public readonly string DataPath;
+    public readonly GameServer Server;
+    public readonly StringWriter Output = new StringWriter();
+
+    public GameRun(bool start = true, string folder = null)
+    {
+        Statics.Reset();
+        Folder = folder ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        DataPath = Path.Combine(Folder, "data");
+        Server = Program.StartServer(Path.Combine(Folder, "server"));
+        if (start) Program.Start(DataPath);
+        else Host.Start(DataPath);
+    }
+
+    /// <summary>Runs input commands, one a line, as the example reads them.</summary>
+    public GameRun Do(string commands)
+    {
+        foreach (string line in commands.Split('\n')) Program.Command(line, Output);
+        return this;
+    }
+
+    public List<string> Texts() { return Program.Texts().ToList(); }
+
+    public static T Live<T>() where T : Behaviour
+    {
+        return Host.Behaviours().OfType<T>().FirstOrDefault(b => b.isActiveAndEnabled);
+    }
+
+    /// <summary>Quits the game and starts it again on the same data and server.</summary>
+    public void Restart()
+    {
+        Host.Quit();
+        Statics.Reset();
+        Program.Start(DataPath);
+    }
+
+    public void Dispose()
+    {
+        Server.Dispose();
+        try { Directory.Delete(Folder, true); } catch (IOException) { }
+    }
+}
+
+/// <summary>
+/// The game's static fields as they were before any run, restored before the next one; collections
+/// come back as fresh copies.
+/// </summary>
+static class Statics
+{
+    static List<(FieldInfo field, object value)> s_initial;
+
+    public static void Reset()
+    {
+        if (s_initial == null)
+        {
+            s_initial = new List<(FieldInfo, object)>();
+            foreach (Type type in typeof(GameData).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsLiteral) s_initial.Add((f, Copy(f.GetValue(null))));
+            return;
+        }
+        foreach ((FieldInfo field, object value) in s_initial)
+        {
+            if (!field.IsInitOnly) field.SetValue(null, Copy(value));
+            else if (field.GetValue(null) is IList list && value is IList first) { list.Clear(); foreach (object o in first) list.Add(o); }
+            else if (field.GetValue(null) is IDictionary dict && value is IDictionary firstDict)
+            {
+                dict.Clear();
+                foreach (DictionaryEntry e in firstDict) dict.Add(e.Key, e.Value);
+            }
+        }
+    }
+
+    static object Copy(object value)
+    {
+        if (value is Array array) return array.Clone();
+        if (value is ICollection && value.GetType().IsGenericType)
+        {
+            ConstructorInfo ctor = value.GetType().GetConstructors().FirstOrDefault(c => c.GetParameters().Length == 1
+                && c.GetParameters()[0].ParameterType.IsGenericType && c.GetParameters()[0].ParameterType.GetGenericTypeDefinition() == typeof(IEnumerable<>));
+            if (ctor != null) return ctor.Invoke(new[] { value });
+        }
+        return value;
+    }
+}
