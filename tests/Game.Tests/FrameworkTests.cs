@@ -1,7 +1,19 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Text;
+using Ionic.Zlib;
+using JsonFx.Json;
 using ObriTro;
 using UnityEngine;
 using Xunit;
 
+/// <summary>
+/// The framework's own parts: services, tasks, the server response, the anti-tamper int, BBCode and
+/// the save files.
+/// </summary>
 public class FrameworkTests
 {
     [Fact]
@@ -18,6 +30,109 @@ public class FrameworkTests
             Host.Step();
             Assert.True(sound != null);
             Assert.Same(sound, Service.Get<SoundService>());
+        }
+    }
+
+    [Fact]
+    public void TreeTaskRunsItsNodesInOrderThenStops()
+    {
+        using (new GameRun(start: false))
+        {
+            List<string> steps = new List<string>();
+            TreeTask tree = new TreeTask(Service.Get<TaskManager>());
+            tree.addNode(Steps("a", steps));
+            tree.addNode(Steps("b", steps));
+            tree.Start();
+            for (int i = 0; i < 10; i++) Host.Step();
+
+            Assert.Equal(new[] { "a1", "a2", "b1", "b2" }, steps);
+            Assert.False(tree.Running);
+        }
+    }
+
+    static IEnumerator Steps(string name, List<string> steps)
+    {
+        steps.Add(name + "1");
+        yield return null;
+        steps.Add(name + "2");
+    }
+
+    [Fact]
+    public void ServerResponseDecodesThroughZlibJsonAndAes()
+    {
+        byte[] key = RandomNumberGenerator.GetBytes(32), iv = RandomNumberGenerator.GetBytes(16);
+        HttpTask.p_token = Convert.ToBase64String(key);
+        HttpTask.p_iv = Convert.ToBase64String(iv);
+        string callData;
+        using (Aes aes = Aes.Create())
+        {
+            byte[] plain = Encoding.UTF8.GetBytes("{\"link\":\"http://127.0.0.1/x\"}");
+            callData = Convert.ToBase64String(aes.CreateEncryptor(key, iv).TransformFinalBlock(plain, 0, plain.Length));
+        }
+        byte[] wire = ZlibStream.CompressString("{\"status_data\":{\"status_no\":0,\"status_message\":\"OK\"},\"call_data\":\"" + callData + "\"}");
+
+        HttpResponse response = JsonReader.Deserialize<HttpResponse>(ZlibStream.UncompressString(wire));
+
+        Assert.True(response.IsSuccess());
+        Assert.Equal("http://127.0.0.1/x", JsonReader.Deserialize<GetDownloadLinkRequest>(response.GetDecodedResponse()).link);
+        Assert.False(new HttpResponse(StatusCode.UNAUTHORIZED, "no").IsSuccess());
+    }
+
+    [Fact]
+    public void SecureIntRecoversAChangedValue()
+    {
+        SecureInt secure = 42;
+        typeof(SecureInt).GetField("checkValue", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(secure, 1000L);
+        Assert.Equal(42, (int)secure);
+    }
+
+    [Fact]
+    public void BBCodeDocumentNestsTaggedText()
+    {
+        BBCodeDocument doc = new BBCodeDocument("Hello [b]bold[/b] world");
+        BBCodeObject root = doc.childNodes[0];
+        Assert.Equal("Hello [bbcodechild] world", root.content);
+        Assert.Equal("b", root.innerObject[0].tag);
+        Assert.Equal("bold", root.innerObject[0].content);
+    }
+
+    [Fact]
+    public void SavedGameDataAndPlayerReadBackEqual()
+    {
+        using (new GameRun(start: false))
+        {
+            GameLoader.Instance.LoadGameStateDatas();
+            GameStateManager state = GameUtility.GetGameStateManager();
+            GameData data = state.GetGameData;
+            data.setGalleryUnlocked("MansionHall");
+            data.setGameVNVariable("GameTrailer", 1);
+            data.setTextAsRead("1", "3");
+            data.setSaveData(2, "Prologue_1700000000");
+            state.persistReadAndGameData();
+            state.persistSaveData();
+
+            GameLoader.Instance.LoadGame(99999);
+            GamePlayer player = GameUtility.GetGamePlayer();
+            player.setStageTitle("Prologue");
+            player.setPlayerVNVariable("courage", 3);
+            GameObject story = new GameObject("Story");
+            story.SetActive(false);
+            player.m_vnManager = story.AddComponent<VNManager>();
+            state.saveData(2);
+
+            GameDataV2Handler handler = new GameDataV2Handler();
+            GameData read = new GameData();
+            read.FromDictSaves(handler.GetDataSaves());
+            read.FromDictGameData(handler.GetDataGame());
+            read.FromDictReadData(handler.GetDataRead());
+            Assert.Equal(JsonWriter.Serialize(data.ToDict()), JsonWriter.Serialize(read.ToDict()));
+            Assert.Equal(JsonWriter.Serialize(data.ToDictSaves()), JsonWriter.Serialize(read.ToDictSaves()));
+            Assert.Equal(JsonWriter.Serialize(data.ToDictRead()), JsonWriter.Serialize(read.ToDictRead()));
+
+            GamePlayer readPlayer = (GamePlayer)new GamePlayerHandler().GetPlayer(2);
+            readPlayer.m_vnManager = player.m_vnManager;
+            Assert.Equal(JsonWriter.Serialize(player.ToDict()), JsonWriter.Serialize(readPlayer.ToDict()));
+            Assert.Equal(3, readPlayer.getPlayerVNVariable("courage"));
         }
     }
 }

@@ -81,7 +81,8 @@ static class Statics
         foreach ((FieldInfo field, object value) in s_initial)
         {
             if (!field.IsInitOnly) field.SetValue(null, Copy(value));
-            else if (field.GetValue(null) is IList list && value is IList first) { list.Clear(); foreach (object o in first) list.Add(o); }
+            else if (field.GetValue(null) is Array array && value is Array first) Array.Copy(first, array, array.Length);
+            else if (field.GetValue(null) is IList list && value is IList firstList) { list.Clear(); foreach (object o in firstList) list.Add(o); }
             else if (field.GetValue(null) is IDictionary dict && value is IDictionary firstDict)
             {
                 dict.Clear();
