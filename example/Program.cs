@@ -74,7 +74,11 @@ public static class Program
         if (words.Length == 0 || words[0].StartsWith("#")) return;
         switch (words[0])
         {
-            case "send": Send(words[1], words.Skip(2).ToArray()); Host.Step(); break;
+            case "send":
+                try { Send(words[1], words.Skip(2).ToArray()); }
+                catch (ArgumentException e) { output.WriteLine(e.Message); }
+                Host.Step();
+                break;
             case "key": Host.Press((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
             case "wait": Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
             case "show": foreach (string text in Texts()) output.WriteLine(text); break;

@@ -278,8 +278,10 @@ public class SceneStarter : MonoBehaviour
 
 	IEnumerator CacheDesktopSize() {
 
-		// Waits one frame so Init runs after every Awake and Start in the scene.
+		// Waits one frame so Init runs after every Awake and Start in the scene, then keeps the
+		// desktop size the options screen offers resolutions up to.
 		yield return new WaitForEndOfFrame();
+		DesktopSize = new ScreenResolutionSize(Screen.currentResolution.width, Screen.currentResolution.height, -1);
 		if (ServicesLoaded == false) {
 			Init();
 		}

@@ -60,7 +60,7 @@ namespace GameServerStandIn
             string statePath = Path.Combine(folder, "state.json");
             m_state = File.Exists(statePath) ? JsonConvert.DeserializeObject<State>(File.ReadAllText(statePath)) : NewState();
             Save();
-            BuildPackages(content ?? Path.Combine(AppContext.BaseDirectory, "GameServerContent"));
+            BuildPackages(content ?? Path.Combine(AppContext.BaseDirectory, "GameServer", "Content"));
 
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -134,7 +134,7 @@ namespace GameServerStandIn
                 try { context = m_listener.GetContext(); }
                 catch (Exception) { return; }
                 try { Handle(context); }
-                catch (Exception e) { Reply(context, 500, Encoding.UTF8.GetBytes(e.Message), null); }
+                catch (Exception e) { Console.Error.WriteLine("[GameServer] " + e); Reply(context, 500, Encoding.UTF8.GetBytes(e.Message), null); }
             }
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Application, PlayerPrefs (kept in a file under persistentDataPath) and
-// Debug (written to the console; errors are also kept for the host).
+// Debug (written to standard error; exceptions are also kept for the host).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -89,22 +89,21 @@ namespace UnityEngine
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write("Warning", message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogError(object message) { Write("Error", message); Host.Errors.Add(Convert.ToString(message)); }
+        public static void LogError(object message) { Write("Error", message); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void LogException(Exception exception) { Write("Exception", exception); Host.Errors.Add(exception.ToString()); }
+        public static void LogException(Exception exception) { Host.Exceptions.Add(exception); Console.Error.WriteLine("[Exception] " + exception); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
         public static void Assert(bool condition, object message = null) { if (!condition) LogError("Assertion failed " + message); }
         public static void Break() { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
 
-        /// <summary>Where log lines go; the host may silence ordinary lines.</summary>
+        /// <summary>Log lines of every level go to standard error when STANDIN_LOG is 1; exceptions always.</summary>
         public static bool ShowLogs = Environment.GetEnvironmentVariable("STANDIN_LOG") == "1";
         static void Write(string kind, object message)
         {
-            if (kind == "Log" || kind == "Warning") { if (ShowLogs) Console.Error.WriteLine("[" + kind + "] " + message); }
-            else Console.Error.WriteLine("[" + kind + "] " + message);
+            if (ShowLogs) Console.Error.WriteLine("[" + kind + "] " + message);
         }
     }
 }

@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine's UnityEngine.Events: UnityEvent and UnityAction. Listeners added from
-// code are called in the order they were added; a listener added or removed during Invoke takes
-// effect from the next Invoke. As in Unity, Instantiate does not copy listeners added from code.
+// Stand-in for the Unity engine's UnityEngine.Events: UnityEvent and UnityAction. The calls a view
+// wires (persistent calls, a component and a method name) run first, then the listeners added from
+// code in the order they were added; a listener added or removed during Invoke takes effect from the
+// next Invoke. As in Unity, Instantiate copies the wired calls but not listeners added from code.
 using System;
 using System.Collections.Generic;
 
@@ -11,15 +12,29 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
+    internal class PersistentCall
+    {
+        public Object m_Target;
+        public string m_MethodName;
+    }
+
+    [Serializable]
     public abstract class UnityEventBase
     {
         readonly List<Delegate> m_calls = new List<Delegate>();   // private: Instantiate leaves it out
+        [SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        internal void InvokePersistent(object arg)
+        {
+            foreach (PersistentCall call in m_PersistentCalls.ToArray())
+                if (call.m_Target is MonoBehaviour target && target != null) Engine.Invoke(target, call.m_MethodName, arg);
+        }
 
         internal void Add(Delegate call) { if (call != null) m_calls.Add(call); }
         internal void Remove(Delegate call) { int i = m_calls.LastIndexOf(call); if (i >= 0) m_calls.RemoveAt(i); }
         internal Delegate[] Calls() { return m_calls.ToArray(); }
         public void RemoveAllListeners() { m_calls.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
+        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
     }
 
     [Serializable]
@@ -27,7 +42,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) { Add(call); }
         public void RemoveListener(UnityAction call) { Remove(call); }
-        public void Invoke() { foreach (Delegate d in Calls()) ((UnityAction)d)(); }
+        public void Invoke() { InvokePersistent(null); foreach (Delegate d in Calls()) ((UnityAction)d)(); }
     }
 
     [Serializable]
@@ -35,7 +50,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
         public void RemoveListener(UnityAction<T0> call) { Remove(call); }
-        public void Invoke(T0 arg0) { foreach (Delegate d in Calls()) ((UnityAction<T0>)d)(arg0); }
+        public void Invoke(T0 arg0) { InvokePersistent(arg0); foreach (Delegate d in Calls()) ((UnityAction<T0>)d)(arg0); }
     }
 
     [Serializable]

@@ -11,8 +11,8 @@ namespace UnityEngine
         /// <summary>The root components of a scene by name, one a line, in the view format of Prefab.</summary>
         public static Func<string, string[]> Scenes;
 
-        /// <summary>Errors and exceptions logged since Start, for whoever runs the host.</summary>
-        public static readonly List<string> Errors = new List<string>();
+        /// <summary>Exceptions the scripts threw since Start (logged, as Unity does, and the frame goes on).</summary>
+        public static readonly List<Exception> Exceptions = new List<Exception>();
 
         /// <summary>Begins a run: folders set, everything from an earlier run gone, the clock at zero.</summary>
         public static void Start(string persistentDataPath, string dataPath = null)
@@ -20,7 +20,7 @@ namespace UnityEngine
             Engine.Clear();
             Time.Reset();
             Input.Reset();
-            Errors.Clear();
+            Exceptions.Clear();
             Application.s_persistentDataPath = persistentDataPath;
             Application.s_dataPath = dataPath ?? AppContext.BaseDirectory.TrimEnd('/', '\\');
             Application.s_quitRequested = false;

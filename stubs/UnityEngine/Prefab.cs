@@ -1,11 +1,14 @@
 // Stand-in for the Unity engine's scene and prefab loading. A view is given in its plainest form: one
 // component type a line, optionally followed by field settings:
-//     TypeName field=value list=3 child=!Type1+Type2 items=TypeA,TypeB,-
-// A value sets a number, text, bool or enum field; for a GameObject or component field it names the
-// components of a new child ('!' makes it inactive, '-' leaves the field empty); a list field takes
-// its elements separated by commas, or a count. Every other serialized GameObject or component field
-// left empty is filled as Unity's serialized references would be: with the component of that type
-// already in the view, else with a new blank child holding it.
+//     TypeName field=value list=3 child=!Type1+Type2{field=value;field=value} items=TypeA,TypeB,-
+//     event=Type.Method data={field=value}
+// A value sets a number, text (_ for a space), bool or enum field; for a GameObject or component
+// field it names the components of a new child, each with its own settings in braces ('!' makes it
+// inactive, '-' leaves the field empty); a list field takes its elements separated by commas, or a
+// count; an event field calls a method of a component in the view; a serializable object takes its
+// settings in braces. Every other serialized GameObject or component field left empty is filled as
+// Unity's serialized references would be: with the component named in the view, or one on the same
+// object or above it, else with a new blank child holding it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -85,7 +88,7 @@ namespace UnityEngine
                     build.named.Add(c); build.all.Add(c);
                     settings.Add((c, words));
                 }
-                foreach ((Component c, string[] words) in settings) Apply(c, words, build);
+                foreach ((Component c, string[] words) in settings) Apply(c, words.Skip(1), c, build);
                 foreach (Component c in build.all.ToArray()) Fill(c, build);
             }
             finally { Engine.s_building--; }
@@ -110,7 +113,7 @@ namespace UnityEngine
                     build.named.Add(c); build.all.Add(c);
                     settings.Add((c, words));
                 }
-                foreach ((Component c, string[] words) in settings) Apply(c, words, build);
+                foreach ((Component c, string[] words) in settings) Apply(c, words.Skip(1), c, build);
                 foreach (Component c in build.all.ToArray()) Fill(c, build);
             }
             finally { Engine.s_building--; }
@@ -122,30 +125,52 @@ namespace UnityEngine
             return line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
-        static void Apply(Component c, string[] words, Build build)
+        static void Apply(object target, IEnumerable<string> settings, Component owner, Build build)
         {
-            for (int i = 1; i < words.Length; i++)
+            foreach (string setting in settings)
             {
-                int eq = words[i].IndexOf('=');
-                string fieldName = words[i].Substring(0, eq), value = words[i].Substring(eq + 1);
-                FieldInfo f = Serialized.Field(c.GetType(), fieldName);
-                if (f == null) throw new ArgumentException(c.GetType().Name + " has no serialized field " + fieldName);
-                f.SetValue(c, Parse(f.FieldType, value, c, f.Name, build));
+                int eq = setting.IndexOf('=');
+                string fieldName = setting.Substring(0, eq), value = setting.Substring(eq + 1);
+                FieldInfo f = Serialized.Field(target.GetType(), fieldName);
+                if (f == null) throw new ArgumentException(target.GetType().Name + " has no serialized field " + fieldName);
+                f.SetValue(target, Parse(f.FieldType, value, owner, f.Name, build, f.GetValue(target)));
             }
         }
 
-        static object Parse(Type type, string value, Component owner, string name, Build build)
+        /// <summary>Splits at the separator where it stands outside braces.</summary>
+        static List<string> SplitTop(string s, char separator)
+        {
+            List<string> parts = new List<string>();
+            int depth = 0, start = 0;
+            for (int i = 0; i < s.Length; i++)
+            {
+                if (s[i] == '{') depth++;
+                else if (s[i] == '}') depth--;
+                else if (s[i] == separator && depth == 0) { parts.Add(s.Substring(start, i - start)); start = i + 1; }
+            }
+            parts.Add(s.Substring(start));
+            return parts;
+        }
+
+        /// <summary>"Name{a=1;b=2}" gives Name and the settings inside the braces.</summary>
+        static string Settings(string spec, out List<string> settings)
+        {
+            int brace = spec.IndexOf('{');
+            settings = brace < 0 ? new List<string>() : SplitTop(spec.Substring(brace + 1, spec.Length - brace - 2), ';').Where(x => x != "").ToList();
+            return brace < 0 ? spec : spec.Substring(0, brace);
+        }
+
+        static object Parse(Type type, string value, Component owner, string name, Build build, object current)
         {
             Type element = Serialized.ElementType(type);
             if (element != null)
             {
-                string[] items = int.TryParse(value, out int count) && Serialized.IsObject(element)
-                    ? Enumerable.Repeat("", count).ToArray()
-                    : value.Split(new[] { ',' }, StringSplitOptions.None);
-                IList list = Serialized.NewList(type, items.Length);
-                for (int i = 0; i < items.Length; i++)
+                List<string> items = int.TryParse(value, out int count) && (Serialized.IsObject(element) || Serialized.IsSerializableClass(element))
+                    ? Enumerable.Repeat("", count).ToList() : SplitTop(value, ',');
+                IList list = Serialized.NewList(type, items.Count);
+                for (int i = 0; i < items.Count; i++)
                 {
-                    object item = items[i] == "" ? Child(element, null, owner, name + i, build) : Parse(element, items[i], owner, name + i, build);
+                    object item = Parse(element, items[i], owner, name + i, build, null);
                     if (type.IsArray) list[i] = item; else list.Add(item);
                 }
                 return list;
@@ -153,10 +178,37 @@ namespace UnityEngine
             if (Serialized.IsObject(type))
             {
                 if (value == "-") return null;
+                if (value == "") return Child(type, null, owner, name, build);
                 bool inactive = value.StartsWith("!");
-                string[] types = value.TrimStart('!').Split(new[] { '+' }, StringSplitOptions.RemoveEmptyEntries);
-                object o = Child(type, types.Select(FindType).ToArray(), owner, name, build);
-                if (inactive) ((o as GameObject) ?? ((Component)o).gameObject).m_active = false;
+                List<(Type, List<string>)> parts = new List<(Type, List<string>)>();
+                foreach (string part in SplitTop(value.TrimStart('!'), '+').Where(x => x != ""))
+                {
+                    string typeName = Settings(part, out List<string> settings);
+                    parts.Add((FindType(typeName), settings));
+                }
+                object o = Child(type, parts.Select(x => x.Item1).ToArray(), owner, name, build);
+                GameObject go = (o as GameObject) ?? ((Component)o).gameObject;
+                foreach ((Type t, List<string> settings) in parts) Apply(go.GetComponent(t), settings, go.GetComponent(t), build);
+                if (inactive) go.m_active = false;
+                return o;
+            }
+            if (typeof(Events.UnityEventBase).IsAssignableFrom(type))
+            {
+                Events.UnityEventBase e = (Events.UnityEventBase)(current ?? Activator.CreateInstance(type, true));
+                foreach (string call in value.Split(','))
+                {
+                    string[] parts = call.Split('.');
+                    Component target = build.all.FirstOrDefault(c => c.GetType().Name == parts[0]);
+                    if (target == null) throw new ArgumentException("No " + parts[0] + " in the view for " + call);
+                    e.m_PersistentCalls.Add(new Events.PersistentCall { m_Target = target, m_MethodName = parts[1] });
+                }
+                return e;
+            }
+            if (Serialized.IsSerializableClass(type))
+            {
+                object o = current ?? Activator.CreateInstance(type, true);
+                Settings(value, out List<string> settings);
+                Apply(o, settings, owner, build);
                 return o;
             }
             if (type == typeof(string)) return value.Replace('_', ' ');
@@ -181,6 +233,11 @@ namespace UnityEngine
             return go.GetComponent(fieldType);
         }
 
+        /// <summary>
+        /// Fills what a scene or prefab would have set: a component named in the view, or one on the
+        /// same object or above it, else a new blank child; empty lists, empty text, new serializable
+        /// objects.
+        /// </summary>
         static void Fill(Component c, Build build)
         {
             foreach (FieldInfo f in Serialized.Fields(c.GetType()))
@@ -195,7 +252,7 @@ namespace UnityEngine
                 {
                     if (type.IsAbstract || type.IsInterface) continue;
                     Component reuse = build.named.FirstOrDefault(x => type.IsInstanceOfType(x));
-                    if (reuse == null && Serialized.IsProjectType(type)) reuse = build.all.FirstOrDefault(x => type.IsInstanceOfType(x));
+                    for (Transform t = c.transform; reuse == null && t != null; t = t.parent) reuse = t.gameObject.GetComponent(type);
                     f.SetValue(c, reuse != null ? (object)reuse : Child(type, null, c, f.Name, build));
                 }
                 else if (Serialized.IsSerializableClass(type)) f.SetValue(c, Activator.CreateInstance(type, true));
@@ -270,8 +327,7 @@ namespace UnityEngine
             if (IsSerializableClass(t))
             {
                 object copy = Activator.CreateInstance(t, true);
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    f.SetValue(copy, Copy(f.GetValue(value), map, depth + 1));
+                foreach (FieldInfo f in Fields(t)) f.SetValue(copy, Copy(f.GetValue(value), map, depth + 1));
                 return copy;
             }
             return value;

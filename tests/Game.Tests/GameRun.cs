@@ -40,6 +40,19 @@ public sealed class GameRun : IDisposable
 
     public List<string> Texts() { return Program.Texts().ToList(); }
 
+    /// <summary>Runs frames until the condition holds, at most the given seconds of game time.</summary>
+    public bool Until(Func<bool> done, float seconds = 30f)
+    {
+        for (int frame = 0; frame < seconds * 30 && !done(); frame++) Host.Step();
+        return done();
+    }
+
+    /// <summary>Runs frames until a text containing the words shows.</summary>
+    public bool UntilText(string words, float seconds = 30f)
+    {
+        return Until(() => Program.Texts().Any(t => t.Contains(words)), seconds);
+    }
+
     public static T Live<T>() where T : Behaviour
     {
         return Host.Behaviours().OfType<T>().FirstOrDefault(b => b.isActiveAndEnabled);

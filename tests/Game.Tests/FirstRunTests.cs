@@ -1,0 +1,158 @@
+using System;
+using System.IO;
+using System.Linq;
+using ObriTro;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// A new install against the server stand-in: boot, account, the chapter one download and the
+/// localised text, and the error paths they rest on.
+/// </summary>
+public class FirstRunTests
+{
+    const string DownloadOffer = "download additional resources";
+
+    static void Download(GameRun run)
+    {
+        Assert.True(run.UntilText(DownloadOffer));
+        run.Do("send VNConfirmationScript.Yes");
+        Assert.True(run.Until(() => GameRun.Live<DLCDownloader>() == null));
+    }
+
+    [Fact]
+    public void FirstStartRegistersOpensASessionAndKeepsTheAccount()
+    {
+        using (GameRun run = new GameRun())
+        {
+            Assert.True(run.UntilText(DownloadOffer));
+            Assert.Equal(new[] { "/time", "/register", "/session", "/check_for_updates" }, run.Server.Requests);
+
+            GameData data = GameUtility.GetGameData();
+            Assert.StartsWith("P", data.playerKey);
+            Assert.NotNull(data.refresh_token);
+            Assert.NotNull(data.DiscountTimer);
+            Assert.Equal(data.salt, HttpTask.p_token);
+            Assert.Contains("V 1.1.1 (MOBILE)(" + data.playerKey + ")", run.Texts());
+            Assert.Equal(data.playerKey, UtilityBinding.getPlayerKey());
+
+            GameData saved = new GameData();
+            saved.FromDictGameData(new GameDataV2Handler().GetDataGame());
+            Assert.Equal(data.playerKey, saved.playerKey);
+            Assert.Equal(data.refresh_token, saved.refresh_token);
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void BootEndsOnTheMenuAndASecondStartSkipsRegistration()
+    {
+        using (GameRun run = new GameRun())
+        {
+            Download(run);
+            Assert.Equal(1, PlayerPrefs.GetInt("v5SkipText"));
+            Assert.Equal(0.5f, PlayerPrefs.GetFloat("v5TextSpeed"));
+            Assert.Equal(0.7f, PlayerPrefs.GetFloat("v5VolumeName_Voice"));
+            Assert.Null(GameRun.Live<SplashScreenScript>());
+            Assert.False(GameRun.Live<MainMenuController>().ContinueButton.interactable);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), a => a.isPlaying && a.clip.name == "LetterMainTheme");
+
+            run.Server.Requests.Clear();
+            run.Restart();
+            Assert.True(run.Until(() => SceneStarter.Instance.m_onSplashDone && Service.Get<IAPService>().IsInitialized()));
+            Assert.Empty(run.Server.Requests);
+            Assert.Null(GameRun.Live<DLCDownloader>());
+            Assert.Equal(0, PlayerPrefs.GetInt("v5FirstStart"));
+        }
+    }
+
+    [Fact]
+    public void FirstRunInstallsChapterOnePackagesAndAnUpdateFindsNothingNew()
+    {
+        using (GameRun run = new GameRun())
+        {
+            Download(run);
+            Assert.True(File.Exists(Path.Combine(DLCDownloader.DLCPath, "chapter1vf")));
+            Assert.Equal("1", GameUtility.GetGameData().DlcVersionsData.getDLCPackageData("1").version);
+            Assert.False(Directory.Exists(Path.Combine(run.DataPath, "DLCs")) && Directory.GetFiles(Path.Combine(run.DataPath, "DLCs")).Length > 0);
+            Assert.NotNull(Service.Get<AssetService>().GetVoiceFileAsset("CH2S1_ISABELLA_001", "Isabella"));
+
+            run.Server.Requests.Clear();
+            run.Do("send MainMenuController.OnUpdateClick");
+            Assert.True(run.UntilText("No additional file or update is needed."));
+            Assert.DoesNotContain(run.Server.Requests, r => r.StartsWith("/download/"));
+        }
+    }
+
+    [Fact]
+    public void AnArchiveWithAWrongChecksumIsRefusedAndFetchedAgain()
+    {
+        using (GameRun run = new GameRun())
+        {
+            File.AppendAllText(Path.Combine(run.Folder, "server", "packages", "chapter1vf.zip"), "changed");
+            Assert.True(run.UntilText(DownloadOffer));
+            run.Do("send VNConfirmationScript.Yes");
+
+            Assert.True(run.UntilText("Unknown error occured please try again."));
+            Assert.Equal(5, run.Server.Requests.Count(r => r == "/download/chapter1vf"));
+            Assert.False(File.Exists(Path.Combine(DLCDownloader.DLCPath, "chapter1vf")));
+            Assert.Null(GameUtility.GetGameData().DlcVersionsData.getDLCPackageData("1"));
+        }
+    }
+
+    [Fact]
+    public void AnUnauthorizedDownloadLinkStopsTheDownload()
+    {
+        using (GameRun run = new GameRun())
+        {
+            Download(run);
+            Service.Get<PopupService>().ShowDLCDownloadCanvas().Init(2);
+            Assert.True(run.UntilText(DownloadOffer));
+            run.Do("send VNConfirmationScript.Yes");
+
+            Assert.True(run.UntilText("Unauthorized attempt to download DLC"));
+            Assert.DoesNotContain("/download/bgchapter2", run.Server.Requests);
+            Assert.False(File.Exists(Path.Combine(DLCDownloader.DLCPath, "bgchapter2")));
+        }
+    }
+
+    [Fact]
+    public void AResponseWhoseChecksumDoesNotMatchIsRejected()
+    {
+        using (GameRun run = new GameRun(start: false))
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_SALT", "not-the-server-salt");
+            Program.Start(run.DataPath);
+
+            Assert.True(run.UntilText("Unknown error occured please try again."));
+            Assert.Equal(new[] { "/time" }, run.Server.Requests);
+            Assert.Null(GameUtility.GetGameData().playerKey);
+        }
+    }
+
+    [Fact]
+    public void LocalisedTextComesFromTheDatabaseRowOfTheLanguage()
+    {
+        using (GameRun run = new GameRun())
+        {
+            Assert.True(run.Until(() => SceneStarter.Instance.m_isLoadingDone));
+            LocalizationService text = Service.Get<LocalizationService>();
+            Assert.Equal("Story Game", text.GetLocalizedText("GAME_TITLE"));
+            Assert.Equal("NO_SUCH_TOKEN", text.GetLocalizedText("NO_SUCH_TOKEN"));
+        }
+    }
+
+    [Fact]
+    public void ABrokenTextDatabaseIsDeletedAndConfiguredAgain()
+    {
+        using (GameRun run = new GameRun(start: false))
+        {
+            File.WriteAllText(Path.Combine(run.DataPath, "localized.sq"), "this is not a database");
+            Program.Start(run.DataPath);
+
+            Assert.True(run.Until(() => SceneStarter.Instance.m_isLoadingDone));
+            Assert.Equal("Tap to enter", Service.Get<LocalizationService>().GetLocalizedText("ENTER_TEXT"));
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+}
