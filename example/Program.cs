@@ -56,13 +56,34 @@ public static class Program
         Host.LoadScene("MobileStartScene");
     }
 
-    /// <summary>The root components of each scene the code loads.</summary>
+    /// <summary>The root components of each scene the code loads, in the stand-in's view format.</summary>
     public static string[] Scene(string name)
     {
         switch (name)
         {
             case "MobileStartScene":
-                return new[] { "SceneStarter", "MainMenuController" };
+                return new[]
+                {
+                    "SceneStarter"
+                        + " m_GimmickObjects=SkeletonAnimation{_animationName=GlassBreak},SkeletonAnimation{_animationName=GhostGlitch},"
+                        + "SkeletonAnimation{_animationName=FallingCross},RunningCatScript{m_MoveSpeed=2}+MeshRenderer,",
+                    "MainMenuController m_ContinueButton=Button+Text{m_Text=Continue} m_UpdateButton=Button+Text{m_Text=Update}"
+                        + " m_ShopNotification=! m_UpdateNotification=! m_Banner=!",
+                    "VNToastScript m_SingleNotification=!VNToastSingleNotifScript",
+                    "Text m_Text=New_Game", "Text m_Text=Load", "Text m_Text=Options", "Text m_Text=Gallery",
+                    "Text m_Text=Extras", "Text m_Text=Shop", "Text m_Text=Exit",
+                };
+            case "MobileVNScene":
+                return new[]
+                {
+                    "VNManager m_cameraShakeScript=Camera+CameraShake",
+                    "VNUIManager m_VNJournal=!JournalController m_VNBranchTree=!BranchTreeController m_backlog=!VNBacklogText",
+                    "VNDialogController m_TextBoxTemporary=!Text m_TextBoxContainer= m_PhoneCall=!VNPhoneCallScript m_VisualQue=!",
+                    "VNSideBarScript SkipHighlight=! AutoHighlight=! NextLineQue=! NewRelationshipTextObject=! NewJournalTextObject=!",
+                    "VNToastScript m_SingleNotification=!VNToastSingleNotifScript",
+                    "AutoSkipButtonScript m_WhatButtonIsThis=AutoNext",
+                    "AutoSkipButtonScript m_WhatButtonIsThis=Skip",
+                };
             default:
                 return null;
         }
@@ -107,9 +128,18 @@ public static class Program
                 .FirstOrDefault(m => m.Name == parts[1] && m.GetParameters().Length == args.Length);
         if (method == null) throw new ArgumentException(typeName + " has no method " + parts[1] + " taking " + args.Length + " arguments");
         object[] values = method.GetParameters().Select((p, i) => Parse(p.ParameterType, args[i])).ToArray();
-        object result = method.Invoke(component, values);
-        if (result is IEnumerator routine) component.StartCoroutine(routine);
-        return result;
+        try
+        {
+            object result = method.Invoke(component, values);
+            if (result is IEnumerator routine) component.StartCoroutine(routine);
+            return result;
+        }
+        catch (TargetInvocationException e)
+        {
+            // As Unity's event system does, the exception is logged and the frame goes on.
+            Debug.LogException(e.InnerException);
+            return null;
+        }
     }
 
     static object Parse(Type type, string value)

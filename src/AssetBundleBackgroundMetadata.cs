@@ -7,5 +7,7 @@ public static class AssetBundleBackgroundMetadata
 {
     public static Dictionary<string, string> data = new Dictionary<string, string>()
     {
+        { "MansionHall", "1" },
+        { "MansionGarden", "2" },
     };
 }

@@ -478,7 +478,7 @@ public class SceneStarter : MonoBehaviour
 	{
 		foreach (VNRelationshipStatus relationship in GameUtility.GetRelationshipData().relationshipstatus)
 		{
-			GameUtility.GetGamePlayer().setPlayerVNVariable(relationship.variable, relationship.initialvalue);
+			GameUtility.GetGamePlayer().setPlayerVNVariable(relationship.variable, relationship.initialvalue, true);
 		}
 	}
 

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's player loop: it keeps the live objects, calls the lifecycle methods by
-// name (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy) as Unity does, runs coroutines
-// and Invoke, destroys objects at the end of the frame and loads scenes that the host describes.
+// name (Awake, OnEnable, Start, FixedUpdate once a frame, Update, LateUpdate, OnDisable, OnDestroy) as
+// Unity does, runs coroutines and Invoke, destroys objects at the end of the frame and loads scenes that
+// the host describes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -274,6 +275,8 @@ namespace UnityEngine
             {
                 foreach (MonoBehaviour mb in s_behaviours.ToArray())
                     if (!mb.m_started && Running(mb)) { mb.m_started = true; Call(mb, "Start"); }
+                foreach (MonoBehaviour mb in s_behaviours.ToArray())
+                    if (mb.m_started && Running(mb)) Call(mb, "FixedUpdate");
                 foreach (MonoBehaviour mb in s_behaviours.ToArray())
                     if (mb.m_started && Running(mb)) Call(mb, "Update");
                 foreach (Pending p in s_invokes.ToArray())

@@ -2,13 +2,13 @@
 // component type a line, optionally followed by field settings:
 //     TypeName field=value list=3 child=!Type1+Type2{field=value;field=value} items=TypeA,TypeB,-
 //     event=Type.Method data={field=value}
-// A value sets a number, text (_ for a space), bool or enum field; for a GameObject or component
+// A value sets a number, text (_ for a space), bool or enum field, or enabled; for a GameObject or component
 // field it names the components of a new child, each with its own settings in braces ('!' makes it
 // inactive, '-' leaves the field empty); a list field takes its elements separated by commas, or a
 // count; an event field calls a method of a component in the view; a serializable object takes its
-// settings in braces. Every other serialized GameObject or component field left empty is filled as
-// Unity's serialized references would be: with the component named in the view, or one on the same
-// object or above it, else with a new blank child holding it.
+// settings in braces; a sprite, texture, sound or material field gets a blank placeholder. Every other serialized GameObject or component field left empty is filled as
+// Unity's serialized references would be: with the script named in the view, or a component of that
+// type on the same object or above it, else with a new blank child holding it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -131,6 +131,7 @@ namespace UnityEngine
             {
                 int eq = setting.IndexOf('=');
                 string fieldName = setting.Substring(0, eq), value = setting.Substring(eq + 1);
+                if (fieldName == "enabled" && target is Behaviour behaviour) { behaviour.m_enabled = bool.Parse(value); continue; }
                 FieldInfo f = Serialized.Field(target.GetType(), fieldName);
                 if (f == null) throw new ArgumentException(target.GetType().Name + " has no serialized field " + fieldName);
                 f.SetValue(target, Parse(f.FieldType, value, owner, f.Name, build, f.GetValue(target)));
@@ -165,7 +166,7 @@ namespace UnityEngine
             Type element = Serialized.ElementType(type);
             if (element != null)
             {
-                List<string> items = int.TryParse(value, out int count) && (Serialized.IsObject(element) || Serialized.IsSerializableClass(element))
+                List<string> items = int.TryParse(value, out int count) && (Serialized.IsObject(element) || Serialized.IsSerializableClass(element) || IsAsset(element))
                     ? Enumerable.Repeat("", count).ToList() : SplitTop(value, ',');
                 IList list = Serialized.NewList(type, items.Count);
                 for (int i = 0; i < items.Count; i++)
@@ -192,6 +193,7 @@ namespace UnityEngine
                 if (inactive) go.m_active = false;
                 return o;
             }
+            if (IsAsset(type)) return BlankAsset(type, value);
             if (typeof(Events.UnityEventBase).IsAssignableFrom(type))
             {
                 Events.UnityEventBase e = (Events.UnityEventBase)(current ?? Activator.CreateInstance(type, true));
@@ -216,6 +218,18 @@ namespace UnityEngine
             return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
 
+        static bool IsAsset(Type t) { return t == typeof(Sprite) || t == typeof(Texture2D) || t == typeof(AudioClip) || t == typeof(Material); }
+
+        /// <summary>A blank placeholder for an art or sound asset, as the view names it.</summary>
+        static Object BlankAsset(Type type, string name)
+        {
+            Texture2D texture = new Texture2D(1, 1);
+            Object asset = type == typeof(Sprite) ? Sprite.Create(texture, new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f))
+                : type == typeof(AudioClip) ? new AudioClip() : type == typeof(Material) ? new Material((Shader)null) : (Object)texture;
+            asset.name = name;
+            return asset;
+        }
+
         /// <summary>A new child of the owner, holding the given components (or the one the field needs).</summary>
         static object Child(Type fieldType, Type[] components, Component owner, string name, Build build)
         {
@@ -234,8 +248,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Fills what a scene or prefab would have set: a component named in the view, or one on the
-        /// same object or above it, else a new blank child; empty lists, empty text, new serializable
+        /// Fills what a scene or prefab would have set: a script named in the view, or a component on
+        /// the same object or above it, else a new blank child; empty lists, empty text, new serializable
         /// objects.
         /// </summary>
         static void Fill(Component c, Build build)
@@ -251,7 +265,7 @@ namespace UnityEngine
                 else if (Serialized.IsObject(type))
                 {
                     if (type.IsAbstract || type.IsInterface) continue;
-                    Component reuse = build.named.FirstOrDefault(x => type.IsInstanceOfType(x));
+                    Component reuse = Serialized.IsProjectType(type) ? build.named.FirstOrDefault(x => type.IsInstanceOfType(x)) : null;
                     for (Transform t = c.transform; reuse == null && t != null; t = t.parent) reuse = t.gameObject.GetComponent(type);
                     f.SetValue(c, reuse != null ? (object)reuse : Child(type, null, c, f.Name, build));
                 }
