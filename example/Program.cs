@@ -66,7 +66,9 @@ public static class Program
                 {
                     "SceneStarter"
                         + " m_GimmickObjects=SkeletonAnimation{_animationName=GlassBreak},SkeletonAnimation{_animationName=GhostGlitch},"
-                        + "SkeletonAnimation{_animationName=FallingCross},RunningCatScript{m_MoveSpeed=2}+MeshRenderer,",
+                        + "SkeletonAnimation{_animationName=FallingCross},RunningCatScript{m_MoveSpeed=2}+MeshRenderer,"
+                        + " m_extraCanvas=!VNExtras"
+                        + " m_galleryCanvas=!VNGallery",
                     "MainMenuController m_ContinueButton=Button+Text{m_Text=Continue} m_UpdateButton=Button+Text{m_Text=Update}"
                         + " m_ShopNotification=! m_UpdateNotification=! m_Banner=!",
                     "VNToastScript m_SingleNotification=!VNToastSingleNotifScript",
@@ -77,7 +79,10 @@ public static class Program
                 return new[]
                 {
                     "VNManager m_cameraShakeScript=Camera+CameraShake",
-                    "VNUIManager m_VNJournal=!JournalController m_VNBranchTree=!BranchTreeController m_backlog=!VNBacklogText",
+                    "VNUIManager"
+                        + " m_VNJournal=!JournalController"
+                        + " m_VNBranchTree=!BranchTreeController"
+                        + " m_backlog=!VNBacklogText",
                     "VNDialogController m_TextBoxTemporary=!Text m_TextBoxContainer= m_PhoneCall=!VNPhoneCallScript m_VisualQue=!",
                     "VNSideBarScript SkipHighlight=! AutoHighlight=! NextLineQue=! NewRelationshipTextObject=! NewJournalTextObject=!",
                     "VNToastScript m_SingleNotification=!VNToastSingleNotifScript",
