@@ -13,13 +13,6 @@ public class FirstRunTests
 {
     const string DownloadOffer = "download additional resources";
 
-    static void Download(GameRun run)
-    {
-        Assert.True(run.UntilText(DownloadOffer));
-        run.Do("send VNConfirmationScript.Yes");
-        Assert.True(run.Until(() => GameRun.Live<DLCDownloader>() == null));
-    }
-
     [Fact]
     public void FirstStartRegistersOpensASessionAndKeepsTheAccount()
     {
@@ -49,7 +42,7 @@ public class FirstRunTests
     {
         using (GameRun run = new GameRun())
         {
-            Download(run);
+            run.ToMenu();
             Assert.Equal(1, PlayerPrefs.GetInt("v5SkipText"));
             Assert.Equal(0.5f, PlayerPrefs.GetFloat("v5TextSpeed"));
             Assert.Equal(0.7f, PlayerPrefs.GetFloat("v5VolumeName_Voice"));
@@ -71,7 +64,7 @@ public class FirstRunTests
     {
         using (GameRun run = new GameRun())
         {
-            Download(run);
+            run.ToMenu();
             Assert.True(File.Exists(Path.Combine(DLCDownloader.DLCPath, "chapter1vf")));
             Assert.Equal("1", GameUtility.GetGameData().DlcVersionsData.getDLCPackageData("1").version);
             Assert.False(Directory.Exists(Path.Combine(run.DataPath, "DLCs")) && Directory.GetFiles(Path.Combine(run.DataPath, "DLCs")).Length > 0);
@@ -105,7 +98,7 @@ public class FirstRunTests
     {
         using (GameRun run = new GameRun())
         {
-            Download(run);
+            run.ToMenu();
             Service.Get<PopupService>().ShowDLCDownloadCanvas().Init(2);
             Assert.True(run.UntilText(DownloadOffer));
             run.Do("send VNConfirmationScript.Yes");

@@ -58,6 +58,23 @@ public sealed class GameRun : IDisposable
         return Host.Behaviours().OfType<T>().FirstOrDefault(b => b.isActiveAndEnabled);
     }
 
+    /// <summary>Takes a new install through the first-run download to the usable main menu.</summary>
+    public GameRun ToMenu()
+    {
+        Assert.True(UntilText("download additional resources"));
+        Do("send VNConfirmationScript.Yes");
+        Assert.True(Until(() => Live<DLCDownloader>() == null && SceneStarter.Instance.m_onSplashDone));
+        return this;
+    }
+
+    /// <summary>From the menu, starts a new game and waits for chapter one's first line.</summary>
+    public GameRun ToStory()
+    {
+        Do("send MainMenuController.OnButtonClick 1");
+        Assert.True(UntilText("So this is the house."));
+        return this;
+    }
+
     /// <summary>Quits the game and starts it again on the same data and server.</summary>
     public void Restart()
     {
