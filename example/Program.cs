@@ -67,10 +67,25 @@ public static class Program
                     "SceneStarter"
                         + " m_GimmickObjects=SkeletonAnimation{_animationName=GlassBreak},SkeletonAnimation{_animationName=GhostGlitch},"
                         + "SkeletonAnimation{_animationName=FallingCross},RunningCatScript{m_MoveSpeed=2}+MeshRenderer,"
-                        + " m_extraCanvas=!VNExtras"
-                        + " m_galleryCanvas=!VNGallery",
+                        + " m_extraCanvas=!VNExtras{m_ExtrasButtons=Button{m_Interactable=false;m_OnClick=VNExtras.ExtrasButtonSelected(0)}+Image+Text{m_Text=Music_Room},"
+                        + "Button{m_OnClick=VNExtras.ExtrasButtonSelected(1)}+Image+Text{m_Text=Trailer},Button+Image+Text{m_Text=Achievements},"
+                        + "Button+Image+Text{m_Text=Credits},Button{m_OnClick=VNExtras.ExtrasButtonSelected(4)}+Image+Text{m_Text=The_Letter};"
+                        + "m_ExtrasPanels=!MusicRoom{m_CategoryButtonTemplate=!SongButton{m_glowImage=!Image}+Text;m_SongButtonTemplate=!SongButton{m_glowImage=!Image}+Text;"
+                        + "m_Image=Image;m_Warning=!Text{m_Text=Song_file_not_found}},-,"
+                        + "!VNAchievementScript{m_AchievementButton=!VNAchievementsValues{m_LockedSprite=Locked}+Button+Image;m_AchievementName=Text;m_AchievementDesc=Text;"
+                        + "m_AchievementIcon=Image;m_LockedAchievementIcon=Locked},-,-}"
+                        + " m_galleryCanvas=!VNGallery{m_CategoryButtons=Button+Image+Text{m_Text=Backgrounds},Button+Image+Text{m_Text=Items},"
+                        + "Button+Image+Text{m_Text=CG},Button+Image+Text{m_Text=Epilogue};"
+                        + "m_CategoryPanels=!VNGalleryScript{m_CurrentBatch=9;m_glowImg=1;m_glowIds=9;m_SingleImage=VNGalleryImage{m_Padlock=Text{m_Text=Locked}}},"
+                        + "!VNGalleryScript{m_CurrentBatch=16;m_glowImg=1;m_glowIds=16;m_SingleImage=VNGalleryImage{m_Padlock=Text{m_Text=Locked}}},"
+                        + "!VNGalleryScript{m_glowImg=2;m_glowIds=0,1;m_SingleImage=VNGalleryImage{m_Padlock=Text{m_Text=Locked}};m_SelectionButtons="
+                        + "UnlockableButtonScript{m_CanvasGroup=@}+CanvasGroup+VNGallerySelectorScript{batchNo=0}+Text{m_Text=Chapter_1},"
+                        + "UnlockableButtonScript{m_CanvasGroup=@}+CanvasGroup+VNGallerySelectorScript{batchNo=1}+Text{m_Text=Chapter_2}},"
+                        + "!VNEndings{m_glowImg=1;m_SelectionButtons=UnlockableButtonScript{m_CanvasGroup=@}+CanvasGroup+Text{m_Text=Chapter_1};"
+                        + "m_SingleImage=VNEndingsImage{m_TextComponent=Text;m_Padlock=Text{m_Text=Locked}}};"
+                        + "m_VNBGGalleryScript=@m_CategoryPanels0;m_VNItemGalleryScript=@m_CategoryPanels1;m_VNBChapterGalleryScript=@m_CategoryPanels2}",
                     "MainMenuController m_ContinueButton=Button+Text{m_Text=Continue} m_UpdateButton=Button+Text{m_Text=Update}"
-                        + " m_ShopNotification=! m_UpdateNotification=! m_Banner=!",
+                        + " m_ShopNotification=! m_UpdateNotification=! m_Banner=!PromotionalBannerController",
                     "VNToastScript m_SingleNotification=!VNToastSingleNotifScript",
                     "Text m_Text=New_Game", "Text m_Text=Load", "Text m_Text=Options", "Text m_Text=Gallery",
                     "Text m_Text=Extras", "Text m_Text=Shop", "Text m_Text=Exit",
@@ -80,15 +95,41 @@ public static class Program
                 {
                     "VNManager m_cameraShakeScript=Camera+CameraShake",
                     "VNUIManager"
-                        + " m_VNJournal=!JournalController"
-                        + " m_VNBranchTree=!BranchTreeController"
-                        + " m_backlog=!VNBacklogText",
+                        + " m_VNJournal=!JournalController{m_CanvasGroup=CanvasGroup+TweenFade{enabled=false};m_FadeTime=0.2;m_JournalSectionControls="
+                        + "JournalDefaultButtonScript+TweenFade{enabled=false}+CanvasGroup,TweenFade{enabled=false}+CanvasGroup,JournalDefaultButtonScript+TweenFade{enabled=false}+CanvasGroup"
+                        + ";m_JournalSequenceButtons=2;m_JournalSides=2;m_JournalContents=Text,Text+JournalTimelineHeader{m_NewIndicator=!Text{m_Text=New}};m_JournalImage=Image"
+                        + ";m_EMansionImage=Image;m_EMansionText=Text;m_ProfilePortrait=Image;m_ProfileName=Text;m_ProfileBio=Text;m_ProfileDesc=Text;m_ProfileFoot=Image"
+                        + ";m_PageFlip=Image+UIFrameByFrameAnimation{enabled=false;m_Frames=2;m_SecondsForNextFrame=0.1};m_BookMark=TweenFade{enabled=false}"
+                        + ";m_SectionNewTexts=3;m_TimelineNewTexts=1;m_ProfileNewTexts=1}"
+                        + " m_VNBranchTree=BranchTreeController{m_ChapterTreeTemplate=!BranchTreeChapterScript{m_branchTreeIconImage=13;"
+                        + "lineTemplate=!Image+BranchTreeIconScript;iconTemplate=!Image+BranchTreeIconScript};m_AvatarSheet=7;m_Buttons=7;m_glowImages=7}+Canvas+GraphicRaycaster"
+                        + " m_backlog=!VNBacklogText{m_backlogText=Text;m_backlogSpeechText=VNBacklogSpeechScript}",
                     "VNDialogController m_TextBoxTemporary=!Text m_TextBoxContainer= m_PhoneCall=!VNPhoneCallScript m_VisualQue=!",
                     "VNSideBarScript SkipHighlight=! AutoHighlight=! NextLineQue=! NewRelationshipTextObject=! NewJournalTextObject=!",
                     "VNToastScript m_SingleNotification=!VNToastSingleNotifScript",
                     "AutoSkipButtonScript m_WhatButtonIsThis=AutoNext",
                     "AutoSkipButtonScript m_WhatButtonIsThis=Skip",
                 };
+            case "EndGameScene":
+                return new[] { "EndOfGameScript" };
+            case "VNScene 1":
+                // The story scene of a route test run (TestService.onTest).
+                return Scene("MobileVNScene");
+            case "ScriptScannerScene":
+                return new[] { "ScriptScanner start=1 end=1" };
+            case "VATestScene":
+                return new[]
+                {
+                    "VNManager enabled=false",
+                    "VNUIManager m_VNBranchTree=!BranchTreeController m_backlog=!VNBacklogText",
+                    "VNDialogController m_TextBoxTemporary=!Text",
+                    "VNSideBarScript NextLineQue=!",
+                    "VATestControl m_characterVoiceData={Characters={name=Isabella;VoiceFiles="
+                        + "{name=CH2S1\\_ISABELLA\\_001;type=Low},{name=CH2S1\\_ISABELLA\\_001;type=Normal},"
+                        + "{name=CH2S1\\_ISABELLA\\_001;type=NormalShout},{name=CH2S1\\_ISABELLA\\_001;type=Shout}}}",
+                };
+            case "SpineFaceTestScene":
+                return new[] { "testScript" };
             default:
                 return null;
         }
@@ -132,6 +173,7 @@ public static class Program
             method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                 .FirstOrDefault(m => m.Name == parts[1] && m.GetParameters().Length == args.Length);
         if (method == null) throw new ArgumentException(typeName + " has no method " + parts[1] + " taking " + args.Length + " arguments");
+        if (Host.IsBlocked(component, method.Name, args)) throw new ArgumentException("The button for " + target + " can't be pressed now");
         object[] values = method.GetParameters().Select((p, i) => Parse(p.ParameterType, args[i])).ToArray();
         try
         {
@@ -151,6 +193,7 @@ public static class Program
     {
         if (type == typeof(string)) return value;
         if (type.IsEnum) return Enum.Parse(type, value, true);
+        if (type == typeof(UnityEngine.EventSystems.PointerEventData)) return new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
         return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
     }
 

@@ -25,16 +25,24 @@ public class NotificationHandler {
 	
 	public virtual void ClearAllLocalNotifications() {}			
 	/// <summary>
-	/// Order is energy first, then come-back. Both are empty here, so a subclass must override them
-	/// to have any effect.
+	/// Order is energy first, then come-back. The story has no energy, so only the reminders to come
+	/// back are set, through the platform's ClearAll and Schedule.
 	/// </summary>
 	public virtual void ReschedAllLocalNotifications() {
 		ReschedNotificationForEnergyFull ();
 		ReschedNotificationForComeBackAndPlay ();
 	}
 
+	/// <summary>
+	/// Replaces the pending reminders with new ones a day, a week and a month from now.
+	/// </summary>
 	protected void ReschedNotificationForComeBackAndPlay()
 	{
+		ClearAllLocalNotifications();
+		string message = ObriTro.Service.Get<LocalizationService>().GetLocalizedText("COME_BACK_TEXT");
+		ScheduleLocalNotification(NotificationType.ONE_DAY, message, DateTime.Now.AddDays(1));
+		ScheduleLocalNotification(NotificationType.SEVEN_DAY, message, DateTime.Now.AddDays(7));
+		ScheduleLocalNotification(NotificationType.MONTH, message, DateTime.Now.AddMonths(1));
 	}
 
 	protected void ReschedNotificationForEnergyFull()

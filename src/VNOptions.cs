@@ -483,9 +483,9 @@ public class VNOptions : MonoBehaviour
 			m_ResolutionToggles.Add(l_Go.GetComponent<Toggle>());
 		}
 
-		string l_ScreenResoIdx = PlayerPrefs.GetString(GameData.PLAYER_PREFS_VERSION + "ScreenResolutionV2");
-		// int.Parse throws if the saved string is missing or not a number, which aborts the rest
-		// of Start.
+		// Until a size is saved, the one nearest the desktop shows as chosen. int.Parse throws if
+		// the saved string is not a number, which aborts the rest of Start.
+		string l_ScreenResoIdx = PlayerPrefs.GetString(GameData.PLAYER_PREFS_VERSION + "ScreenResolutionV2", getOptimalScreenResolution().m_index.ToString());
 		int l_CurrentResoIdx = LResolutions.FindIndex(x => x.m_index == int.Parse(l_ScreenResoIdx));
 		if (l_CurrentResoIdx != -1)
 		{

@@ -73,7 +73,8 @@ namespace ObriTro
         }
 
         /// <summary>
-        /// Saves at the end of the frame, so the line that asked for it is shown first.
+        /// Saves at the end of the frame, so the line that asked for it is shown first, together
+        /// with the slot list that labels it.
         /// </summary>
         public void AsyncSave(int slot, SaveDataType type)
         {
@@ -86,6 +87,7 @@ namespace ObriTro
             if (type == SaveDataType.PlayerData)
             {
                 saveData(slot);
+                persistSaveData();
             }
         }
 

@@ -16,6 +16,7 @@ namespace UnityEngine.Events
     {
         public Object m_Target;
         public string m_MethodName;
+        public string m_Argument;
     }
 
     [Serializable]
@@ -27,7 +28,12 @@ namespace UnityEngine.Events
         internal void InvokePersistent(object arg)
         {
             foreach (PersistentCall call in m_PersistentCalls.ToArray())
-                if (call.m_Target is MonoBehaviour target && target != null) Engine.Invoke(target, call.m_MethodName, arg);
+            {
+                if (!(call.m_Target is MonoBehaviour target) || target == null) continue;
+                System.Reflection.MethodInfo m = call.m_Argument == null ? null : Engine.Method(target.GetType(), call.m_MethodName, 1);
+                if (m == null) Engine.Invoke(target, call.m_MethodName, arg);
+                else Engine.Invoke(target, call.m_MethodName, Convert.ChangeType(call.m_Argument, m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture));
+            }
         }
 
         internal void Add(Delegate call) { if (call != null) m_calls.Add(call); }

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -57,5 +58,23 @@ namespace UnityEngine
         public static bool QuitRequested { get { return Application.s_quitRequested; } }
 
         public static IEnumerable<MonoBehaviour> Behaviours() { return Engine.Behaviours(); }
+
+        /// <summary>
+        /// Whether the call is one a view wires to buttons of which none can be pressed now, so a
+        /// click on them would not make it.
+        /// </summary>
+        public static bool IsBlocked(MonoBehaviour target, string method, params string[] args)
+        {
+            string argument = args.Length == 1 ? args[0] : null;
+            bool wired = false;
+            foreach (UI.Button button in Engine.Behaviours().OfType<UI.Button>())
+                foreach (Events.PersistentCall call in button.onClick.m_PersistentCalls)
+                    if (call.m_Target == (Object)target && call.m_MethodName == method && call.m_Argument == argument)
+                    {
+                        if (button.isActiveAndEnabled && button.IsInteractable()) return false;
+                        wired = true;
+                    }
+            return wired;
+        }
     }
 }

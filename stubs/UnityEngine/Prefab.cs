@@ -1,11 +1,12 @@
 // Stand-in for the Unity engine's scene and prefab loading. A view is given in its plainest form: one
 // component type a line, optionally followed by field settings:
 //     TypeName field=value list=3 child=!Type1+Type2{field=value;field=value} items=TypeA,TypeB,-
-//     event=Type.Method data={field=value}
-// A value sets a number, text (_ for a space), bool or enum field, or enabled; for a GameObject or component
+//     event=Type.Method(argument) data={field=value}
+// A value sets a number, text (_ for a space, \_ for an underscore), bool or enum field, or enabled; for a GameObject or component
 // field it names the components of a new child, each with its own settings in braces ('!' makes it
-// inactive, '-' leaves the field empty); a list field takes its elements separated by commas, or a
-// count; an event field calls a method of a component in the view; a serializable object takes its
+// inactive, '-' leaves the field empty, '@' takes the component's own object, '@name' a child made for
+// an earlier setting of the same component, named after its field: m_Panels0 for a list's first); a list field takes its elements
+// separated by commas, or a count; an event field calls a method of a component in the view; a serializable object takes its
 // settings in braces; a sprite, texture, sound or material field gets a blank placeholder. Every other serialized GameObject or component field left empty is filled as
 // Unity's serialized references would be: with the script named in the view, or a component of that
 // type on the same object or above it, else with a new blank child holding it.
@@ -180,6 +181,12 @@ namespace UnityEngine
             {
                 if (value == "-") return null;
                 if (value == "") return Child(type, null, owner, name, build);
+                if (value.StartsWith("@"))
+                {
+                    Transform found = value == "@" ? owner.transform : owner.transform.Find(value.Substring(1));
+                    if (found == null) throw new ArgumentException("No child " + value + " of " + owner.GetType().Name);
+                    return type == typeof(GameObject) ? (object)found.gameObject : found.GetComponent(type);
+                }
                 bool inactive = value.StartsWith("!");
                 List<(Type, List<string>)> parts = new List<(Type, List<string>)>();
                 foreach (string part in SplitTop(value.TrimStart('!'), '+').Where(x => x != ""))
@@ -199,21 +206,21 @@ namespace UnityEngine
                 Events.UnityEventBase e = (Events.UnityEventBase)(current ?? Activator.CreateInstance(type, true));
                 foreach (string call in value.Split(','))
                 {
-                    string[] parts = call.Split('.');
+                    string[] parts = call.TrimEnd(')').Split('.', '(');
                     Component target = build.all.FirstOrDefault(c => c.GetType().Name == parts[0]);
                     if (target == null) throw new ArgumentException("No " + parts[0] + " in the view for " + call);
-                    e.m_PersistentCalls.Add(new Events.PersistentCall { m_Target = target, m_MethodName = parts[1] });
+                    e.m_PersistentCalls.Add(new Events.PersistentCall { m_Target = target, m_MethodName = parts[1], m_Argument = parts.Length > 2 ? parts[2] : null });
                 }
                 return e;
             }
             if (Serialized.IsSerializableClass(type))
             {
-                object o = current ?? Activator.CreateInstance(type, true);
+                object o = current ?? Serialized.New(type);
                 Settings(value, out List<string> settings);
                 Apply(o, settings, owner, build);
                 return o;
             }
-            if (type == typeof(string)) return value.Replace('_', ' ');
+            if (type == typeof(string)) return string.Join("_", value.Split("\\_").Select(part => part.Replace('_', ' ')));
             if (type.IsEnum) return Enum.Parse(type, value);
             return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
@@ -230,18 +237,22 @@ namespace UnityEngine
             return asset;
         }
 
-        /// <summary>A new child of the owner, holding the given components (or the one the field needs).</summary>
+        /// <summary>
+        /// A new child of the owner, holding the given components (or the one the field needs). A blank
+        /// one is filled at once; the named ones once their settings are applied, in the build's last pass.
+        /// </summary>
         static object Child(Type fieldType, Type[] components, Component owner, string name, Build build)
         {
             GameObject go = new GameObject(name);
             go.transform.SetParent(owner.transform, false);
-            if (components == null && typeof(Component).IsAssignableFrom(fieldType) && !typeof(Transform).IsAssignableFrom(fieldType))
+            bool blank = components == null;
+            if (blank && typeof(Component).IsAssignableFrom(fieldType) && !typeof(Transform).IsAssignableFrom(fieldType))
                 components = new[] { fieldType };
             foreach (Type t in components ?? Type.EmptyTypes)
             {
                 Component c = go.GetComponent(t) ?? go.AddComponent(t);
                 build.all.Add(c);
-                Fill(c, build);
+                if (blank) Fill(c, build);
             }
             if (fieldType == typeof(GameObject)) return go;
             return go.GetComponent(fieldType);
@@ -269,7 +280,7 @@ namespace UnityEngine
                     for (Transform t = c.transform; reuse == null && t != null; t = t.parent) reuse = t.gameObject.GetComponent(type);
                     f.SetValue(c, reuse != null ? (object)reuse : Child(type, null, c, f.Name, build));
                 }
-                else if (Serialized.IsSerializableClass(type)) f.SetValue(c, Activator.CreateInstance(type, true));
+                else if (Serialized.IsSerializableClass(type)) f.SetValue(c, Serialized.New(type));
             }
         }
     }
@@ -287,7 +298,16 @@ namespace UnityEngine
         internal static bool IsSerializableClass(Type t)
         {
             return t.IsClass && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
-                && !t.IsAbstract && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+                && !t.IsAbstract && (HasEmptyConstructor(t) || !t.Assembly.GetName().Name.StartsWith("System"));
+        }
+        static bool HasEmptyConstructor(Type t)
+        {
+            return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+        }
+        /// <summary>A new serializable object; as Unity's deserializer, it makes one without a parameterless constructor too.</summary>
+        internal static object New(Type t)
+        {
+            return HasEmptyConstructor(t) ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
         }
         internal static Type ElementType(Type t)
         {
@@ -340,7 +360,7 @@ namespace UnityEngine
             }
             if (IsSerializableClass(t))
             {
-                object copy = Activator.CreateInstance(t, true);
+                object copy = New(t);
                 foreach (FieldInfo f in Fields(t)) f.SetValue(copy, Copy(f.GetValue(value), map, depth + 1));
                 return copy;
             }

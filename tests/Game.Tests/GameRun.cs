@@ -91,8 +91,8 @@ public sealed class GameRun : IDisposable
 }
 
 /// <summary>
-/// The game's static fields as they were before any run, restored before the next one; collections
-/// come back as fresh copies.
+/// The static fields of the game and its stand-ins as they were before any run, restored before the
+/// next one, as a new process has them; collections come back as fresh copies.
 /// </summary>
 static class Statics
 {
@@ -103,7 +103,7 @@ static class Statics
         if (s_initial == null)
         {
             s_initial = new List<(FieldInfo, object)>();
-            foreach (Type type in typeof(GameData).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
+            foreach (Type type in typeof(GameData).Assembly.GetTypes().Concat(typeof(Host).Assembly.GetTypes()).Where(t => !t.IsGenericTypeDefinition))
                 foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (!f.IsLiteral) s_initial.Add((f, Copy(f.GetValue(null))));
             return;

@@ -1,0 +1,95 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The gallery (backgrounds, item sprites, CGs) and its epilogue tab, opened from the main menu, and
+/// the unlock rule they rest on: only what the player has seen shows.
+/// </summary>
+public class GalleryTests
+{
+    static int Locked(GameRun run) { return run.Texts().Count(t => t == "Locked"); }
+
+    static Sprite Thumbnail(VNGalleryImage image)
+    {
+        return image.GetComponentsInChildren<Image>().Select(i => i.sprite).FirstOrDefault(s => s != null);
+    }
+
+    [Fact]
+    public void TheGalleryShowsWhatWasSeenInPlayFullScreen()
+    {
+        using (GameRun run = new GameRun())
+        {
+            // Chapter one shows the hall; the key is what an addfocusobject item shows.
+            run.ToMenu().ToStory();
+            run.Do("send VNUIManager.SetFocusObjectOn OldKey\nkey Escape\nsend VNConfirmationScript.Yes");
+            Assert.True(run.UntilText("New Game"));
+            run.Do("send MainMenuController.OnButtonClick 4\nwait 1");
+
+            // Backgrounds: the hall seen in chapter one, the garden of chapter two still locked.
+            Assert.Equal(1, Locked(run));
+            Assert.Equal("MansionHall", Thumbnail(GameRun.Live<VNGalleryImage>()).name);
+            run.Do("send VNGalleryImage.OnClick\nwait 2");
+            VNBackgroundControl hall = Object.FindObjectsOfType<VNBackgroundControl>().Single(b => b.transform.position.x == 10000f);
+            Assert.StartsWith("MansionHall", hall.name);
+            run.Do("send GalleryFullScreenScript.Close\nwait 1");
+            Assert.Null(GameRun.Live<GalleryFullScreenScript>());
+            Assert.True(hall == null);
+
+            run.Do("send VNGallery.SelectCategory 1\nwait 1\nsend VNGalleryImage.OnClick\nwait 1");
+            Assert.Equal("OldKey", Object.FindObjectOfType<GalleryFocusObjectFullScreen>().GetComponentsInChildren<Image>()
+                .Select(i => i.sprite).First(s => s != null).name);
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void ALockedEntryStaysLockedAndOpensNothing()
+    {
+        using (GameRun run = new GameRun())
+        {
+            run.ToMenu();
+            run.Do("send MainMenuController.OnButtonClick 4\nwait 1");
+            Assert.Equal(2, Locked(run));
+            run.Do("send VNGalleryImage.OnClick\nwait 1");
+            Assert.Null(Object.FindObjectOfType<GalleryFullScreenScript>());
+
+            // The CG tab: chapter one's picture locked, chapter two's selector dimmed, no epilogue tab.
+            run.Do("send VNGallery.SelectCategory 2\nwait 1");
+            Assert.Equal(1, Locked(run));
+            Assert.Equal(0.25f, Object.FindObjectsOfType<VNGallerySelectorScript>().Single(s => s.batchNo == 1).GetComponent<CanvasGroup>().alpha);
+            Assert.False(Object.FindObjectsOfType<Button>().Single(b => b.GetComponent<Text>()?.text == "Epilogue").interactable);
+            Assert.False(GameUtility.GetGameData().isGalleryUnlocked("cgchapter1/CGChapterOneIsabellaMarianneCat"));
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void TheEpilogueTabPlaysAnUnlockedEndingOverItsPicture()
+    {
+        using (GameRun run = new GameRun())
+        {
+            // Chapter one's last stage unlocks ending 1 (unlockending).
+            run.ToMenu().ToStory();
+            VNManager.Instance.Init(5);
+            Assert.True(run.UntilText("Morning comes."));
+            run.Do("send VNManager.ChangePopup EXIT_GAME\nsend VNConfirmationScript.Yes");
+            Assert.True(run.UntilText("New Game"));
+            run.Do("send MainMenuController.OnButtonClick 4\nwait 1\nsend VNGallery.SelectCategory 3\nwait 1");
+            Assert.Contains("Stay Together", run.Texts());
+            Assert.Equal(1, Locked(run));
+
+            run.Do("send VNEndingsImage.OnClick");
+            Assert.True(run.UntilText("We stayed together until the morning came."));
+            EndingVN ending = GameRun.Live<EndingVN>();
+            Assert.Equal("Together", ending.GetComponentsInChildren<Image>().Single().sprite.name);
+            Assert.Contains("ISABELLA", run.Texts());
+            run.Do("key Space");
+            Assert.True(run.UntilText("The house never called for us again."));
+            run.Do("key Space\nwait 2");
+            Assert.True(ending == null);
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+}

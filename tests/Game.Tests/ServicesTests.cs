@@ -1,0 +1,255 @@
+using System;
+using System.IO;
+using System.Linq;
+using Firebase.Messaging;
+using Spine;
+using ObriTro;
+using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The services around the game: notifications and push messages, analytics, the debug log and
+/// overlay, and the developer tools run from their own scenes.
+/// </summary>
+public class ServicesTests
+{
+    /// <summary>Clicks the text box until the words show.</summary>
+    static void ReadTo(GameRun run, string words)
+    {
+        for (int i = 0; i < 20 && !run.Texts().Any(t => t.Contains(words)); i++)
+        {
+            run.Do("send VNDialogController.OnClick");
+            run.UntilText(words, 1f);
+        }
+        Assert.Contains(run.Texts(), t => t.Contains(words));
+    }
+
+    /// <summary>What the scripts write to the engine's log while the action runs.</summary>
+    static string LogOf(Action action)
+    {
+        TextWriter error = Console.Error;
+        StringWriter log = new StringWriter();
+        Debug.ShowLogs = true;
+        Console.SetError(log);
+        try { action(); }
+        finally
+        {
+            Console.SetError(error);
+            Debug.ShowLogs = Environment.GetEnvironmentVariable("STANDIN_LOG") == "1";
+        }
+        return log.ToString();
+    }
+
+    [Fact]
+    public void NotificationIdsAreKeptAcrossStartsAndPushMessagesAreLogged()
+    {
+        string[] keys = { "ENERGY_NOTIFY_KEY", "ONEDAY_NOTIFY_KEY", "SEVEN_DAY_NOTIFY_KEY", "MONTH_NOTIFY_KEY" };
+        using (GameRun run = new GameRun().ToMenu())
+        {
+            int[] ids = keys.Select(k => PlayerPrefs.GetInt(k)).ToArray();
+            Assert.DoesNotContain(0, ids);
+            ELANManager.Scheduled.Clear();
+            ELANManager.Cancelled.Clear();
+
+            Host.Pause(true);
+            Assert.Equal(ids.Skip(1), ELANManager.Scheduled.Select(n => n.ID));
+            Assert.All(ELANManager.Scheduled, n => Assert.Equal("The house is waiting for you.", n.message));
+            Assert.True(ELANManager.Scheduled[2].fireDate > DateTime.Now.AddDays(27));
+            Host.Quit();
+            Assert.Equal(ids.Skip(1), ELANManager.Cancelled.Select(n => n.ID));
+            Assert.Equal(3, ELANManager.Scheduled.Count);
+            run.Restart();
+            Assert.Equal(ids, keys.Select(k => PlayerPrefs.GetInt(k)));
+
+            run.Do("wait 1");
+            string log = LogOf(() =>
+            {
+                FirebaseMessaging.DeliverToken(new TokenReceivedEventArgs("token-1"));
+                FirebaseMessaging.DeliverMessage(new MessageReceivedEventArgs(new FirebaseMessage
+                {
+                    From = "/topics/news",
+                    Notification = new FirebaseNotification { Title = "News", Body = "A new chapter is out" },
+                }));
+            });
+            Assert.Contains("Received Registration Token: token-1", log);
+            Assert.Contains("Received a new message: A new chapter is out from: /topics/news", log);
+        }
+    }
+
+    [Fact]
+    public void PlayingSendsEachAnalyticsEventWithItsValues()
+    {
+        using (GameRun run = new GameRun().ToMenu())
+        {
+            Analytics.Recorded.Clear();
+            run.Do("send MainMenuController.OnButtonClick 2\nsend SaveLoadButton#2.OnClick\nsend VNSaveLoadHandler.Close");
+            run.ToStory();
+            ReadTo(run, "The door closes behind her");
+            run.Do("send VNManager.ChangePopup SAVE\nsend SaveLoadButton#3.OnClick\nwait 1");
+            ReadTo(run, "What does she do?");
+            run.Do("wait 1\nsend QuestionButton#2.OnClick");
+            ReadTo(run, "She climbs the creaking stairs.");
+            run.Do("send VNDialogController.OnClick\nwait 6\nsend VNGameOverScript.Quit");
+
+            Assert.Equal(
+                new[]
+                {
+                    "Load slotid=2", "startgame", "Save slotid=3", "choice chapter=1 questionidx=8 choice=0",
+                    "quicktime started name=QuicktimeEventOne", "quicktime end result name=QuicktimeEventOne result=0",
+                    "quicktimefailedchoice Choice=Quit",
+                },
+                Analytics.Recorded.Select(e => string.Join(" ", new[] { e.name }.Concat(e.values.Select(v => v.Key + "=" + v.Value)))));
+        }
+    }
+
+    [Fact]
+    public void TheLogIsWrittenEveryMinuteAndOnPauseAndQuit()
+    {
+        using (GameRun run = new GameRun())
+        {
+            string file = Path.Combine(run.DataPath, "Log", "Log.txt");
+            Func<int> updateChecks = () => File.ReadAllLines(file).Count(l => l.EndsWith("/check_for_updates?"));
+            run.ToMenu();
+            Assert.False(File.Exists(file));
+            run.Do("wait 61");
+            Assert.Contains("[Error]" + run.Server.Url + "/register?", File.ReadAllText(file));
+            Assert.Equal(1, updateChecks());
+
+            run.Do("send MainMenuController.OnUpdateClick\nwait 1");
+            Host.Pause(true);
+            Assert.Equal(2, updateChecks());
+
+            run.Do("send VNConfirmationScript.Yes\nsend MainMenuController.OnUpdateClick\nwait 1");
+            Host.Quit();
+            Assert.Equal(3, updateChecks());
+        }
+    }
+
+    [Fact]
+    public void TheOptionsDebugToggleShowsTheInfoOverlay()
+    {
+        using (GameRun run = new GameRun().ToMenu())
+        {
+            Assert.Null(GameRun.Live<DebugInfoScript>());
+            run.Do("send MainMenuController.OnButtonClick 3\nwait 1");
+            Host.Behaviours().OfType<Toggle>().First(t => t.isActiveAndEnabled && t.GetComponent<Text>()?.text == "Debug Info").isOn = true;
+            run.Do("send VNOptions.SaveSettings\nwait 1");
+
+            Assert.Equal(1, PlayerPrefs.GetInt("v5DebugInfo"));
+            Assert.Contains(run.Texts(), t => t.StartsWith("GameScene: MobileStartScene\nFPS: "));
+
+            run.ToStory();
+            Assert.Contains(run.Texts(), t => t.StartsWith("GameScene: MobileVNScene\n"));
+        }
+    }
+
+    [Fact]
+    public void ARouteTestRunSavesEachQuestionRecordsTheRouteAndGoesBackForTheOtherChoice()
+    {
+        string folder = Directory.GetCurrentDirectory();
+        using (GameRun run = new GameRun().ToMenu())
+        {
+            try
+            {
+                // The route file goes where the code writes it, E:/Desktop/Q&A.txt: off Windows, a
+                // folder named E: under the current one.
+                Directory.CreateDirectory(Path.Combine(run.Folder, "E:", "Desktop"));
+                Directory.SetCurrentDirectory(run.Folder);
+                TestService routes = Service.Get<TestService>();
+                routes.onTest = true;
+                run.ToStory();
+                Assert.Equal("VNScene 1", SceneManager.GetActiveScene().name);
+                ReadTo(run, "What does she do?");
+
+                routes.SaveGame("5");
+                Assert.True(File.Exists(LocalPath.TestRunPath + ObriTroUtilities.GameStateFileName() + "5"));
+                int choice = routes.GetChoice();
+                routes.UpdateChoice(choice);
+                routes.WriteQuestion(choice);
+                run.Do("wait 1\nsend QuestionButton#" + (choice + 2) + ".OnClick");
+                ReadTo(run, "She climbs the creaking stairs.");
+                // Every second ending is written; a name outside the cast adds no relationship values.
+                routes.WriteEnding("Epilogue", "Upstairs");
+                routes.WriteEnding("Epilogue", "Upstairs");
+                Assert.Equal("0 Upstairs " + Environment.NewLine, File.ReadAllText("E:/Desktop/Q&A.txt"));
+
+                routes.LoadGame();
+                Assert.True(run.UntilText("What does she do?"));
+                Assert.Equal(1, routes.GetChoice());
+                Assert.Equal("VNScene 1", SceneManager.GetActiveScene().name);
+            }
+            finally { Directory.SetCurrentDirectory(folder); }
+        }
+    }
+
+    [Fact]
+    public void TheScriptScannerCountsTheBackgroundsOfEachChapter()
+    {
+        using (GameRun run = new GameRun().ToMenu())
+        {
+            string log = LogOf(() =>
+            {
+                SceneManager.LoadScene("ScriptScannerScene");
+                run.Do("wait 1");
+            });
+            Assert.Contains("[Log] Isabella\n", log);
+            Assert.Contains("\nItem: MansionHall, Type: BG, Count: 1\n", log);
+            Assert.Contains("\nItem: cgchapter1/CGChapterOneIsabellaMarianneCat, Type: BG, Count: 1\n", log);
+        }
+    }
+
+    [Fact]
+    public void TheVoiceTestScreenListsEachCharactersLinesAndPlaysThem()
+    {
+        using (GameRun run = new GameRun().ToMenu().ToStory())
+        {
+            SceneManager.LoadScene("VATestScene");
+            run.Do("wait 4");
+            Assert.Equal(new[] { "Isabella" }, GameRun.Live<Dropdown>().options.Select(o => o.text));
+            Assert.NotNull(GameRun.Live<VNCharacterControl>());
+
+            run.Do("send VATestControl.CharTalk");
+            Assert.True(run.Until(() => UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && a.clip.name == "CH2S1_ISABELLA_001"), 1f));
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void TheFaceTestSwapsFacePartsOnTheSkeleton()
+    {
+        using (GameRun run = new GameRun().ToMenu())
+        {
+            SceneManager.LoadScene("SpineFaceTestScene");
+            Host.Step();
+            // The face skeleton: each part's slot holds three pictures from the atlas, and an emotion
+            // keys the lips to their third picture and hides the emotion mark.
+            SkeletonAnimation skeleton = GameRun.Live<testScript>().gameObject.AddComponent<SkeletonAnimation>();
+            SkeletonData face = skeleton.skeletonDataAsset.GetSkeletonData(false);
+            foreach (string part in new[] { "EMO", "LIPS", "EYEBROWS", "EYECORNEA", "EYELIDS", "EYESCLERA", "EYEBAG", "EYELAUGH" })
+            {
+                SlotData slot = face.FindSlot(part);
+                for (int i = 0; i < 3; i++)
+                    face.defaultSkin.AddAttachment(slot.index, part + i, new MeshAttachment(part + i) { RendererObject = new AtlasRegion { u = i / 10f } });
+            }
+            AttachmentTimeline lips = new AttachmentTimeline(1) { slotIndex = face.FindSlot("LIPS").index };
+            lips.attachmentNames[0] = "LIPS2";
+            AttachmentTimeline mark = new AttachmentTimeline(1) { slotIndex = face.FindSlot("EMO").index };
+            ExposedList<Timeline> keys = new ExposedList<Timeline>();
+            keys.Add(lips);
+            keys.Add(mark);
+            face.animations.Add(new Spine.Animation("emotion-12outrage", keys, 1f));
+            skeleton.skeleton.FindSlot("EMO").attachment = face.defaultSkin.GetAttachment(0, "EMO0");
+
+            run.Do("wait 1");
+            MeshAttachment shown = (MeshAttachment)skeleton.skeleton.FindSlot("LIPS").attachment;
+            Assert.Equal(0.1f, shown.RegionU);
+
+            run.Do("key Z");
+            Assert.Equal(0.2f, shown.RegionU);
+            Assert.Null(skeleton.skeleton.FindSlot("EMO").attachment);
+        }
+    }
+}

@@ -1,0 +1,287 @@
+using System.Collections.Generic;
+using System.Linq;
+using ObriTro;
+using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// Playing chapter one: new game, the stage interpreter, choices, modes, backlog, saves, quick
+/// time events, game over and the in-game menu.
+/// </summary>
+public class StoryTests
+{
+    const string Question = "Something moves upstairs. What does she do?";
+
+    /// <summary>Clicks the text box until the words show, as a reader taps through lines.</summary>
+    static void ReadTo(GameRun run, string words)
+    {
+        for (int i = 0; i < 20 && !run.Texts().Any(t => t.Contains(words)); i++)
+        {
+            run.Do("send VNDialogController.OnClick");
+            run.UntilText(words, 1f);
+        }
+        Assert.Contains(run.Texts(), t => t.Contains(words));
+    }
+
+    static void ToQuestion(GameRun run)
+    {
+        ReadTo(run, Question);
+        Assert.True(run.UntilText("Stay in the hall"));
+    }
+
+    static VNManager Story { get { return VNManager.Instance; } }
+
+    [Fact]
+    public void NewGamePlaysTheMenuScareThenStartsChapterOne()
+    {
+        using (GameRun run = new GameRun().ToMenu())
+        {
+            GameData data = GameUtility.GetGameData();
+            foreach (string gimmick in new[] { "0", "2", "3" }) data.SetGimmickEncountered(gimmick);
+            run.Do("send MainMenuController.OnButtonClick 1");
+            Assert.Contains("Achievement Unlocked: Don’t Blink", run.Texts());
+
+            Assert.True(run.UntilText("So this is the house."));
+            Assert.Equal("MobileVNScene", SceneManager.GetActiveScene().name);
+            Assert.Equal(1, PlayerPrefs.GetInt("v5FirstNewGame"));
+            Assert.True(data.isGimmickEncountered("1"));
+            Assert.True(data.isAchivementUnlocked("5"));
+            Assert.Equal(5, GameUtility.GetGamePlayer().getPlayerVNVariable("IsabellaRebecca"));
+            Assert.Contains(Analytics.Recorded, e => e.name == "startgame");
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void TheInterpreterRunsEachItemAndMovesToTheNextStage()
+    {
+        using (GameRun run = new GameRun().ToMenu())
+        {
+            run.Do("send MainMenuController.OnButtonClick 1");
+            Assert.True(run.UntilText("Chapter 1: The House"));
+            Assert.True(run.UntilText("So this is the house."));
+            Assert.Contains("ISABELLA", run.Texts());
+            Assert.True(GameUtility.GetGamePlayer().m_vnuiManager.m_CharDictionary.ContainsKey("Isabella"));
+            Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.isPlaying && a.clip.name == "MansionTheme");
+
+            ToQuestion(run);
+            run.Do("send QuestionButton#2.OnClick");
+            ReadTo(run, "She climbs the creaking stairs.");
+            run.Do("send VNDialogController.OnClick");
+            Assert.True(run.UntilText("Objective: Escape from the ghost!"));
+            for (int i = 0; i < 8; i++) run.Do("key Z");
+            Assert.True(run.UntilText("A black cat watches her from the banister."));
+            ReadTo(run, "I should write this down.");
+
+            GameData data = GameUtility.GetGameData();
+            Assert.True(data.isTextAlreadyRead("1", "2"));
+            Assert.True(data.isGalleryUnlocked("MansionHall"));
+            Assert.True(data.isGalleryUnlocked("cgchapter1/CGChapterOneIsabellaMarianneCat"));
+            Assert.True(data.isAchivementUnlocked("18"));
+            Assert.Equal(2, Story.CurrentChapter);
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void AChoiceSetsVariablesThatTheConditionBranchesOn()
+    {
+        using (GameRun run = new GameRun().ToMenu().ToStory())
+        {
+            ToQuestion(run);
+            run.Do("send QuestionButton#2.OnClick");
+            ReadTo(run, "She climbs the creaking stairs.");
+
+            Assert.Equal(2, GameUtility.GetGamePlayer().getPlayerVNVariable("courage"));
+            Assert.Equal("8_0_", Story.ToDict()["tempChoices"]);
+            Assert.Contains(Analytics.Recorded, e => e.name == "choice" && (int)e.values["choice"] == 0);
+            Assert.DoesNotContain("She waits in the hall, listening.", run.Texts());
+        }
+    }
+
+    [Fact]
+    public void AFalseConditionSkipsItsBlockAndRunsTheElse()
+    {
+        using (GameRun run = new GameRun().ToMenu().ToStory())
+        {
+            ToQuestion(run);
+            run.Do("send QuestionButton#3.OnClick");
+            ReadTo(run, "She waits in the hall, listening.");
+
+            Assert.Equal(0, GameUtility.GetGamePlayer().getPlayerVNVariable("courage"));
+            run.Do("send VNManager.ChangePopup BACKLOG");
+            Assert.DoesNotContain(run.Texts(), t => t.Contains("She climbs the creaking stairs."));
+        }
+    }
+
+    [Fact]
+    public void SkipAndAutoAdvanceWithoutClicksAndTheMusicComesBack()
+    {
+        using (GameRun run = new GameRun().ToMenu().ToStory())
+        {
+            run.Do("send AutoSkipButtonScript#2.OnButtonDown\nsend AutoSkipButtonScript#2.OnButtonUp");
+            Assert.Equal(VNManager.VNManagerInputMode.SKIP_MODE, Story.GetInputMode);
+            Assert.Contains("SKIPPING...", run.Texts());
+            Assert.True(run.UntilText("Stay in the hall", 5f));
+            Assert.Equal(VNManager.VNManagerInputMode.NORMAL_MODE, Story.GetInputMode);
+            Assert.True(GameUtility.GetGameData().isTextAlreadyRead("1", "3"));
+            Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.isPlaying && a.clip.name == "MansionTheme");
+
+            run.Do("send QuestionButton#2.OnClick");
+            run.Do("send AutoSkipButtonScript#1.OnButtonDown\nsend AutoSkipButtonScript#1.OnButtonUp");
+            Assert.Contains("AUTO-NEXT...", run.Texts());
+            Assert.True(run.UntilText("Objective: Escape from the ghost!", 20f));
+        }
+    }
+
+    [Fact]
+    public void SkippingOnlyReadTextStopsAtAnUnreadLineAndInstantSkipStopsThereToo()
+    {
+        using (GameRun run = new GameRun().ToMenu().ToStory())
+        {
+            PlayerPrefs.SetInt("v5SkipText", 0);
+            run.Do("send AutoSkipButtonScript#2.OnButtonDown\nsend AutoSkipButtonScript#2.OnButtonUp\nwait 1");
+            Assert.Contains("Skip Interrupted; New Unread Text Found!", run.Texts());
+            Assert.Equal(VNManager.VNManagerInputMode.NORMAL_MODE, Story.GetInputMode);
+            Assert.Contains("The door closes behind her with a heavy thud. ", run.Texts());
+
+            PlayerPrefs.SetInt("v5SkipMode", 1);
+            run.Do("wait 1\nsend AutoSkipButtonScript#2.OnButtonDown\nsend AutoSkipButtonScript#2.OnButtonUp\nwait 3");
+            Assert.Contains(Question + " ", run.Texts());
+        }
+    }
+
+    [Fact]
+    public void TheBacklogListsWhatWasSaid()
+    {
+        using (GameRun run = new GameRun().ToMenu().ToStory())
+        {
+            ReadTo(run, "The door closes behind her");
+            run.Do("wait 2\nsend VNManager.ChangePopup BACKLOG");
+            Assert.Contains("\t\t\t\tIsabella: So this is the house. ", run.Texts());
+            Assert.Equal(2, run.Texts().Count(t => t == "The door closes behind her with a heavy thud. "));
+
+            run.Do("key Escape");
+            Assert.Equal(VNUIManager.VNPopupScreen.NONE, GameUtility.GetGamePlayer().m_vnuiManager.m_currentPopupScreen);
+            Assert.DoesNotContain("\t\t\t\tIsabella: So this is the house. ", run.Texts());
+        }
+    }
+
+    [Fact]
+    public void ASavedSlotLoadsBackTheSameLineAndContinueResumesTheAutosave()
+    {
+        using (GameRun run = new GameRun().ToMenu().ToStory())
+        {
+            ReadTo(run, "The door closes behind her");
+            run.Do("send VNManager.ChangePopup SAVE\nsend SaveLoadButton#2.OnClick\nwait 1");
+            Assert.StartsWith("Isabella_", GameUtility.GetGameData().getSaveData(2));
+            Assert.Contains(Analytics.Recorded, e => e.name == "Save" && (string)e.values["slotid"] == "2");
+            ToQuestion(run);
+
+            run.Do("send VNManager.ChangePopup LOAD\nsend SaveLoadButton#2.OnClick");
+            Assert.True(run.UntilText("The door closes behind her with a heavy thud."));
+            Assert.DoesNotContain(run.Texts(), t => t.Contains(Question));
+            run.Do("wait 2");
+
+            ToQuestion(run);
+            run.Do("wait 11\nsend QuestionButton#2.OnClick");
+            ReadTo(run, "She climbs the creaking stairs.");
+            Assert.StartsWith("AUTO SAVE SLOT_", GameUtility.GetGameData().getSaveData(GameConstants.GAME_AUTOSAVE_SAVE_SLOT));
+            run.Restart();
+            run.Until(() => SceneStarter.Instance.m_onSplashDone && SceneStarter.Instance.m_isLoadingDone);
+            run.Do("wait 1\nsend MainMenuController.OnButtonClick 0");
+            Assert.True(run.UntilText("She climbs the creaking stairs."));
+            Assert.Equal(2, GameUtility.GetGamePlayer().getPlayerVNVariable("courage"));
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void AMissingSaveSlotLoadsNothing()
+    {
+        using (GameRun run = new GameRun().ToMenu())
+        {
+            VNSaveLoadHandler.LoadGameFlow(3);
+            run.Do("wait 2");
+            Assert.Equal("MobileStartScene", SceneManager.GetActiveScene().name);
+            Assert.Null(GameUtility.GetGamePlayer());
+        }
+    }
+
+    [Fact]
+    public void AQuickTimeEventResultSetsTheVariableTheScriptTests()
+    {
+        using (GameRun run = new GameRun().ToMenu().ToStory())
+        {
+            ToQuestion(run);
+            run.Do("send QuestionButton#2.OnClick");
+            ReadTo(run, "She climbs the creaking stairs.");
+            run.Do("send VNDialogController.OnClick");
+            Assert.True(run.UntilText("Objective: Escape from the ghost!"));
+            Assert.Contains(Analytics.Recorded, e => e.name == "quicktime started");
+            for (int i = 0; i < 8; i++) run.Do("key Z");
+
+            Assert.True(run.UntilText("A black cat watches her"));
+            Assert.Equal(1, GameUtility.GetGamePlayer().getPlayerVNVariable("qteEscape"));
+            Assert.True(GameUtility.GetGameData().isQTECompleted("1QTE-0"));
+            Assert.Null(GameRun.Live<VNGameOverScript>());
+        }
+    }
+
+    [Fact]
+    public void WithTheSkipSettingAQuickTimeEventIsSkippedAndItsBranchFollows()
+    {
+        using (GameRun run = new GameRun().ToMenu().ToStory())
+        {
+            PlayerPrefs.SetInt("v5SkipQuickTime", 1);
+            ToQuestion(run);
+            run.Do("send QuestionButton#2.OnClick");
+            ReadTo(run, "She climbs the creaking stairs.");
+            run.Do("send VNDialogController.OnClick");
+
+            Assert.True(run.UntilText("QTE Automatically Skipped"));
+            Assert.True(run.UntilText("A black cat watches her"));
+            Assert.Equal((int)VNQuicktimeEventControl.Status.Skipped, GameUtility.GetGamePlayer().getPlayerVNVariable("qteEscape"));
+            Assert.Null(GameRun.Live<QuicktimeEventOne>());
+        }
+    }
+
+    [Fact]
+    public void AFailedQuickTimeEventEndsTheGameAndRetryReloadsTheCheckpoint()
+    {
+        using (GameRun run = new GameRun().ToMenu().ToStory())
+        {
+            ToQuestion(run);
+            run.Do("send QuestionButton#2.OnClick");
+            ReadTo(run, "She climbs the creaking stairs.");
+            run.Do("send VNDialogController.OnClick\nwait 6");
+
+            Assert.Equal(0, GameUtility.GetGamePlayer().getPlayerVNVariable("qteEscape"));
+            Assert.NotNull(GameRun.Live<VNGameOverScript>());
+            run.Do("send VNGameOverScript.Continue");
+            Assert.True(run.UntilText("She climbs the creaking stairs."));
+            Assert.Contains(Analytics.Recorded, e => e.name == "quicktimefailedchoice" && (string)e.values["Choice"] == "Continue");
+            Assert.Equal(2, GameUtility.GetGamePlayer().getPlayerVNVariable("courage"));
+        }
+    }
+
+    [Fact]
+    public void EscapeOpensTheMenuAndItsExitReturnsToTheTitle()
+    {
+        using (GameRun run = new GameRun().ToMenu().ToStory())
+        {
+            run.Do("key Escape");
+            Assert.Contains("Return to Main Menu?\nAll unsaved progress will be lost.", run.Texts());
+            run.Do("key Escape");
+            Assert.DoesNotContain("Return to Main Menu?\nAll unsaved progress will be lost.", run.Texts());
+
+            run.Do("send VNManager.ChangePopup CONTROLS");
+            Assert.Equal(VNUIManager.VNPopupScreen.CONTROLS, GameUtility.GetGamePlayer().m_vnuiManager.m_currentPopupScreen);
+            run.Do("send VNManager.ChangePopup NONE\nsend VNManager.ChangePopup EXIT_GAME\nsend VNConfirmationScript.Yes");
+            Assert.True(run.Until(() => SceneManager.GetActiveScene().name == "MobileStartScene" && SceneStarter.Instance != null));
+            Assert.True(run.UntilText("New Game"));
+        }
+    }
+}
