@@ -58,6 +58,17 @@ public sealed class GameRun : IDisposable
         return Host.Behaviours().OfType<T>().FirstOrDefault(b => b.isActiveAndEnabled);
     }
 
+    /// <summary>Clicks the text box until the words show, as a reader taps through lines.</summary>
+    public void ReadTo(string words)
+    {
+        for (int i = 0; i < 20 && !Texts().Any(t => t.Contains(words)); i++)
+        {
+            Do("send VNDialogController.OnClick");
+            UntilText(words, 1f);
+        }
+        Assert.Contains(Texts(), t => t.Contains(words));
+    }
+
     /// <summary>Takes a new install through the first-run download to the usable main menu.</summary>
     public GameRun ToMenu()
     {

@@ -14,27 +14,17 @@ public class JournalTests
 
     static VNUIManager.VNPopupScreen Screen { get { return Player.m_vnuiManager.m_currentPopupScreen; } }
 
-    /// <summary>Clicks the text box until the words show, as a reader taps through lines.</summary>
-    static void ReadTo(GameRun run, string words)
-    {
-        for (int i = 0; i < 20 && !run.Texts().Any(t => t.Contains(words)); i++)
-        {
-            run.Do("send VNDialogController.OnClick");
-            run.UntilText(words, 1f);
-        }
-        Assert.Contains(run.Texts(), t => t.Contains(words));
-    }
 
     /// <summary>Plays chapter one from its first line to its last, past the unlocks of its second stage.</summary>
     static void PlayChapterOne(GameRun run)
     {
-        ReadTo(run, "Stay in the hall");
+        run.ReadTo("Stay in the hall");
         run.Do("send QuestionButton#2.OnClick");
-        ReadTo(run, "She climbs the creaking stairs.");
+        run.ReadTo("She climbs the creaking stairs.");
         run.Do("send VNDialogController.OnClick");
         Assert.True(run.UntilText("Objective: Escape from the ghost!"));
         for (int i = 0; i < 8; i++) run.Do("key Z");
-        ReadTo(run, "The night is long");
+        run.ReadTo("The night is long");
     }
 
     static float Bar(RelationshipThumbnailScript thumbnail)

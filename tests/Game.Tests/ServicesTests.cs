@@ -16,16 +16,6 @@ using Xunit;
 /// </summary>
 public class ServicesTests
 {
-    /// <summary>Clicks the text box until the words show.</summary>
-    static void ReadTo(GameRun run, string words)
-    {
-        for (int i = 0; i < 20 && !run.Texts().Any(t => t.Contains(words)); i++)
-        {
-            run.Do("send VNDialogController.OnClick");
-            run.UntilText(words, 1f);
-        }
-        Assert.Contains(run.Texts(), t => t.Contains(words));
-    }
 
     /// <summary>What the scripts write to the engine's log while the action runs.</summary>
     static string LogOf(Action action)
@@ -87,11 +77,11 @@ public class ServicesTests
             Analytics.Recorded.Clear();
             run.Do("send MainMenuController.OnButtonClick 2\nsend SaveLoadButton#2.OnClick\nsend VNSaveLoadHandler.Close");
             run.ToStory();
-            ReadTo(run, "The door closes behind her");
+            run.ReadTo("The door closes behind her");
             run.Do("send VNManager.ChangePopup SAVE\nsend SaveLoadButton#3.OnClick\nwait 1");
-            ReadTo(run, "What does she do?");
+            run.ReadTo("What does she do?");
             run.Do("wait 1\nsend QuestionButton#2.OnClick");
-            ReadTo(run, "She climbs the creaking stairs.");
+            run.ReadTo("She climbs the creaking stairs.");
             run.Do("send VNDialogController.OnClick\nwait 6\nsend VNGameOverScript.Quit");
 
             Assert.Equal(
@@ -162,7 +152,7 @@ public class ServicesTests
                 routes.onTest = true;
                 run.ToStory();
                 Assert.Equal("VNScene 1", SceneManager.GetActiveScene().name);
-                ReadTo(run, "What does she do?");
+                run.ReadTo("What does she do?");
 
                 routes.SaveGame("5");
                 Assert.True(File.Exists(LocalPath.TestRunPath + ObriTroUtilities.GameStateFileName() + "5"));
@@ -170,7 +160,7 @@ public class ServicesTests
                 routes.UpdateChoice(choice);
                 routes.WriteQuestion(choice);
                 run.Do("wait 1\nsend QuestionButton#" + (choice + 2) + ".OnClick");
-                ReadTo(run, "She climbs the creaking stairs.");
+                run.ReadTo("She climbs the creaking stairs.");
                 // Every second ending is written; a name outside the cast adds no relationship values.
                 routes.WriteEnding("Epilogue", "Upstairs");
                 routes.WriteEnding("Epilogue", "Upstairs");

@@ -14,20 +14,10 @@ public class StoryTests
 {
     const string Question = "Something moves upstairs. What does she do?";
 
-    /// <summary>Clicks the text box until the words show, as a reader taps through lines.</summary>
-    static void ReadTo(GameRun run, string words)
-    {
-        for (int i = 0; i < 20 && !run.Texts().Any(t => t.Contains(words)); i++)
-        {
-            run.Do("send VNDialogController.OnClick");
-            run.UntilText(words, 1f);
-        }
-        Assert.Contains(run.Texts(), t => t.Contains(words));
-    }
 
     static void ToQuestion(GameRun run)
     {
-        ReadTo(run, Question);
+        run.ReadTo(Question);
         Assert.True(run.UntilText("Stay in the hall"));
     }
 
@@ -68,12 +58,12 @@ public class StoryTests
 
             ToQuestion(run);
             run.Do("send QuestionButton#2.OnClick");
-            ReadTo(run, "She climbs the creaking stairs.");
+            run.ReadTo("She climbs the creaking stairs.");
             run.Do("send VNDialogController.OnClick");
             Assert.True(run.UntilText("Objective: Escape from the ghost!"));
             for (int i = 0; i < 8; i++) run.Do("key Z");
             Assert.True(run.UntilText("A black cat watches her from the banister."));
-            ReadTo(run, "I should write this down.");
+            run.ReadTo("I should write this down.");
 
             GameData data = GameUtility.GetGameData();
             Assert.True(data.isTextAlreadyRead("1", "2"));
@@ -92,7 +82,7 @@ public class StoryTests
         {
             ToQuestion(run);
             run.Do("send QuestionButton#2.OnClick");
-            ReadTo(run, "She climbs the creaking stairs.");
+            run.ReadTo("She climbs the creaking stairs.");
 
             Assert.Equal(2, GameUtility.GetGamePlayer().getPlayerVNVariable("courage"));
             Assert.Equal("8_0_", Story.ToDict()["tempChoices"]);
@@ -108,7 +98,7 @@ public class StoryTests
         {
             ToQuestion(run);
             run.Do("send QuestionButton#3.OnClick");
-            ReadTo(run, "She waits in the hall, listening.");
+            run.ReadTo("She waits in the hall, listening.");
 
             Assert.Equal(0, GameUtility.GetGamePlayer().getPlayerVNVariable("courage"));
             run.Do("send VNManager.ChangePopup BACKLOG");
@@ -158,7 +148,7 @@ public class StoryTests
     {
         using (GameRun run = new GameRun().ToMenu().ToStory())
         {
-            ReadTo(run, "The door closes behind her");
+            run.ReadTo("The door closes behind her");
             run.Do("wait 2\nsend VNManager.ChangePopup BACKLOG");
             Assert.Contains("\t\t\t\tIsabella: So this is the house. ", run.Texts());
             Assert.Equal(2, run.Texts().Count(t => t == "The door closes behind her with a heavy thud. "));
@@ -174,7 +164,7 @@ public class StoryTests
     {
         using (GameRun run = new GameRun().ToMenu().ToStory())
         {
-            ReadTo(run, "The door closes behind her");
+            run.ReadTo("The door closes behind her");
             run.Do("send VNManager.ChangePopup SAVE\nsend SaveLoadButton#2.OnClick\nwait 1");
             Assert.StartsWith("Isabella_", GameUtility.GetGameData().getSaveData(2));
             Assert.Contains(Analytics.Recorded, e => e.name == "Save" && (string)e.values["slotid"] == "2");
@@ -187,7 +177,7 @@ public class StoryTests
 
             ToQuestion(run);
             run.Do("wait 11\nsend QuestionButton#2.OnClick");
-            ReadTo(run, "She climbs the creaking stairs.");
+            run.ReadTo("She climbs the creaking stairs.");
             Assert.StartsWith("AUTO SAVE SLOT_", GameUtility.GetGameData().getSaveData(GameConstants.GAME_AUTOSAVE_SAVE_SLOT));
             run.Restart();
             run.Until(() => SceneStarter.Instance.m_onSplashDone && SceneStarter.Instance.m_isLoadingDone);
@@ -217,7 +207,7 @@ public class StoryTests
         {
             ToQuestion(run);
             run.Do("send QuestionButton#2.OnClick");
-            ReadTo(run, "She climbs the creaking stairs.");
+            run.ReadTo("She climbs the creaking stairs.");
             run.Do("send VNDialogController.OnClick");
             Assert.True(run.UntilText("Objective: Escape from the ghost!"));
             Assert.Contains(Analytics.Recorded, e => e.name == "quicktime started");
@@ -238,7 +228,7 @@ public class StoryTests
             PlayerPrefs.SetInt("v5SkipQuickTime", 1);
             ToQuestion(run);
             run.Do("send QuestionButton#2.OnClick");
-            ReadTo(run, "She climbs the creaking stairs.");
+            run.ReadTo("She climbs the creaking stairs.");
             run.Do("send VNDialogController.OnClick");
 
             Assert.True(run.UntilText("QTE Automatically Skipped"));
@@ -255,7 +245,7 @@ public class StoryTests
         {
             ToQuestion(run);
             run.Do("send QuestionButton#2.OnClick");
-            ReadTo(run, "She climbs the creaking stairs.");
+            run.ReadTo("She climbs the creaking stairs.");
             run.Do("send VNDialogController.OnClick\nwait 6");
 
             Assert.Equal(0, GameUtility.GetGamePlayer().getPlayerVNVariable("qteEscape"));
