@@ -1,5 +1,5 @@
 // Stand-in for the MediaPlayerCtrl video plugin (global MediaPlayerCtrl). Nothing is decoded or shown:
-// Load names the clip and makes it ready on the next frame (OnReady), Play runs it in game time, and
+// Load makes a clip ready on the next frame (OnReady), Play runs it in game time, and
 // after DefaultLength seconds (a plain clip length) it stops and reports its end (OnEnd). UnLoad
 // stops it without an end.
 using UnityEngine;
@@ -14,13 +14,11 @@ public class MediaPlayerCtrl : MonoBehaviour
     public VideoReady OnReady;
     public VideoEnd OnEnd;
 
-    string m_fileName;
     bool m_loaded, m_readyPending, m_playing;
     float m_position;
 
     public void Load(string fileName)
     {
-        m_fileName = fileName;
         m_loaded = false;
         m_playing = false;
         m_position = 0f;
@@ -36,7 +34,6 @@ public class MediaPlayerCtrl : MonoBehaviour
 
     public void UnLoad()
     {
-        m_fileName = null;
         m_loaded = m_readyPending = m_playing = false;
         m_position = 0f;
     }

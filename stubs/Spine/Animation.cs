@@ -1,6 +1,6 @@
 // Stand-in for the Spine runtime's animations: an Animation is a name, a duration and its timelines;
-// Mix poses a skeleton at a time. The timelines kept are the attachment swaps and the keyed events
-// (Event/EventData) that the callers read.
+// Mix poses a skeleton at a time. The timeline kept is the attachment swap; Event and EventData are the
+// keyed events the callers read, of which no timeline here fires any.
 using System;
 
 namespace Spine
@@ -34,8 +34,6 @@ namespace Spine
             }
             for (int i = 0; i < timelines.Count; i++) timelines.Items[i].Apply(skeleton, lastTime, time, events, alpha);
         }
-
-        public override string ToString() { return name; }
     }
 
     public interface Timeline
@@ -56,14 +54,8 @@ namespace Spine
             attachmentNames = new string[frameCount];
         }
 
-        public int SlotIndex { get { return slotIndex; } set { slotIndex = value; } }
+        public int SlotIndex { get { return slotIndex; } }
         public string[] AttachmentNames { get { return attachmentNames; } }
-
-        public void SetFrame(int frameIndex, float time, string attachmentName)
-        {
-            frames[frameIndex] = time;
-            attachmentNames[frameIndex] = attachmentName;
-        }
 
         public void Apply(Skeleton skeleton, float lastTime, float time, ExposedList<Event> firedEvents, float alpha)
         {
@@ -75,64 +67,15 @@ namespace Spine
         }
     }
 
-    /// <summary>Fires the events keyed after lastTime up to time; a wrapped loop fires the rest of the
-    /// previous pass and the start of the next one.</summary>
-    public class EventTimeline : Timeline
-    {
-        public float[] frames;
-        public Event[] events;
-
-        public EventTimeline(int frameCount)
-        {
-            frames = new float[frameCount];
-            events = new Event[frameCount];
-        }
-
-        public void SetFrame(int frameIndex, Event e)
-        {
-            frames[frameIndex] = e.Time;
-            events[frameIndex] = e;
-        }
-
-        public void Apply(Skeleton skeleton, float lastTime, float time, ExposedList<Event> firedEvents, float alpha)
-        {
-            if (firedEvents == null || frames.Length == 0) return;
-            if (lastTime > time)
-            {
-                Apply(skeleton, lastTime, float.MaxValue, firedEvents, alpha);
-                lastTime = -1f;
-            }
-            for (int i = 0; i < frames.Length; i++)
-                if (frames[i] > lastTime && frames[i] <= time) firedEvents.Add(events[i]);
-        }
-    }
-
     public class EventData
     {
-        internal string name;
-        public EventData(string name)
-        {
-            if (name == null) throw new ArgumentNullException("name");
-            this.name = name;
-        }
-        public string Name { get { return name; } }
-        public string String { get; set; }
-        public override string ToString() { return name; }
+        public string Name { get; private set; }
     }
 
-    /// <summary>A keyed event; its text starts as its EventData's.</summary>
+    /// <summary>A keyed event.</summary>
     public class Event
     {
-        public Event(float time, EventData data)
-        {
-            if (data == null) throw new ArgumentNullException("data");
-            Time = time;
-            Data = data;
-            String = data.String;
-        }
         public EventData Data { get; private set; }
-        public float Time { get; private set; }
-        public string String { get; set; }
-        public override string ToString() { return Data.Name; }
+        public string String { get; private set; }
     }
 }

@@ -2,8 +2,8 @@
 // one entry and keeps a queue of entries to follow it. Update advances the playing entries and starts a
 // queued one once its delay has passed (ending the one before); an entry that does not loop ends a frame
 // after it completes when nothing follows. Apply poses the skeleton and raises the keyed events and
-// Complete (once per pass). Start, End, Complete and Event are raised on the entry and then on the state,
-// in the delegate shapes the callers subscribe with: (state, trackIndex[, loopCount | event]).
+// Complete (once per pass). Start, End, Complete and Event are raised on the state, in the delegate
+// shapes the callers subscribe with: (state, trackIndex[, loopCount | event]).
 // Nothing is mixed: a new entry replaces the old one at once.
 using System;
 
@@ -74,16 +74,11 @@ namespace Spine
                 if (!current.loop && time > endTime) time = endTime;
                 fired.Clear();
                 current.animation.Mix(skeleton, current.lastTime, time, current.loop, fired, 1f);
-                foreach (Spine.Event e in fired.ToArray())
-                {
-                    current.OnEvent(this, i, e);
-                    Event?.Invoke(this, i, e);
-                }
+                foreach (Spine.Event e in fired.ToArray()) Event?.Invoke(this, i, e);
                 int passes = endTime <= 0 ? 1 : current.loop ? (int)(time / endTime) : (time >= endTime ? 1 : 0);
                 if (passes > current.completed)
                 {
                     current.completed = passes;
-                    current.OnComplete(this, i, passes);
                     Complete?.Invoke(this, i, passes);
                 }
                 current.lastTime = current.time;
@@ -98,7 +93,6 @@ namespace Spine
             if (current == null) return;
             m_tracks.Items[trackIndex] = null;
             current.next = null;
-            current.OnEnd(this, trackIndex);
             End?.Invoke(this, trackIndex);
         }
 
@@ -156,10 +150,8 @@ namespace Spine
             if (old != null)
             {
                 old.next = null;
-                old.OnEnd(this, trackIndex);
                 End?.Invoke(this, trackIndex);
             }
-            entry.OnStart(this, trackIndex);
             Start?.Invoke(this, trackIndex);
         }
     }
@@ -173,11 +165,6 @@ namespace Spine
         internal float delay, time, lastTime = -1f, endTime;
         internal int completed;     // passes completed so far
 
-        public event AnimationState.StartEndDelegate Start;
-        public event AnimationState.StartEndDelegate End;
-        public event AnimationState.EventDelegate Event;
-        public event AnimationState.CompleteDelegate Complete;
-
         internal TrackEntry(Animation animation, bool loop)
         {
             this.animation = animation;
@@ -186,12 +173,5 @@ namespace Spine
         }
 
         public Animation Animation { get { return animation; } }
-
-        internal void OnStart(AnimationState state, int index) { Start?.Invoke(state, index); }
-        internal void OnEnd(AnimationState state, int index) { End?.Invoke(state, index); }
-        internal void OnEvent(AnimationState state, int index, Spine.Event e) { Event?.Invoke(state, index, e); }
-        internal void OnComplete(AnimationState state, int index, int loopCount) { Complete?.Invoke(state, index, loopCount); }
-
-        public override string ToString() { return animation == null ? "<none>" : animation.name; }
     }
 }

@@ -1,12 +1,11 @@
 // Stand-in for the Spine runtime's ExposedList<T>: a growable list whose backing array (Items) and Count
 // are open to the caller, as the Spine callers index Items directly.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace Spine
 {
-    public class ExposedList<T> : IEnumerable<T>
+    public class ExposedList<T>
     {
         public T[] Items;
         public int Count;
@@ -33,6 +32,5 @@ namespace Spine
         public T[] ToArray() { T[] copy = new T[Count]; Array.Copy(Items, copy, Count); return copy; }
 
         public IEnumerator<T> GetEnumerator() { for (int i = 0; i < Count; i++) yield return Items[i]; }
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 }

@@ -62,8 +62,6 @@ namespace Spine
             animations.Add(made);
             return made;
         }
-
-        public override string ToString() { return name ?? base.ToString(); }
     }
 
     public class BoneData
@@ -78,7 +76,6 @@ namespace Spine
             if (name == null) throw new ArgumentNullException("name");
             this.index = index; this.name = name; this.parent = parent;
         }
-        public override string ToString() { return name; }
     }
 
     public class SlotData
@@ -95,7 +92,6 @@ namespace Spine
             this.index = index; this.name = name; this.boneData = boneData;
         }
         public string Name { get { return name; } }
-        public override string ToString() { return name; }
     }
 
     /// <summary>Attachments by slot index and name.</summary>
@@ -124,7 +120,6 @@ namespace Spine
         {
             foreach (KeyValuePair<(int, string), Attachment> pair in m_attachments) if (pair.Key.Item1 == slotIndex) attachments.Add(pair.Value);
         }
-        public override string ToString() { return name; }
     }
 
     /// <summary>A posed instance of SkeletonData. It grows with its data when a new name is asked for.</summary>
@@ -134,7 +129,7 @@ namespace Spine
         public ExposedList<Bone> bones = new ExposedList<Bone>();
         public ExposedList<Slot> slots = new ExposedList<Slot>();
         public Skin skin;
-        public float r = 1, g = 1, b = 1, a = 1;
+        public float a = 1;
         public float time, x, y;
 
         public Skeleton(SkeletonData data)
@@ -208,8 +203,6 @@ namespace Spine
             Attachment found = skin == null ? null : skin.GetAttachment(slotIndex, attachmentName);
             return found ?? (data.defaultSkin == null ? null : data.defaultSkin.GetAttachment(slotIndex, attachmentName));
         }
-
-        public override string ToString() { return data.name ?? base.ToString(); }
     }
 
     /// <summary>A posed bone; UpdateWorldTransform composes its local pose with its parent's.</summary>
@@ -245,8 +238,6 @@ namespace Spine
             a = pa * la + pb * lc; b = pa * lb + pb * ld;
             c = pc * la + pd * lc; d = pc * lb + pd * ld;
         }
-
-        public override string ToString() { return data.name; }
     }
 
     /// <summary>A slot's colour and the attachment it shows, set up from its SlotData.</summary>
@@ -266,6 +257,5 @@ namespace Spine
         }
 
         public float A { get { return a; } set { a = value; } }
-        public override string ToString() { return data.name; }
     }
 }

@@ -48,7 +48,6 @@ public class SkeletonRenderer : MonoBehaviour
             if (m_skeletonDataAsset == null) m_skeletonDataAsset = new SkeletonDataAsset { name = gameObject.name + "_SkeletonData" };
             return m_skeletonDataAsset;
         }
-        set { m_skeletonDataAsset = value; }
     }
 
     /// <summary>Built on first use (or in Awake), so it is there even before the object is active.</summary>

@@ -33,7 +33,6 @@ namespace Steamworks
     {
         public uint m_AppId;
         public AppId_t(uint value) { m_AppId = value; }
-        public override string ToString() { return m_AppId.ToString(); }
     }
 
     public static class SteamApps

@@ -1,13 +1,10 @@
 // Stand-in for the community TextureScale script (global TextureScale): resamples a Texture2D's pixels
-// to a new size in place, by nearest pixel (Point) or by blending the four nearest (Bilinear).
+// to a new size in place, blending the four nearest (Bilinear).
 using UnityEngine;
 
 public static class TextureScale
 {
-    public static void Point(Texture2D tex, int newWidth, int newHeight) { Scale(tex, newWidth, newHeight, false); }
-    public static void Bilinear(Texture2D tex, int newWidth, int newHeight) { Scale(tex, newWidth, newHeight, true); }
-
-    static void Scale(Texture2D tex, int newWidth, int newHeight, bool bilinear)
+    public static void Bilinear(Texture2D tex, int newWidth, int newHeight)
     {
         int w = tex.width, h = tex.height;
         Color[] from = tex.GetPixels();
@@ -18,11 +15,6 @@ public static class TextureScale
                 {
                     // The centre of the new pixel, in the old pixel grid.
                     float sx = (x + 0.5f) * w / newWidth - 0.5f, sy = (y + 0.5f) * h / newHeight - 0.5f;
-                    if (!bilinear)
-                    {
-                        to[y * newWidth + x] = from[Mathf.Clamp(Mathf.RoundToInt(sy), 0, h - 1) * w + Mathf.Clamp(Mathf.RoundToInt(sx), 0, w - 1)];
-                        continue;
-                    }
                     sx = Mathf.Clamp(sx, 0, w - 1); sy = Mathf.Clamp(sy, 0, h - 1);
                     int x0 = (int)sx, y0 = (int)sy, x1 = Mathf.Min(x0 + 1, w - 1), y1 = Mathf.Min(y0 + 1, h - 1);
                     float fx = sx - x0, fy = sy - y0;

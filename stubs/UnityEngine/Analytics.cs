@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+    public enum AnalyticsResult { Ok = 0, TooManyItems = 3, InvalidData = 6 }
 
     public sealed class RecordedEvent
     {
@@ -20,13 +20,8 @@ namespace UnityEngine.Analytics
         /// <summary>Every custom event accepted so far, in order. A test may read or clear it.</summary>
         public static readonly List<RecordedEvent> Recorded = new List<RecordedEvent>();
 
-        public static bool enabled { get; set; } = true;
-        public static bool limitUserTracking { get; set; }
-
-        public static AnalyticsResult CustomEvent(string customEventName) { return CustomEvent(customEventName, null); }
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
-            if (!enabled) return AnalyticsResult.AnalyticsDisabled;
             if (string.IsNullOrEmpty(customEventName)) return AnalyticsResult.InvalidData;
             if (eventData != null && eventData.Count > 10) return AnalyticsResult.TooManyItems;
             Recorded.Add(new RecordedEvent(customEventName, eventData == null ? new Dictionary<string, object>() : new Dictionary<string, object>(eventData)));

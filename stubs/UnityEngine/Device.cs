@@ -2,14 +2,12 @@
 // scripts set), SystemInfo, QualitySettings and the Android Java bridge, which does nothing off
 // Android: its calls return default values.
 using System;
-using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 
 namespace UnityEngine
 {
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
-    public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
+    public enum ScreenOrientation { LandscapeLeft = 3, AutoRotation = 5 }
 
     public sealed class SleepTimeout
     {
@@ -21,32 +19,18 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
-        public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
     }
 
     public static class Screen
     {
         static int s_width = 1280, s_height = 720;
-        static readonly Resolution[] s_resolutions =
-        {
-            new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1366, height = 768, refreshRate = 60 },
-            new Resolution { width = 1600, height = 900, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 }
-        };
 
         public static int width { get { return s_width; } }
         public static int height { get { return s_height; } }
-        public static float dpi { get { return 96f; } }
         public static bool fullScreen { get; set; }
-        public static FullScreenMode fullScreenMode
-        {
-            get { return fullScreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
-            set { fullScreen = value != FullScreenMode.Windowed; }
-        }
-        public static Resolution[] resolutions { get { return (Resolution[])s_resolutions.Clone(); } }
-        public static Resolution currentResolution { get { return s_resolutions.Last(); } }
-        public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 0); }
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
+        /// <summary>The desktop's own resolution.</summary>
+        public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080 }; } }
+        public static void SetResolution(int width, int height, bool fullscreen)
         {
             s_width = Math.Max(1, width); s_height = Math.Max(1, height); fullScreen = fullscreen;
         }
@@ -76,25 +60,18 @@ namespace UnityEngine
         static readonly string[] s_names = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
         static int s_level = 5;
 
-        public static string[] names { get { return (string[])s_names.Clone(); } }
         public static int GetQualityLevel() { return s_level; }
-        public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_level = Mathf.Clamp(index, 0, s_names.Length - 1); }
+        public static void SetQualityLevel(int index) { s_level = Mathf.Clamp(index, 0, s_names.Length - 1); }
     }
 
     /// <summary>The Java side of Android. Off Android there is none: calls return default values.</summary>
     public class AndroidJavaObject : IDisposable
     {
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
-        internal string className { get; private set; }
+        public AndroidJavaObject(string className, params object[] args) { }
         public void Call(string methodName, params object[] args) { }
         public T Call<T>(string methodName, params object[] args) { return default(T); }
-        public T Get<T>(string fieldName) { return default(T); }
-        public void Set<T>(string fieldName, T val) { }
-        public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
         public T GetStatic<T>(string fieldName) { return default(T); }
-        public void SetStatic<T>(string fieldName, T val) { }
         public void Dispose() { }
     }
 

@@ -4,7 +4,6 @@
 // PaymentDeclined and a restore finds nothing. Only a test's own call may make the store pay:
 // StoreStandIn.PayNextPurchase = true makes the next purchase go through ProcessPurchase with a receipt.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -13,34 +12,24 @@ using System.Text.Json;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum ProductType { NonConsumable = 1 }
+    public enum PurchaseProcessingResult { Complete = 0 }
+    public enum PurchaseFailureReason { ExistingPurchasePending = 1, ProductUnavailable = 2, PaymentDeclined = 5 }
+    public enum InitializationFailureReason { NoProductsAvailable = 1 }
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, string storeSpecificId, ProductType type) { this.id = id; this.storeSpecificId = storeSpecificId; this.type = type; }
-        public ProductDefinition(string id, ProductType type) : this(id, id, type) { }
+        public ProductDefinition(string id, string storeSpecificId) { this.id = id; this.storeSpecificId = storeSpecificId; }
         public string id { get; private set; }
         public string storeSpecificId { get; private set; }
-        public ProductType type { get; private set; }
         public override bool Equals(object obj) { return obj is ProductDefinition d && d.id == id; }
         public override int GetHashCode() { return id.GetHashCode(); }
     }
 
     public class ProductMetadata
     {
-        public ProductMetadata() { }
-        public ProductMetadata(string priceString, string title, string description, string currencyCode, decimal localizedPrice)
-        {
-            localizedPriceString = priceString; localizedTitle = title; localizedDescription = description;
-            isoCurrencyCode = currencyCode; this.localizedPrice = localizedPrice;
-        }
+        public ProductMetadata(string priceString, decimal localizedPrice) { localizedPriceString = priceString; this.localizedPrice = localizedPrice; }
         public string localizedPriceString { get; internal set; }
-        public string localizedTitle { get; internal set; }
-        public string localizedDescription { get; internal set; }
-        public string isoCurrencyCode { get; internal set; }
         public decimal localizedPrice { get; internal set; }
     }
 
@@ -51,7 +40,6 @@ namespace UnityEngine.Purchasing
         public ProductMetadata metadata { get; internal set; }
         public bool availableToPurchase { get; internal set; }
         public string receipt { get; internal set; }
-        public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
         public string transactionID { get; internal set; }
     }
 
@@ -59,10 +47,7 @@ namespace UnityEngine.Purchasing
     {
         readonly Product[] m_products;
         internal ProductCollection(Product[] products) { m_products = products; }
-        public Product[] all { get { return (Product[])m_products.Clone(); } }
-        public HashSet<Product> set { get { return new HashSet<Product>(m_products); } }
         public Product WithID(string id) { return m_products.FirstOrDefault(p => p.definition.id == id); }
-        public Product WithStoreSpecificID(string id) { return m_products.FirstOrDefault(p => p.definition.storeSpecificId == id); }
     }
 
     public class PurchaseEventArgs
@@ -75,8 +60,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreExtension { }
@@ -92,13 +75,11 @@ namespace UnityEngine.Purchasing
     }
 
     /// <summary>A product's id in each store, when it differs from the product id.</summary>
-    public class IDs : IEnumerable<KeyValuePair<string, string>>
+    public class IDs
     {
         readonly Dictionary<string, string> m_ids = new Dictionary<string, string>();
         public void Add(string id, params string[] stores) { foreach (string s in stores) m_ids[s] = id; }
         internal string ForStore(string store, string fallback) { return m_ids.TryGetValue(store, out string id) ? id : fallback; }
-        public IEnumerator<KeyValuePair<string, string>> GetEnumerator() { return m_ids.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     public class GooglePlay { public const string Name = "GooglePlay"; }
@@ -124,12 +105,11 @@ namespace UnityEngine.Purchasing
             return new ConfigurationBuilder(modules);
         }
         public HashSet<ProductDefinition> products { get; } = new HashSet<ProductDefinition>();
-        public ConfigurationBuilder AddProduct(string id, ProductType type) { return AddProduct(id, type, null); }
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
             string specific = storeIDs == null ? id : storeIDs.ForStore(StoreStandIn.StoreName, id);
-            products.Remove(new ProductDefinition(id, type));
-            products.Add(new ProductDefinition(id, specific, type));
+            products.Remove(new ProductDefinition(id, id));
+            products.Add(new ProductDefinition(id, specific));
             return this;
         }
     }
@@ -157,7 +137,6 @@ namespace UnityEngine.Purchasing
         /// <summary>The price of each product by product id; products not listed cost DefaultPrice.</summary>
         public static readonly Dictionary<string, decimal> Prices = new Dictionary<string, decimal>();
         public static decimal DefaultPrice = 2.99m;
-        public static string CurrencyCode = "USD";
         public static string CurrencySymbol = "$";
         /// <summary>The store this device buys from: it picks each product's store-specific id and names the receipt's store.</summary>
         public static string StoreName = GooglePlay.Name;
@@ -170,7 +149,7 @@ namespace UnityEngine.Purchasing
         internal static ProductMetadata Metadata(ProductDefinition d)
         {
             decimal price = Prices.TryGetValue(d.id, out decimal p) ? p : DefaultPrice;
-            return new ProductMetadata(CurrencySymbol + price.ToString("0.00", CultureInfo.InvariantCulture), d.id, "", CurrencyCode, price);
+            return new ProductMetadata(CurrencySymbol + price.ToString("0.00", CultureInfo.InvariantCulture), price);
         }
 
         internal static void Later(Action action) { Runner.Get().m_queue.Enqueue(action); }
@@ -179,7 +158,6 @@ namespace UnityEngine.Purchasing
         {
             readonly IStoreListener m_listener;
             readonly ProductCollection m_products;
-            readonly List<Product> m_pending = new List<Product>();
             bool m_purchasing;
 
             internal Controller(IStoreListener listener, ProductDefinition[] defs)
@@ -188,7 +166,6 @@ namespace UnityEngine.Purchasing
                 m_products = new ProductCollection(defs.Select(d => new Product(d, Metadata(d))).ToArray());
             }
             public ProductCollection products { get { return m_products; } }
-            public void InitiatePurchase(string productId) { InitiatePurchase(m_products.WithID(productId) ?? new Product(new ProductDefinition(productId, ProductType.Consumable), new ProductMetadata()) { availableToPurchase = false }); }
             public void InitiatePurchase(Product product)
             {
                 if (product == null) return;
@@ -206,10 +183,9 @@ namespace UnityEngine.Purchasing
                     m_purchasing = false;
                     if (!pay) { m_listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); return; }
                     Pay(product);
-                    if (m_listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Pending) m_pending.Add(product);
+                    m_listener.ProcessPurchase(new PurchaseEventArgs(product));
                 });
             }
-            public void ConfirmPendingPurchase(Product product) { m_pending.Remove(product); }
         }
 
         /// <summary>Gives the product the receipt of a paid purchase: {"Store","TransactionID","Payload"}.</summary>
