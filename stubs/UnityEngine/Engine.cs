@@ -80,6 +80,13 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Going inactive or away also ends the coroutines; being disabled alone does not.</summary>
+        static void SleepAndStop(Behaviour b)
+        {
+            Sleep(b);
+            if (b is MonoBehaviour mb) StopCoroutines(mb, c => true);
+        }
+
         internal static void WakeTree(GameObject root)
         {
             foreach (Behaviour b in root.GetComponentsInChildren<Behaviour>(false)) Wake(b);
@@ -92,11 +99,7 @@ namespace UnityEngine
             foreach (Behaviour b in all)
             {
                 if (active) Wake(b);
-                else
-                {
-                    Sleep(b);
-                    if (b is MonoBehaviour mb) StopCoroutines(mb, c => true);
-                }
+                else SleepAndStop(b);
             }
         }
 
@@ -117,7 +120,7 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 Behaviour[] all = go.GetComponentsInChildren<Behaviour>(true);
-                foreach (Behaviour b in all) { Sleep(b); if (b is MonoBehaviour mb) StopCoroutines(mb, c => true); }
+                foreach (Behaviour b in all) SleepAndStop(b);
                 foreach (Behaviour b in all) if (b.m_awoken && !b.m_destroyed) Call(b, "OnDestroy");
                 foreach (Transform t in go.GetComponentsInChildren<Transform>(true))
                 {
@@ -131,8 +134,7 @@ namespace UnityEngine
             {
                 if (c is Behaviour b)
                 {
-                    Sleep(b);
-                    if (b is MonoBehaviour mb) StopCoroutines(mb, x => true);
+                    SleepAndStop(b);
                     if (b.m_awoken) Call(b, "OnDestroy");
                 }
                 Remove(c);
@@ -236,7 +238,7 @@ namespace UnityEngine
             object y = co.m_routine.Current;
             co.m_yieldFrame = Time.frameCount;
             co.m_endOfFrame = y is WaitForEndOfFrame;
-            float now = Time.time, real = Time.realtimeSinceStartup;
+            float now = Time.time;
             switch (y)
             {
                 case WaitForSeconds w: co.m_ready = () => Time.time >= now + w.m_Seconds; break;

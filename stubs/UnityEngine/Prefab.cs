@@ -72,36 +72,26 @@ namespace UnityEngine
         /// <summary>A scene: each line is a root object holding that component.</summary>
         internal static void BuildScene(IEnumerable<string> lines)
         {
-            Build build = new Build();
-            List<GameObject> roots = new List<GameObject>();
-            Engine.s_building++;
-            try
-            {
-                List<(Component, string[])> settings = new List<(Component, string[])>();
-                foreach (string line in lines)
-                {
-                    string[] words = Split(line);
-                    if (words.Length == 0) continue;
-                    Type type = FindType(words[0]);
-                    GameObject go = new GameObject(type.Name);
-                    roots.Add(go);
-                    Component c = go.AddComponent(type);
-                    build.named.Add(c); build.all.Add(c);
-                    settings.Add((c, words));
-                }
-                foreach ((Component c, string[] words) in settings) Apply(c, words.Skip(1), c, build);
-                foreach (Component c in build.all.ToArray()) Fill(c, build);
-            }
-            finally { Engine.s_building--; }
+            List<Component> roots = Make(lines, type => new GameObject(type.Name).AddComponent(type));
             Time.LevelLoaded();
-            foreach (GameObject go in roots) if (go.activeInHierarchy) Engine.WakeTree(go);
+            foreach (Component c in roots) if (c.gameObject.activeInHierarchy) Engine.WakeTree(c.gameObject);
         }
 
         /// <summary>A prefab: every line is a component of the one root object. The result is an asset.</summary>
         internal static GameObject BuildAsset(string name, IEnumerable<string> lines)
         {
-            Build build = new Build();
             GameObject go = new GameObject(name, true);
+            Make(lines, type => go.GetComponent(type) ?? go.AddComponent(type));
+            return go;
+        }
+
+        /// <summary>
+        /// Places each line's component, applies its settings, then fills what is left empty; the
+        /// components wake only after, so they see the whole view.
+        /// </summary>
+        static List<Component> Make(IEnumerable<string> lines, Func<Type, Component> place)
+        {
+            Build build = new Build();
             Engine.s_building++;
             try
             {
@@ -110,7 +100,7 @@ namespace UnityEngine
                 {
                     string[] words = Split(line);
                     if (words.Length == 0 || words[0].StartsWith("#")) continue;
-                    Component c = go.GetComponent(FindType(words[0])) ?? go.AddComponent(FindType(words[0]));
+                    Component c = place(FindType(words[0]));
                     build.named.Add(c); build.all.Add(c);
                     settings.Add((c, words));
                 }
@@ -118,7 +108,7 @@ namespace UnityEngine
                 foreach (Component c in build.all.ToArray()) Fill(c, build);
             }
             finally { Engine.s_building--; }
-            return go;
+            return build.named;
         }
 
         static string[] Split(string line)
