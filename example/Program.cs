@@ -69,7 +69,7 @@ public static class Program
                         + "SkeletonAnimation{_animationName=FallingCross},RunningCatScript{m_MoveSpeed=2}+MeshRenderer,"
                         + " m_extraCanvas=!VNExtras{m_ExtrasButtons=Button{m_Interactable=false;m_OnClick=VNExtras.ExtrasButtonSelected(0)}+Image+Text{m_Text=Music_Room},"
                         + "Button{m_OnClick=VNExtras.ExtrasButtonSelected(1)}+Image+Text{m_Text=Trailer},Button+Image+Text{m_Text=Achievements},"
-                        + "Button+Image+Text{m_Text=Credits},Button{m_OnClick=VNExtras.ExtrasButtonSelected(4)}+Image+Text{m_Text=The_Letter};"
+                        + "Button+Image+Text{m_Text=Credits},Button{m_OnClick=VNExtras.ExtrasButtonSelected(4)}+Image+Text{m_Text=Letter};"
                         + "m_ExtrasPanels=!MusicRoom{m_CategoryButtonTemplate=!SongButton{m_glowImage=!Image}+Text;m_SongButtonTemplate=!SongButton{m_glowImage=!Image}+Text;"
                         + "m_Image=Image;m_Warning=!Text{m_Text=Song_file_not_found}},-,"
                         + "!VNAchievementScript{m_AchievementButton=!VNAchievementsValues{m_LockedSprite=Locked}+Button+Image;m_AchievementName=Text;m_AchievementDesc=Text;"
@@ -146,6 +146,14 @@ public static class Program
                 catch (ArgumentException e) { output.WriteLine(e.Message); }
                 Host.Step();
                 break;
+            case "click":
+                string label = line.Trim().Substring(6).Trim();
+                UnityEngine.UI.Button button = Host.Behaviours().OfType<UnityEngine.UI.Button>()
+                    .LastOrDefault(b => b.isActiveAndEnabled && b.GetComponentInChildren<UnityEngine.UI.Text>()?.text == label);
+                if (button == null || !button.IsInteractable()) output.WriteLine("No button " + label + " can be pressed now");
+                else try { button.onClick.Invoke(); } catch (Exception e) { Debug.LogException(e); }
+                Host.Step();
+                break;
             case "key": Host.Press((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
             case "wait": Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
             case "show": foreach (string text in Texts()) output.WriteLine(text); break;
@@ -170,11 +178,11 @@ public static class Program
         if (component == null) throw new ArgumentException("No live " + typeName + " (#" + index + ")");
         MethodInfo method = null;
         for (Type t = component.GetType(); t != null && method == null; t = t.BaseType)
-            method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+            method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)
                 .FirstOrDefault(m => m.Name == parts[1] && m.GetParameters().Length == args.Length);
-        if (method == null) throw new ArgumentException(typeName + " has no method " + parts[1] + " taking " + args.Length + " arguments");
-        if (Host.IsBlocked(component, method.Name, args)) throw new ArgumentException("The button for " + target + " can't be pressed now");
+        if (method == null) throw new ArgumentException(typeName + " has no public method " + parts[1] + " taking " + args.Length + " arguments");
         object[] values = method.GetParameters().Select((p, i) => Parse(p.ParameterType, args[i])).ToArray();
+        if (Host.IsBlocked(component, method.Name, values)) throw new ArgumentException("The button for " + target + " can't be pressed now");
         try
         {
             object result = method.Invoke(component, values);

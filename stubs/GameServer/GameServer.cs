@@ -25,7 +25,7 @@ namespace GameServerStandIn
         // The client's StatusCode numbers.
         const int UNKNOWN = -1, UNAUTHORIZED = 401, WRONG_REFRESH_TOKEN = 1001, INVALID_RECEIPT = 1002;
 
-        class Player { public string refresh_token, encrypt_key, iv_key, session_token; public List<int> unlocked = new List<int> { 1 }; }
+        class Player { public string refresh_token, encrypt_key, iv_key, session_token; [JsonIgnore] public List<int> unlocked = new List<int> { 1 }; }
         class State { public string salt, key, iv; public Dictionary<string, Player> players = new Dictionary<string, Player>(); }
         class Package { public string package_id, name, extractPath = "", version; public int chapter; public string zipChecksum, fileChecksum; }
 

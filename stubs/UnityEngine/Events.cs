@@ -17,6 +17,11 @@ namespace UnityEngine.Events
         public Object m_Target;
         public string m_MethodName;
         public string m_Argument;
+
+        internal object Argument(Type type)
+        {
+            return m_Argument == null || type == null ? m_Argument : Convert.ChangeType(m_Argument, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
     }
 
     [Serializable]
@@ -32,7 +37,7 @@ namespace UnityEngine.Events
                 if (!(call.m_Target is MonoBehaviour target) || target == null) continue;
                 System.Reflection.MethodInfo m = call.m_Argument == null ? null : Engine.Method(target.GetType(), call.m_MethodName, 1);
                 if (m == null) Engine.Invoke(target, call.m_MethodName, arg);
-                else Engine.Invoke(target, call.m_MethodName, Convert.ChangeType(call.m_Argument, m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture));
+                else Engine.Invoke(target, call.m_MethodName, call.Argument(m.GetParameters()[0].ParameterType));
             }
         }
 

@@ -63,13 +63,13 @@ namespace UnityEngine
         /// Whether the call is one a view wires to buttons of which none can be pressed now, so a
         /// click on them would not make it.
         /// </summary>
-        public static bool IsBlocked(MonoBehaviour target, string method, params string[] args)
+        public static bool IsBlocked(MonoBehaviour target, string method, params object[] args)
         {
-            string argument = args.Length == 1 ? args[0] : null;
+            object argument = args.Length == 1 ? args[0] : null;
             bool wired = false;
             foreach (UI.Button button in Engine.Behaviours().OfType<UI.Button>())
                 foreach (Events.PersistentCall call in button.onClick.m_PersistentCalls)
-                    if (call.m_Target == (Object)target && call.m_MethodName == method && call.m_Argument == argument)
+                    if (call.m_Target == (Object)target && call.m_MethodName == method && Equals(call.Argument(argument?.GetType()), argument))
                     {
                         if (button.isActiveAndEnabled && button.IsInteractable()) return false;
                         wired = true;

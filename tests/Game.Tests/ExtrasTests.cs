@@ -213,6 +213,9 @@ public class ExtrasTests
             run.Do("send MainMenuController.OnButtonClick 5");
             Assert.Contains("Achievements", run.Texts());
             Assert.False(ExtrasButton("Music Room").interactable);
+            run.Do("send VNExtras.ExtrasButtonSelected 00\nsend VNExtras.InitiateSelectedSection MusicRoom");
+            Assert.Contains("can't be pressed now", run.Output.ToString());
+            Assert.Contains("no public method InitiateSelectedSection", run.Output.ToString());
             Assert.Null(GameRun.Live<MusicRoom>());
         }
     }
@@ -316,7 +319,7 @@ public class ExtrasTests
             run.Do("wait 1\nkey Escape");
             Assert.True(run.Until(() => GameRun.Live<MainMenuController>() != null && SceneStarter.Instance.m_onSplashDone));
             run.Do("send MainMenuController.OnButtonClick 5");
-            Assert.True(ExtrasButton("The Letter").interactable);
+            Assert.True(ExtrasButton("Letter").interactable);
             Assert.Empty(Host.Exceptions);
         }
     }

@@ -82,7 +82,7 @@ public class ServicesTests
             run.ReadTo("What does she do?");
             run.Do("wait 1\nsend QuestionButton#2.OnClick");
             run.ReadTo("She climbs the creaking stairs.");
-            run.Do("send VNDialogController.OnClick\nwait 6\nsend VNGameOverScript.Quit");
+            run.Do("send VNDialogController.OnClick\nwait 6\nclick Quit");
 
             Assert.Equal(
                 new[]

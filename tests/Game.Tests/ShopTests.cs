@@ -146,6 +146,7 @@ public class ShopTests
             Assert.True(run.UntilText("download additional resources"));
             run.Do("send VNConfirmationScript.Yes");
             Assert.True(run.Until(() => File.Exists(Path.Combine(DLCDownloader.DLCPath, "bgchapter2"))));
+            Assert.DoesNotContain("unlocked", File.ReadAllText(Path.Combine(run.Folder, "server", "state.json")));
         }
     }
 }

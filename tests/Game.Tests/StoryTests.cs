@@ -250,7 +250,7 @@ public class StoryTests
 
             Assert.Equal(0, GameUtility.GetGamePlayer().getPlayerVNVariable("qteEscape"));
             Assert.NotNull(GameRun.Live<VNGameOverScript>());
-            run.Do("send VNGameOverScript.Continue");
+            run.Do("click Continue");
             Assert.True(run.UntilText("She climbs the creaking stairs."));
             Assert.Contains(Analytics.Recorded, e => e.name == "quicktimefailedchoice" && (string)e.values["Choice"] == "Continue");
             Assert.Equal(2, GameUtility.GetGamePlayer().getPlayerVNVariable("courage"));
