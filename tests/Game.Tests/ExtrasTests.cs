@@ -305,7 +305,7 @@ public class ExtrasTests
     }
 
     [Fact]
-    public void TheEndSceneShowsTheLetterClaimsItsAchievementAndReturnsToTheTitle()
+    public void TheEndSceneShowsItsLetterClaimsItsAchievementAndReturnsToTheTitle()
     {
         using (GameRun run = new GameRun())
         {
@@ -325,7 +325,7 @@ public class ExtrasTests
     }
 
     [Fact]
-    public void ADemoBuildEndsOnTheDemoScreenInsteadOfTheLetter()
+    public void ADemoBuildEndsOnTheDemoScreenInsteadOfItsLetter()
     {
         using (GameRun run = new GameRun())
         {
