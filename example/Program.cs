@@ -7,6 +7,7 @@
 //   key Escape              presses a key for one frame
 //   wait 2                  runs two seconds of frames
 //   show                    prints the text of every active Text
+//   pause                   pauses the application and resumes it (OnApplicationPause true, then false)
 //   quit                    ends, calling OnApplicationQuit
 using System;
 using System.Collections;
@@ -157,6 +158,7 @@ public static class Program
             case "key": Host.Press((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
             case "wait": Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
             case "show": foreach (string text in Texts()) output.WriteLine(text); break;
+            case "pause": Host.Pause(true); Host.Step(); Host.Pause(false); Host.Step(); break;
             case "quit": Host.Quit(); break;
             default: output.WriteLine("unknown command: " + words[0]); break;
         }

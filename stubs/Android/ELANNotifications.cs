@@ -1,5 +1,5 @@
 // Stand-in for the ELAN Android local-notification plugin (global ELANManager / ELANNotification): nothing
-// is shown; what is scheduled and what is cancelled is kept in public lists a test can read.
+// is shown; what is scheduled and what is cancelled is logged and kept in public lists a test can read.
 using System;
 using System.Collections.Generic;
 
@@ -34,11 +34,18 @@ public static class ELANManager
     {
         Scheduled.RemoveAll(n => n.ID == notification.ID);
         Scheduled.Add(notification);
+        UnityEngine.Debug.Log("Notification scheduled: " + Describe(notification));
     }
 
     public static void CancelAllNotifications()
     {
+        foreach (ELANNotification n in Scheduled) UnityEngine.Debug.Log("Notification cancelled: " + Describe(n));
         Cancelled.AddRange(Scheduled);
         Scheduled.Clear();
+    }
+
+    static string Describe(ELANNotification n)
+    {
+        return "#" + n.ID + " \"" + n.title + "\" \"" + n.message + "\" at " + n.fireDate.ToString("u") + (n.useSound ? " with sound" : "");
     }
 }

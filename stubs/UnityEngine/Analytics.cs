@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's UnityEngine.Analytics: nothing is sent anywhere. Each custom event
-// that Unity would accept is recorded, with a copy of its values, in Analytics.Recorded for a test or
+// that Unity would accept is logged and recorded, with a copy of its values, in Analytics.Recorded for a test or
 // host to read (Unity refuses an event with no name or with more than ten values).
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Analytics
 {
@@ -24,7 +25,9 @@ namespace UnityEngine.Analytics
         {
             if (string.IsNullOrEmpty(customEventName)) return AnalyticsResult.InvalidData;
             if (eventData != null && eventData.Count > 10) return AnalyticsResult.TooManyItems;
-            Recorded.Add(new RecordedEvent(customEventName, eventData == null ? new Dictionary<string, object>() : new Dictionary<string, object>(eventData)));
+            RecordedEvent recorded = new RecordedEvent(customEventName, eventData == null ? new Dictionary<string, object>() : new Dictionary<string, object>(eventData));
+            Recorded.Add(recorded);
+            Debug.Log("Analytics event: " + customEventName + " " + string.Join(" ", recorded.values.Select(v => v.Key + "=" + v.Value)));
             return AnalyticsResult.Ok;
         }
     }

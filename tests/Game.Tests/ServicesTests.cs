@@ -44,7 +44,7 @@ public class ServicesTests
             ELANManager.Scheduled.Clear();
             ELANManager.Cancelled.Clear();
 
-            Host.Pause(true);
+            run.Do("pause");
             Assert.Equal(ids.Skip(1), ELANManager.Scheduled.Select(n => n.ID));
             Assert.All(ELANManager.Scheduled, n => Assert.Equal("The house is waiting for you.", n.message));
             Assert.True(ELANManager.Scheduled[2].fireDate > DateTime.Now.AddDays(27));
