@@ -140,6 +140,7 @@ public class StoryTests
             PlayerPrefs.SetInt("v5SkipMode", 1);
             run.Do("wait 1\nsend AutoSkipButtonScript#2.OnButtonDown\nsend AutoSkipButtonScript#2.OnButtonUp\nwait 3");
             Assert.Contains(Question + " ", run.Texts());
+            Assert.DoesNotContain("Skip Interrupted; New Unread Text Found!", run.Texts());
         }
     }
 
