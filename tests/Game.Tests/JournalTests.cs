@@ -16,11 +16,11 @@ public class JournalTests
 
 
     /// <summary>Plays chapter one from its first line to its last, past the unlocks of its second stage.</summary>
-    static void PlayChapterOne(GameRun run)
+    static void PlayChapterOne(GameRun run, int choice = 2)
     {
         run.ReadTo("Stay in the hall");
-        run.Do("send QuestionButton#2.OnClick");
-        run.ReadTo("She climbs the creaking stairs.");
+        run.Do("send QuestionButton#" + choice + ".OnClick");
+        run.ReadTo(choice == 2 ? "She climbs the creaking stairs." : "She waits in the hall");
         run.Do("send VNDialogController.OnClick");
         Assert.True(run.UntilText("Objective: Escape from the ghost!"));
         for (int i = 0; i < 8; i++) run.Do("key Z");
@@ -44,6 +44,7 @@ public class JournalTests
         {
             PlayChapterOne(run);
             Assert.Equal(new[] { 1, 2 }, Player.getUnlockedJournalData(JournalSections.Timeline));
+            Assert.Equal(new[] { 1, 2 }, Player.getPlayerBranchTreeList("1"));
             Assert.True(VNManager.Instance.m_NewJournalFound);
 
             run.Do("send VNManager.ChangePopup JOURNAL\nwait 1");
@@ -109,7 +110,9 @@ public class JournalTests
             List<RelationshipThumbnailScript> bars = Object.FindObjectsOfType<RelationshipThumbnailScript>().Where(b => b.isActiveAndEnabled).ToList();
             Assert.Equal(5, bars.Count);
             Assert.Equal(1f, Bar(bars[0]));
+            Assert.Equal(0.2f, Bar(bars[1]), 3);
             Assert.Equal(0.3f, Bar(bars[2]), 3);
+            Assert.Equal(0.2f, Bar(bars[3]), 3);
             Assert.Equal(0.5f, Bar(bars[4]), 3);
             UnlockableButtonScript[] buttons = GameRun.Live<RelationshipControllerScript>().GetComponentsInChildren<UnlockableButtonScript>();
             Assert.Equal(new[] { true, true, false, false, false }, buttons.Select(b => b.GetComponent<CanvasGroup>().interactable));
@@ -151,15 +154,18 @@ public class JournalTests
     {
         using (GameRun run = new GameRun().ToMenu().ToStory())
         {
-            PlayChapterOne(run);
-            Assert.Equal(new[] { 1, 2 }, Player.getPlayerBranchTreeList("1"));
+            // Staying in the hall raises Isabella's meter for Hannah, not Marianne, and lights node 3.
+            PlayChapterOne(run, 3);
+            Assert.Equal(4, Player.getPlayerVNVariable("IsabellaHannah"));
+            Assert.Equal(0, Player.getPlayerVNVariable("IsabellaMarianne"));
+            Assert.Equal(new[] { 1, 3 }, Player.getPlayerBranchTreeList("1"));
 
             run.Do("send VNManager.ChangePopup BRANCH_TREE");
             Assert.Contains(run.Texts(), t => t.StartsWith("This feature shows the outline of your current chapter"));
             run.Do("send VNConfirmationScript.Yes");
             Assert.Equal(1, PlayerPrefs.GetInt(GameData.PLAYER_PREFS_VERSION + "spoiler_warning"));
             Assert.True(GameRun.Live<BranchTreeController>().GetComponent<Canvas>().enabled);
-            Assert.Equal(new[] { true, true, false }, Icons().Select(i => i.m_isLit));
+            Assert.Equal(new[] { true, false, true }, Icons().Select(i => i.m_isLit));
 
             run.Do("send BranchTreeIconScript#1.OnPointerEnter pointer");
             Assert.Contains("Arrival at the house", run.Texts());

@@ -69,6 +69,7 @@ public class StoryTests
             Assert.True(data.isTextAlreadyRead("1", "2"));
             Assert.True(data.isGalleryUnlocked("MansionHall"));
             Assert.True(data.isGalleryUnlocked("cgchapter1/CGChapterOneIsabellaMarianneCat"));
+            Assert.True(data.isGalleryUnlocked("OldKey"));
             Assert.True(data.isAchivementUnlocked("18"));
             Assert.Equal(2, Story.CurrentChapter);
             Assert.Empty(Host.Exceptions);
