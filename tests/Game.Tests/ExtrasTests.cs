@@ -155,7 +155,7 @@ public class ExtrasTests
             VNAchievementsValues[] entries = Host.Behaviours().OfType<VNAchievementsValues>().Where(v => v.isActiveAndEnabled).ToArray();
             Assert.Equal(GameUtility.GetAchivementsData().achievements.Length, entries.Length);
             Assert.Contains("???", run.Texts());
-            entries[1].GetComponent<Button>().onClick.Invoke();
+            entries[18].GetComponent<Button>().onClick.Invoke();
             Assert.Contains("Chapter One", run.Texts());
             Assert.Contains("Finish chapter one.", run.Texts());
             Assert.Empty(Host.Exceptions);
@@ -182,6 +182,11 @@ public class ExtrasTests
             SteamManager.StartForTest();
             data.setAchivementClaimed("170");
             Assert.Equal(new[] { "ACHIEVEMENT_170" }, SteamUserStats.Achievements);
+
+            // Every other id claimed claims the last one, 169, by its place in the catalogue.
+            for (int i = 0; i < 169; i++) data.setAchivementClaimed(i.ToString());
+            Assert.True(data.isAchivementUnlocked("169"));
+            Assert.True(run.UntilText("Achievement Unlocked: Completionist", 1f));
         }
         finally { SteamManager.StopForTest(); }
     }

@@ -161,10 +161,10 @@ public class ServicesTests
                 routes.WriteQuestion(choice);
                 run.Do("wait 1\nsend QuestionButton#" + (choice + 2) + ".OnClick");
                 run.ReadTo("She climbs the creaking stairs.");
-                // Every second ending is written; a name outside the cast adds no relationship values.
-                routes.WriteEnding("Epilogue", "Upstairs");
-                routes.WriteEnding("Epilogue", "Upstairs");
-                Assert.Equal("0 Upstairs " + Environment.NewLine, File.ReadAllText("E:/Desktop/Q&A.txt"));
+                // Every second ending is written, with the chapter's character's six meters.
+                routes.WriteEnding("Isabella", "Upstairs");
+                routes.WriteEnding("Isabella", "Upstairs");
+                Assert.Equal("0 Upstairs Hannah 0.2 Zachary 0.3 Marianne 0.2 Rebecca 0.5 Ashton 0 Luke 0 " + Environment.NewLine, File.ReadAllText("E:/Desktop/Q&A.txt"));
 
                 routes.LoadGame();
                 Assert.True(run.UntilText("What does she do?"));
