@@ -69,6 +69,7 @@ public class StoryTests
             Assert.True(data.isTextAlreadyRead("1", "2"));
             Assert.True(data.isGalleryUnlocked("MansionHall"));
             Assert.True(data.isGalleryUnlocked("cgchapter1/CGChapterOneIsabellaMarianneCat"));
+            Assert.True(data.isGalleryUnlocked("OldKey"));
             Assert.True(data.isAchivementUnlocked("18"));
             Assert.Equal(2, Story.CurrentChapter);
             Assert.Empty(Host.Exceptions);
@@ -140,6 +141,7 @@ public class StoryTests
             PlayerPrefs.SetInt("v5SkipMode", 1);
             run.Do("wait 1\nsend AutoSkipButtonScript#2.OnButtonDown\nsend AutoSkipButtonScript#2.OnButtonUp\nwait 3");
             Assert.Contains(Question + " ", run.Texts());
+            Assert.DoesNotContain("Skip Interrupted; New Unread Text Found!", run.Texts());
         }
     }
 
