@@ -4,6 +4,10 @@
 // commands, one a line, from standard input or from the file named as its argument:
 //   send Type.Method args   calls what a scene wires to a button or pointer event on the live
 //                           component of that type (Type#2.Method for the second one)
+//   set Type.field value    sets a public field of the live component (or of the game's service
+//                           of that type, made if none is yet), as the inspector did
+//   scene VNScene 1         loads the named scene (the rest of the line), as opening and playing
+//                           it in the editor did
 //   key Escape              presses a key for one frame
 //   wait 2                  runs two seconds of frames
 //   show                    prints the text of every active Text
@@ -118,18 +122,19 @@ public static class Program
             case "ScriptScannerScene":
                 return new[] { "ScriptScanner start=1 end=1" };
             case "VATestScene":
+                // VATestControl wakes first: it starts the game player that the managers register with.
                 return new[]
                 {
+                    "VATestControl m_characterVoiceData={Characters={name=Isabella;VoiceFiles="
+                        + "{name=CH2S1\\_ISABELLA\\_001;type=Low},{name=CH2S1\\_ISABELLA\\_001;type=Normal},"
+                        + "{name=CH2S1\\_ISABELLA\\_001;type=NormalShout},{name=CH2S1\\_ISABELLA\\_001;type=Shout}}}",
                     "VNManager enabled=false",
                     "VNUIManager m_VNBranchTree=!BranchTreeController m_backlog=!VNBacklogText",
                     "VNDialogController m_TextBoxTemporary=!Text",
                     "VNSideBarScript NextLineQue=!",
-                    "VATestControl m_characterVoiceData={Characters={name=Isabella;VoiceFiles="
-                        + "{name=CH2S1\\_ISABELLA\\_001;type=Low},{name=CH2S1\\_ISABELLA\\_001;type=Normal},"
-                        + "{name=CH2S1\\_ISABELLA\\_001;type=NormalShout},{name=CH2S1\\_ISABELLA\\_001;type=Shout}}}",
                 };
             case "SpineFaceTestScene":
-                return new[] { "testScript" };
+                return new[] { "SkeletonAnimation+testScript m_skeletonDataAsset={skeletonJSON=Spine/FaceTest}" };
             default:
                 return null;
         }
@@ -154,6 +159,11 @@ public static class Program
                 else try { button.onClick.Invoke(); } catch (Exception e) { Debug.LogException(e); }
                 Host.Step();
                 break;
+            case "set":
+                try { Set(words[1], words[2]); }
+                catch (ArgumentException e) { output.WriteLine(e.Message); }
+                break;
+            case "scene": Host.LoadScene(line.Trim().Substring(6).Trim()); break;
             case "key": Host.Press((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
             case "wait": Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
             case "show": foreach (string text in Texts()) output.WriteLine(text); break;
@@ -166,16 +176,8 @@ public static class Program
     public static object Send(string target, params string[] args)
     {
         string[] parts = target.Split('.');
-        string typeName = parts[0];
-        int index = 1;
-        int hash = typeName.IndexOf('#');
-        if (hash >= 0)
-        {
-            index = int.Parse(typeName.Substring(hash + 1));
-            typeName = typeName.Substring(0, hash);
-        }
-        MonoBehaviour component = Host.Behaviours().Where(b => b.GetType().Name == typeName && b.isActiveAndEnabled).Skip(index - 1).FirstOrDefault();
-        if (component == null) throw new ArgumentException("No live " + typeName + " (#" + index + ")");
+        MonoBehaviour component = Live(parts[0]);
+        string typeName = component.GetType().Name;
         MethodInfo method = null;
         for (Type t = component.GetType(); t != null && method == null; t = t.BaseType)
             method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)
@@ -195,6 +197,34 @@ public static class Program
             Debug.LogException(e.InnerException);
             return null;
         }
+    }
+
+    /// <summary>Sets the public field of the live component, as the inspector did.</summary>
+    public static void Set(string target, string value)
+    {
+        string[] parts = target.Split('.');
+        // A service of the game that nothing has asked for yet is made as the game makes it on first use.
+        Type service = typeof(ObriTro.CSingleton).Assembly.GetType(parts[0]);
+        object component = service != null && typeof(ObriTro.CSingleton).IsAssignableFrom(service)
+            ? typeof(ObriTro.Service).GetMethod("Get").MakeGenericMethod(service).Invoke(null, null) : Live(parts[0]);
+        FieldInfo field = component.GetType().GetField(parts[1]);
+        if (field == null) throw new ArgumentException(component.GetType().Name + " has no public field " + parts[1]);
+        field.SetValue(component, Parse(field.FieldType, value));
+    }
+
+    /// <summary>The live component of the type (Type#2 for the second one).</summary>
+    static MonoBehaviour Live(string typeName)
+    {
+        int index = 1;
+        int hash = typeName.IndexOf('#');
+        if (hash >= 0)
+        {
+            index = int.Parse(typeName.Substring(hash + 1));
+            typeName = typeName.Substring(0, hash);
+        }
+        MonoBehaviour component = Host.Behaviours().Where(b => b.GetType().Name == typeName && b.isActiveAndEnabled).Skip(index - 1).FirstOrDefault();
+        if (component == null) throw new ArgumentException("No live " + typeName + " (#" + index + ")");
+        return component;
     }
 
     static object Parse(Type type, string value)

@@ -1,8 +1,9 @@
 // Stand-in for the Spine runtime's skeleton model: SkeletonData (the setup: bones, slots, skins,
-// animations), BoneData, SlotData, Skin, and the posed Skeleton with its Bones and Slots. There is no
-// skeleton file: a name the caller asks for (bone, slot, skin, animation) is added to the data on first
-// use, and an animation made so lasts SkeletonData.DefaultDuration with no timelines. Data given
-// beforehand (animations with their own duration and timelines, slots, attachments) is used as it is.
+// animations), BoneData, SlotData, Skin, and the posed Skeleton with its Bones and Slots. A name the
+// caller asks for (bone, slot, skin, animation) that the data lacks is added to the data on first use,
+// and an animation made so lasts SkeletonData.DefaultDuration with no timelines. Data given beforehand
+// (a skeleton file, or animations with their own duration and timelines, slots, attachments) is used
+// as it is.
 using System;
 using System.Collections.Generic;
 

@@ -1,13 +1,13 @@
 // Stand-in for the Unity engine's scene and prefab loading. A view is given in its plainest form: one
-// component type a line, optionally followed by field settings:
+// component type a line (or more joined by '+' on one object), optionally followed by the first one's field settings:
 //     TypeName field=value list=3 child=!Type1+Type2{field=value;field=value} items=TypeA,TypeB,-
-//     event=Type.Method(argument) data={field=value}
+//     event=Type.Method(argument) data={field=value} asset={field=value} file=Folder/Name
 // A value sets a number, text (_ for a space, \_ for an underscore), bool or enum field, or enabled; for a GameObject or component
 // field it names the components of a new child, each with its own settings in braces ('!' makes it
 // inactive, '-' leaves the field empty, '@' takes the component's own object, '@name' a child made for
 // an earlier setting of the same component, named after its field: m_Panels0 for a list's first); a list field takes its elements
 // separated by commas, or a count; an event field calls a method of a component in the view; a serializable object takes its
-// settings in braces; a sprite, texture, sound or material field gets a blank placeholder. Every other serialized GameObject or component field left empty is filled as
+// settings in braces, and so does an asset of a script's own type; a text asset field names its file under Resources; a sprite, texture, sound or material field gets a blank placeholder. Every other serialized GameObject or component field left empty is filled as
 // Unity's serialized references would be: with the script named in the view, or a component of that
 // type on the same object or above it, else with a new blank child holding it.
 using System;
@@ -100,8 +100,10 @@ namespace UnityEngine
                 {
                     string[] words = Split(line);
                     if (words.Length == 0 || words[0].StartsWith("#")) continue;
-                    Component c = place(FindType(words[0]));
+                    string[] types = words[0].Split('+');
+                    Component c = place(FindType(types[0]));
                     build.named.Add(c); build.all.Add(c);
+                    foreach (string more in types.Skip(1)) build.all.Add(c.gameObject.AddComponent(FindType(more)));
                     settings.Add((c, words));
                 }
                 foreach ((Component c, string[] words) in settings) Apply(c, words.Skip(1), c, build);
@@ -191,6 +193,14 @@ namespace UnityEngine
                 return o;
             }
             if (IsAsset(type)) return BlankAsset(type, value);
+            if (type == typeof(TextAsset)) return Resources.Load<TextAsset>(value);
+            if (typeof(Object).IsAssignableFrom(type))
+            {
+                Object asset = (Object)Activator.CreateInstance(type, true);
+                Settings(value, out List<string> settings);
+                Apply(asset, settings, owner, build);
+                return asset;
+            }
             if (typeof(Events.UnityEventBase).IsAssignableFrom(type))
             {
                 Events.UnityEventBase e = (Events.UnityEventBase)(current ?? Activator.CreateInstance(type, true));

@@ -148,9 +148,9 @@ public class ServicesTests
                 // folder named E: under the current one.
                 Directory.CreateDirectory(Path.Combine(run.Folder, "E:", "Desktop"));
                 Directory.SetCurrentDirectory(run.Folder);
-                TestService routes = Service.Get<TestService>();
-                routes.onTest = true;
+                run.Do("set TestService.onTest true");
                 run.ToStory();
+                TestService routes = Service.Get<TestService>();
                 Assert.Equal("VNScene 1", SceneManager.GetActiveScene().name);
                 run.ReadTo("What does she do?");
 
@@ -180,11 +180,7 @@ public class ServicesTests
     {
         using (GameRun run = new GameRun().ToMenu())
         {
-            string log = LogOf(() =>
-            {
-                SceneManager.LoadScene("ScriptScannerScene");
-                run.Do("wait 1");
-            });
+            string log = LogOf(() => run.Do("scene ScriptScannerScene\nwait 1"));
             Assert.Contains("[Log] Isabella\n", log);
             Assert.Contains("\nItem: MansionHall, Type: BG, Count: 1\n", log);
             Assert.Contains("\nItem: cgchapter1/CGChapterOneIsabellaMarianneCat, Type: BG, Count: 1\n", log);
@@ -194,10 +190,9 @@ public class ServicesTests
     [Fact]
     public void TheVoiceTestScreenListsEachCharactersLinesAndPlaysThem()
     {
-        using (GameRun run = new GameRun().ToMenu().ToStory())
+        using (GameRun run = new GameRun().ToMenu())
         {
-            SceneManager.LoadScene("VATestScene");
-            run.Do("wait 4");
+            run.Do("scene VATestScene\nwait 4");
             Assert.Equal(new[] { "Isabella" }, GameRun.Live<Dropdown>().options.Select(o => o.text));
             Assert.NotNull(GameRun.Live<VNCharacterControl>());
 
@@ -212,34 +207,19 @@ public class ServicesTests
     {
         using (GameRun run = new GameRun().ToMenu())
         {
-            SceneManager.LoadScene("SpineFaceTestScene");
-            Host.Step();
-            // The face skeleton: each part's slot holds three pictures from the atlas, and an emotion
-            // keys the lips to their third picture and hides the emotion mark.
-            SkeletonAnimation skeleton = GameRun.Live<testScript>().gameObject.AddComponent<SkeletonAnimation>();
-            SkeletonData face = skeleton.skeletonDataAsset.GetSkeletonData(false);
-            foreach (string part in new[] { "EMO", "LIPS", "EYEBROWS", "EYECORNEA", "EYELIDS", "EYESCLERA", "EYEBAG", "EYELAUGH" })
-            {
-                SlotData slot = face.FindSlot(part);
-                for (int i = 0; i < 3; i++)
-                    face.defaultSkin.AddAttachment(slot.index, part + i, new MeshAttachment(part + i) { RendererObject = new AtlasRegion { u = i / 10f } });
-            }
-            AttachmentTimeline lips = new AttachmentTimeline(1) { slotIndex = face.FindSlot("LIPS").index };
-            lips.attachmentNames[0] = "LIPS2";
-            AttachmentTimeline mark = new AttachmentTimeline(1) { slotIndex = face.FindSlot("EMO").index };
-            ExposedList<Timeline> keys = new ExposedList<Timeline>();
-            keys.Add(lips);
-            keys.Add(mark);
-            face.animations.Add(new Spine.Animation("emotion-12outrage", keys, 1f));
-            skeleton.skeleton.FindSlot("EMO").attachment = face.defaultSkin.GetAttachment(0, "EMO0");
-
-            run.Do("wait 1");
-            MeshAttachment shown = (MeshAttachment)skeleton.skeleton.FindSlot("LIPS").attachment;
-            Assert.Equal(0.1f, shown.RegionU);
+            // The scene's face skeleton: the lips start on their second picture, and the outrage emotion
+            // keys them to their third and hides the emotion mark.
+            run.Do("scene SpineFaceTestScene\nwait 1");
+            Skeleton face = GameRun.Live<SkeletonAnimation>().skeleton;
+            Func<string, float> region = name => ((AtlasRegion)((MeshAttachment)face.GetAttachment(face.FindSlotIndex("LIPS"), name)).RendererObject).u;
+            MeshAttachment shown = (MeshAttachment)face.FindSlot("LIPS").attachment;
+            Assert.Equal(region("LIPS1"), shown.RegionU);
+            Assert.NotNull(face.FindSlot("EMO").attachment);
 
             run.Do("key Z");
-            Assert.Equal(0.2f, shown.RegionU);
-            Assert.Null(skeleton.skeleton.FindSlot("EMO").attachment);
+            Assert.Equal(region("LIPS2"), shown.RegionU);
+            Assert.Null(face.FindSlot("EMO").attachment);
+            Assert.Empty(Host.Exceptions);
         }
     }
 }
