@@ -74,8 +74,9 @@ public static class Program
                         + "m_Image=Image;m_Warning=!Text{m_Text=Song_file_not_found}},-,"
                         + "!VNAchievementScript{m_AchievementButton=!VNAchievementsValues{m_LockedSprite=Locked}+Button+Image;m_AchievementName=Text;m_AchievementDesc=Text;"
                         + "m_AchievementIcon=Image;m_LockedAchievementIcon=Locked},-,-}"
-                        + " m_galleryCanvas=!VNGallery{m_CategoryButtons=Button+Image+Text{m_Text=Backgrounds},Button+Image+Text{m_Text=Items},"
-                        + "Button+Image+Text{m_Text=CG},Button+Image+Text{m_Text=Epilogue};"
+                        + " m_galleryCanvas=!VNGallery{m_CategoryButtons=Button{m_OnClick=VNGallery.SelectCategory(0)}+Image+Text{m_Text=Backgrounds},"
+                        + "Button{m_OnClick=VNGallery.SelectCategory(1)}+Image+Text{m_Text=Items},Button{m_OnClick=VNGallery.SelectCategory(2)}+Image+Text{m_Text=CG},"
+                        + "Button{m_OnClick=VNGallery.SelectCategory(3)}+Image+Text{m_Text=Epilogue};"
                         + "m_CategoryPanels=!VNGalleryScript{m_CurrentBatch=9;m_glowImg=1;m_glowIds=9;m_SingleImage=VNGalleryImage{m_Padlock=Text{m_Text=Locked}}},"
                         + "!VNGalleryScript{m_CurrentBatch=16;m_glowImg=1;m_glowIds=16;m_SingleImage=VNGalleryImage{m_Padlock=Text{m_Text=Locked}}},"
                         + "!VNGalleryScript{m_glowImg=2;m_glowIds=0,1;m_SingleImage=VNGalleryImage{m_Padlock=Text{m_Text=Locked}};m_SelectionButtons="
@@ -84,7 +85,8 @@ public static class Program
                         + "!VNEndings{m_glowImg=1;m_SelectionButtons=UnlockableButtonScript{m_CanvasGroup=@}+CanvasGroup+Text{m_Text=Chapter_1};"
                         + "m_SingleImage=VNEndingsImage{m_TextComponent=Text;m_Padlock=Text{m_Text=Locked}}};"
                         + "m_VNBGGalleryScript=@m_CategoryPanels0;m_VNItemGalleryScript=@m_CategoryPanels1;m_VNBChapterGalleryScript=@m_CategoryPanels2}",
-                    "MainMenuController m_ContinueButton=Button+Text{m_Text=Continue} m_UpdateButton=Button+Text{m_Text=Update}"
+                    "MainMenuController m_ContinueButton=Button{m_OnClick=MainMenuController.OnButtonClick(0)}+Text{m_Text=Continue} m_UpdateButton=Button+Text{m_Text=Update}"
+                        + " m_SoundToggle=Toggle+Button{m_OnClick=MainMenuController.OnSoundToggleClick}"
                         + " m_ShopNotification=! m_UpdateNotification=! m_Banner=!PromotionalBannerController",
                     "VNToastScript m_SingleNotification=!VNToastSingleNotifScript",
                     "Text m_Text=New_Game", "Text m_Text=Load", "Text m_Text=Options", "Text m_Text=Gallery",

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's device side: Screen (a desktop window whose size and mode the
-// scripts set), SystemInfo, QualitySettings and the Android Java bridge, which does nothing off
-// Android: its calls return default values.
+// scripts set, kept from one start to the next), SystemInfo, QualitySettings and the Android Java
+// bridge, which does nothing off Android: its calls return default values.
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -23,16 +23,17 @@ namespace UnityEngine
 
     public static class Screen
     {
-        static int s_width = 1280, s_height = 720;
+        // As Unity's desktop player does, the size and mode are kept in PlayerPrefs from one start to the next.
+        const string WidthKey = "Screenmanager Resolution Width", HeightKey = "Screenmanager Resolution Height", FullScreenKey = "Screenmanager Is Fullscreen mode";
 
-        public static int width { get { return s_width; } }
-        public static int height { get { return s_height; } }
-        public static bool fullScreen { get; set; }
+        public static int width { get { return PlayerPrefs.GetInt(WidthKey, 1280); } }
+        public static int height { get { return PlayerPrefs.GetInt(HeightKey, 720); } }
+        public static bool fullScreen { get { return PlayerPrefs.GetInt(FullScreenKey) == 1; } set { PlayerPrefs.SetInt(FullScreenKey, value ? 1 : 0); } }
         /// <summary>The desktop's own resolution.</summary>
         public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080 }; } }
         public static void SetResolution(int width, int height, bool fullscreen)
         {
-            s_width = Math.Max(1, width); s_height = Math.Max(1, height); fullScreen = fullscreen;
+            PlayerPrefs.SetInt(WidthKey, Math.Max(1, width)); PlayerPrefs.SetInt(HeightKey, Math.Max(1, height)); fullScreen = fullscreen;
         }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static bool autorotateToPortrait { get; set; } = true;

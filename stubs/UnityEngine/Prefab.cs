@@ -5,9 +5,10 @@
 // A value sets a number, text (_ for a space, \_ for an underscore), bool or enum field, or enabled; for a GameObject or component
 // field it names the components of a new child, each with its own settings in braces ('!' makes it
 // inactive, '-' leaves the field empty, '@' takes the component's own object, '@name' a child made for
-// an earlier setting of the same component, named after its field: m_Panels0 for a list's first); a list field takes its elements
-// separated by commas, or a count; an event field calls a method of a component in the view; a serializable object takes its
-// settings in braces; a sprite, texture, sound or material field gets a blank placeholder. Every other serialized GameObject or component field left empty is filled as
+// an earlier setting of the same component or one above it, named after its field: m_Panels0 for a list's first); a list field takes its elements
+// separated by commas, or a count; an event field calls a method of a component in the view (the one on the event's object or
+// above it, else the first); a serializable object or a struct takes its settings in braces; a line written as such a child
+// (Button{m_OnClick=Type.Method}+Text) makes a child of the first line's object; a sprite, texture, sound or material field gets a blank placeholder. Every other serialized GameObject or component field left empty is filled as
 // Unity's serialized references would be: with the script named in the view, or a component of that
 // type on the same object or above it, else with a new blank child holding it.
 using System;
@@ -96,15 +97,18 @@ namespace UnityEngine
             try
             {
                 List<(Component, string[])> settings = new List<(Component, string[])>();
+                List<string> children = new List<string>();
                 foreach (string line in lines)
                 {
                     string[] words = Split(line);
                     if (words.Length == 0 || words[0].StartsWith("#")) continue;
+                    if (words[0].IndexOfAny(new[] { '{', '+', '!' }) >= 0) { children.Add(words[0]); continue; }
                     Component c = place(FindType(words[0]));
                     build.named.Add(c); build.all.Add(c);
                     settings.Add((c, words));
                 }
                 foreach ((Component c, string[] words) in settings) Apply(c, words.Skip(1), c, build);
+                foreach (string child in children) Parse(typeof(GameObject), child, build.named[0], child.TrimStart('!').Split('{', '+')[0], build, null);
                 foreach (Component c in build.all.ToArray()) Fill(c, build);
             }
             finally { Engine.s_building--; }
@@ -173,7 +177,8 @@ namespace UnityEngine
                 if (value == "") return Child(type, null, owner, name, build);
                 if (value.StartsWith("@"))
                 {
-                    Transform found = value == "@" ? owner.transform : owner.transform.Find(value.Substring(1));
+                    Transform found = value == "@" ? owner.transform : null;
+                    for (Transform t = owner.transform; found == null && t != null; t = t.parent) found = t.Find(value.Substring(1));
                     if (found == null) throw new ArgumentException("No child " + value + " of " + owner.GetType().Name);
                     return type == typeof(GameObject) ? (object)found.gameObject : found.GetComponent(type);
                 }
@@ -196,14 +201,17 @@ namespace UnityEngine
                 Events.UnityEventBase e = (Events.UnityEventBase)(current ?? Activator.CreateInstance(type, true));
                 foreach (string call in value.Split(','))
                 {
-                    string[] parts = call.TrimEnd(')').Split('.', '(');
-                    Component target = build.all.FirstOrDefault(c => c.GetType().Name == parts[0]);
+                    int open = call.IndexOf('(');
+                    string[] parts = (open < 0 ? call : call.Substring(0, open)).Split('.');
+                    Component target = null;
+                    for (Transform t = owner.transform; target == null && t != null; t = t.parent) target = t.gameObject.GetComponent(parts[0]);
+                    target = target ?? build.all.FirstOrDefault(c => c.GetType().Name == parts[0]);
                     if (target == null) throw new ArgumentException("No " + parts[0] + " in the view for " + call);
-                    e.m_PersistentCalls.Add(new Events.PersistentCall { m_Target = target, m_MethodName = parts[1], m_Argument = parts.Length > 2 ? parts[2] : null });
+                    e.m_PersistentCalls.Add(new Events.PersistentCall { m_Target = target, m_MethodName = parts[1], m_Argument = open < 0 ? null : call.Substring(open + 1).TrimEnd(')') });
                 }
                 return e;
             }
-            if (Serialized.IsSerializableClass(type))
+            if (Serialized.IsSerializableClass(type) || (type.IsValueType && value.StartsWith("{")))
             {
                 object o = current ?? Serialized.New(type);
                 Settings(value, out List<string> settings);

@@ -28,13 +28,6 @@ public class ExtrasTests
             .Single(s => s.isActiveAndEnabled && s.size.m_Width == width && s.size.m_Height == height).GetComponent<Toggle>();
     }
 
-    /// <summary>Switches one toggle off and the other on, as their toggle group does.</summary>
-    static void Choose(Toggle from, Toggle to)
-    {
-        from.isOn = false;
-        to.isOn = true;
-    }
-
     static Button ExtrasButton(string label)
     {
         return Host.Behaviours().OfType<Text>().Single(t => t.isActiveAndEnabled && t.text == label).GetComponent<Button>();
@@ -95,8 +88,10 @@ public class ExtrasTests
 
             music.value = 0.25f;
             Assert.Equal(0.25f, Music.volume);
-            Choose(Option<Toggle>("m_highQualityToggle"), Option<Toggle>("m_lowQualityToggle"));
-            Choose(ScreenSize(1920, 1080), ScreenSize(1280, 720));
+            // One tap on the other option of a group turns the first off.
+            Option<Toggle>("m_lowQualityToggle").OnPointerClick(null);
+            ScreenSize(1280, 720).OnPointerClick(null);
+            Assert.False(Option<Toggle>("m_highQualityToggle").isOn || ScreenSize(1920, 1080).isOn);
             run.Do("send VNOptions.SaveSettings");
 
             Assert.Null(GameRun.Live<VNOptions>());
@@ -114,13 +109,16 @@ public class ExtrasTests
     {
         using (GameRun run = new GameRun().ToMenu())
         {
-            run.Do("send MainMenuController.OnButtonClick 3");
+            run.Do("send MainMenuController.OnButtonClick 3\nsend ToggleDropdown.SetState True");
             Option<Slider>("m_BGMSoundSlider").value = 0.25f;
+            Option<Toggle>("m_fullScreenDisplay").OnPointerClick(null);
+            ScreenSize(1600, 900).OnPointerClick(null);
             run.Do("send VNOptions.SaveSettings\nsend MainMenuController.OnSoundToggleClick");
             Assert.Equal(1, PlayerPrefs.GetInt("v5Mute"));
             Assert.Equal(0f, Music.volume);
 
             run.Restart();
+            Assert.Equal((1600, 900, true), (Screen.width, Screen.height, Screen.fullScreen));
             Assert.True(run.Until(() => SceneStarter.Instance.m_onSplashDone && Music != null && Music.isPlaying));
             run.Do("wait 2");
             Assert.Equal(0f, Music.volume);
@@ -132,6 +130,7 @@ public class ExtrasTests
             run.ToStory();
             run.Do("send VNManager.ChangePopup OPTIONS");
             Assert.Equal(0.25f, Option<Slider>("m_BGMSoundSlider").value);
+            Assert.False(Option<Toggle>("m_windowScreenDisplay").isOn);
             run.Do("send VNOptions.Close");
             Assert.Null(GameRun.Live<VNOptions>());
             Assert.Empty(Host.Exceptions);

@@ -42,12 +42,14 @@ public class FirstRunTests
     {
         using (GameRun run = new GameRun())
         {
+            // The download offer's one button is Continue, and the menu's Continue is off without a save.
+            Assert.True(run.UntilText(DownloadOffer) && run.Refuses("send VNConfirmationScript.Cancel"));
             run.ToMenu();
+            Assert.True(run.Refuses("send MainMenuController.OnButtonClick 0"));
             Assert.Equal(1, PlayerPrefs.GetInt("v5SkipText"));
             Assert.Equal(0.5f, PlayerPrefs.GetFloat("v5TextSpeed"));
             Assert.Equal(0.7f, PlayerPrefs.GetFloat("v5VolumeName_Voice"));
             Assert.Null(GameRun.Live<SplashScreenScript>());
-            Assert.False(GameRun.Live<MainMenuController>().ContinueButton.interactable);
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), a => a.isPlaying && a.clip.name == "LetterMainTheme");
 
             run.Server.Requests.Clear();

@@ -59,7 +59,7 @@ public class GalleryTests
             run.Do("send VNGallery.SelectCategory 2\nwait 1");
             Assert.Equal(1, Locked(run));
             Assert.Equal(0.25f, Object.FindObjectsOfType<VNGallerySelectorScript>().Single(s => s.batchNo == 1).GetComponent<CanvasGroup>().alpha);
-            Assert.False(Object.FindObjectsOfType<Button>().Single(b => b.GetComponent<Text>()?.text == "Epilogue").interactable);
+            Assert.True(run.Refuses("send VNGallery.SelectCategory 3"));
             Assert.False(GameUtility.GetGameData().isGalleryUnlocked("cgchapter1/CGChapterOneIsabellaMarianneCat"));
             Assert.Empty(Host.Exceptions);
         }

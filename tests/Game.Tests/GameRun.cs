@@ -38,6 +38,14 @@ public sealed class GameRun : IDisposable
         return this;
     }
 
+    /// <summary>Whether the send is refused because no button wired to it can be pressed now.</summary>
+    public bool Refuses(string send)
+    {
+        int before = Output.GetStringBuilder().Length;
+        Do(send);
+        return Output.ToString().Substring(before).Contains("can't be pressed now");
+    }
+
     public List<string> Texts() { return Program.Texts().ToList(); }
 
     /// <summary>Runs frames until the condition holds, at most the given seconds of game time.</summary>

@@ -55,6 +55,7 @@ public class ShopTests
             Assert.Equal(new[] { "All", "CHAPTERS", "-35%", "$9.99" }, run.Texts().SkipWhile(t => t != "All").Take(4));
             Assert.Contains("$3.49", run.Texts());
 
+            Assert.True(run.Refuses("send ShopItem#3.OnClick"));
             run.Do("send ShopItem#2.OnClick\nwait 1");
             Assert.False(GameUtility.GetGameData().isDLCUnlocked("2"));
             Assert.Null(GameUtility.GetGameData().GetUnprocessedReceipt());

@@ -1,9 +1,11 @@
 // Stand-in for the Unity engine's UI controls (UnityEngine.UI): Selectable with its ColorBlock and
 // SpriteState, Button, Toggle and ToggleGroup, Slider and Dropdown. Nothing is drawn and no pointer is
-// tracked; a toggle's OnPointerClick does what Unity's does when a host or test calls it. Values are
+// tracked; a toggle's OnPointerClick does what Unity's does when a host or test calls it, and a toggle
+// of a group that turns on turns the group's others off. Values are
 // kept as Unity keeps them (a slider clamps to its range) and each change raises onValueChanged.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -64,6 +66,7 @@ namespace UnityEngine.UI
 
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] bool m_IsOn;
+        [SerializeField] internal ToggleGroup m_Group;
 
         protected Toggle() { }
 
@@ -74,6 +77,7 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
+                if (m_IsOn && m_Group != null && m_Group.isActiveAndEnabled && IsActive()) m_Group.NotifyToggleOn(this);
                 onValueChanged.Invoke(m_IsOn);
             }
         }
@@ -87,6 +91,12 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
+        /// <summary>Switches off the group's other active toggles as one of them turns on.</summary>
+        internal void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (Toggle other in Engine.Behaviours().OfType<Toggle>())
+                if (other != toggle && other.m_Group == this && other.IsActive()) other.isOn = false;
+        }
     }
 
     public class Slider : Selectable
