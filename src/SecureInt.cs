@@ -36,7 +36,7 @@ public class SecureInt : IComparable<SecureInt>, IComparable
 		
 		randomValue = r.Next();
 		
-		checkValue = randomValue + value;
+		checkValue = (Int64)randomValue + value;
 		
 		valueString = value.ToString();
 		

@@ -35,7 +35,7 @@ public class SecureUInt : IComparable<SecureUInt>, IComparable /// unsigned inte
 		// Random.Next never returns a negative number, so the cast keeps the same number.
 		randomValue = (uint)r.Next();
 		
-		checkValue = randomValue + value;
+		checkValue = (UInt64)randomValue + value;
 		
 		valueString = value.ToString();
 		

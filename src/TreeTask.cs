@@ -43,13 +43,12 @@ public class TreeTask : ObriTro.Task
 
     private void pauseAllBranches(TreeNodeTask currentTrunk)
     {
-        // Walks from the given node up through its parents and acts on each parent's branch; a
-        // node without a parent ends the walk at once.
+        // Walks from the given node up through its parents and acts on each parent's branch,
+        // passing over a parent that holds none; a node without a parent ends the walk at once.
         for (TreeNodeTask node = currentTrunk; node.parent != null; node = node.parent)
         {
-            // Every parent met on this walk must have a branch set, because nextBranches is used
-            // without a null check.
-            node.parent.nextBranches.Pause();
+            if (node.parent.nextBranches != null)
+                node.parent.nextBranches.Pause();
         }
     }
 
@@ -60,6 +59,8 @@ public class TreeTask : ObriTro.Task
         bool areAllBranchesRunning = false;
         for (TreeNodeTask node = currentTrunk; node.parent != null; node = node.parent)
         {
+            if (node.parent.nextBranches == null)
+                continue;
             node.parent.nextBranches.UnPause();
             if (node.parent.nextBranches.Running)
                 areAllBranchesRunning = true;
@@ -72,13 +73,14 @@ public class TreeTask : ObriTro.Task
     {
         for (TreeNodeTask node = currentTrunk; node.parent != null; node = node.parent)
         {
-            node.parent.nextBranches.Kill();
+            if (node.parent.nextBranches != null)
+                node.parent.nextBranches.Kill();
         }
     }
 
     private bool isSiblinRunning(TreeNodeTask node)
     {
-        return (m_currentTrunk.parent != null && m_currentTrunk.parent.nextBranches.Running);
+        return (m_currentTrunk.parent != null && m_currentTrunk.parent.nextBranches != null && m_currentTrunk.parent.nextBranches.Running);
     }
 
     private IEnumerator trunkStillRunning()
@@ -169,18 +171,18 @@ public class TreeTask : ObriTro.Task
 
         while (m_running)
         {
-            if (m_currentTrunk.Running && isSiblinRunning(m_currentTrunk))
+            if (m_currentTrunk.Running || isSiblinRunning(m_currentTrunk))
             {
                 if (m_paused)
                 {
                     m_currentTrunk.Pause();
-                    if (m_currentTrunk.parent != null)
+                    if (m_currentTrunk.parent != null && m_currentTrunk.parent.nextBranches != null)
                          m_currentTrunk.parent.nextBranches.Pause();
                 }
                 else
                 {
                     m_currentTrunk.UnPause();
-                    if (m_currentTrunk.parent != null)
+                    if (m_currentTrunk.parent != null && m_currentTrunk.parent.nextBranches != null)
                         m_currentTrunk.parent.nextBranches.UnPause();
                 }
             }
@@ -209,7 +211,7 @@ public class TreeTask : ObriTro.Task
         {
             m_currentTrunk.Kill();
 
-            if (m_currentTrunk.parent != null)
+            if (m_currentTrunk.parent != null && m_currentTrunk.parent.nextBranches != null)
             {
                 m_currentTrunk.parent.nextBranches.Kill();
             }
@@ -251,6 +253,7 @@ public class TreeTask : ObriTro.Task
         {
             // Links the new node after the current tip, so nodes run in the order they are added.
             m_tipTrunk.setNextTrunk(node);
+            node.parent      = m_tipTrunk;
             m_tipTrunk       = node;  // update tip                 
         }
     }
@@ -281,6 +284,7 @@ public class TreeTask : ObriTro.Task
         else // a node is already in
         {
             m_tipTrunk.setNextTrunk(node);
+            node.parent      = m_tipTrunk;
             m_tipTrunk       = node;  // update tip                 
         }
     }

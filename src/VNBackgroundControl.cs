@@ -127,8 +127,8 @@ public class VNBackgroundControl : MonoBehaviour {
         if (args == null || args.Length < 2)
             return;
 
-        // Sound cues play only when there is no manager or it is in normal input mode.
-        if (VNManager.Instance == null || VNManager.Instance.GetInputMode == VNManager.VNManagerInputMode.NORMAL_MODE)
+        // Sound cues play only when there is no manager or it is not skipping.
+        if (VNManager.Instance == null || VNManager.Instance.GetInputMode != VNManager.VNManagerInputMode.SKIP_MODE)
         {
             if (args[0].CompareTo("sfx") == 0)
                 Service.Get<SoundService>().PlayOneShot(args[1]);

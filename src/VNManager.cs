@@ -605,7 +605,7 @@ public class VNManager : MonoBehaviour
 						D.Log("AUTO SAVING...");
 						m_autoSaveTimer = 0.0f;
 						GameUtility.GetGameStateManager().AsyncSave(GameConstants.GAME_AUTOSAVE_SAVE_SLOT, GameStateManager.SaveDataType.PlayerData);
-						GameUtility.GetGameData().setSaveData(GameConstants.GAME_AUTOSAVE_SAVE_SLOT, "AUTO SAVE SLOT_" + ObriTroUtilities.CurrentTimeStamp());
+						GameUtility.GetGameData().setSaveData(GameConstants.GAME_AUTOSAVE_SAVE_SLOT, "AUTO SAVE SLOT");
 					}
 				}
 				break;

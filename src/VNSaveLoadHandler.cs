@@ -79,32 +79,11 @@ public class VNSaveLoadHandler : MonoBehaviour
         }
     }
 
-    public void Close()
-    {
-        Service.Get<SoundService>().PlayOneShot("MouseButtonClick");
-
-        if (VNManager.Instance != null)
-        {
-            VNManager.Instance.ChangePopup(VNUIManager.VNPopupScreen.NONE);
-        }
-        else
-        {
-            Service.Get<PopupService>().CloseTopestPopup();
-        }
-    }
-
     /// <summary>
-    /// Loads the slot's player and enters the story scene, which resumes at the saved line. A slot
-    /// without a save loads nothing.
+    /// Loads the slot's player and enters the story scene, which resumes at the saved line.
     /// </summary>
     public static void LoadGameFlow(int slot)
     {
-        if (string.IsNullOrEmpty(GameUtility.GetGameData().getSaveData(slot)))
-        {
-            D.Warn("No save in slot " + slot);
-            return;
-        }
-
         GameLoader.Instance.LoadGame(slot);
         GameUtility.GetGamePlayer().isLoadGame = true;
         Service.Get<SceneService>().VNSceneScreen(true);

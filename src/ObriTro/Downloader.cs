@@ -6,8 +6,8 @@ using UnityEngine;
 namespace ObriTro
 {
 	/// <summary>
-	/// Downloads one URL through a coroutine Task and reports timeout, failure or success to the
-	/// delegate.
+	/// Downloads one URL through a coroutine Task and reports failure or success to the delegate; a
+	/// stall past the timeout counts as a failure.
 	/// </summary>
 	[Serializable]
 	public sealed class Downloader

@@ -82,7 +82,7 @@ namespace ObriTro
         }
 
         /// <summary>
-        /// The server address, environment and keys come from the host's settings, the
+        /// The server address and keys come from the host's settings, the
         /// GAME_SERVER_* environment variables; what is not set stays as it was.
         /// </summary>
         public void Configure()
@@ -91,12 +91,6 @@ namespace ObriTro
             if (!string.IsNullOrEmpty(url))
             {
                 ObriTroDomain.GameServerBaseUrl = url.TrimEnd('/');
-            }
-
-            string environment = Environment.GetEnvironmentVariable("GAME_SERVER_ENV");
-            if (!string.IsNullOrEmpty(environment))
-            {
-                ObriTroDomain.ConnectServer = (ObriTroDomain.ServerType)Enum.Parse(typeof(ObriTroDomain.ServerType), environment, true);
             }
 
             HttpTask.security_salt = Environment.GetEnvironmentVariable("GAME_SERVER_SALT") ?? HttpTask.security_salt;

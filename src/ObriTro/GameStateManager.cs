@@ -56,6 +56,23 @@ namespace ObriTro
             gameData.IsDirty = false;
         }
 
+        /// <summary>
+        /// Game data changed since its last write is written when the app goes to the background or
+        /// quits. Service.OnApplicationQuit may run first; its Destroy of the host waits for the end
+        /// of the frame.
+        /// </summary>
+        void OnApplicationPause(bool paused)
+        {
+            if (paused)
+                OnApplicationQuit();
+        }
+
+        void OnApplicationQuit()
+        {
+            if (m_gameData != null && m_gameData.IsDirty)
+                persistReadAndGameData();
+        }
+
         public void persistSaveData()
         {
             WriteState(LocalPath.GameStatePath, "Saves", EncodePlain(GetGameData.ToDictSaves()));

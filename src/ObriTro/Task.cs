@@ -190,23 +190,5 @@ namespace ObriTro
                 yield return null;
             }
         }
-
-        public override void Pause()
-        {
-            m_tasks.ForEach(task => task.Pause());
-            base.Pause();
-        }
-
-        public override void UnPause()
-        {
-            m_tasks.ForEach(task => task.UnPause());
-            base.UnPause();
-        }
-
-        public override void Kill()
-        {
-            m_tasks.ForEach(task => task.Kill());
-            base.Kill();
-        }
     }
 }

@@ -14,18 +14,14 @@ namespace UnityExtensions
 			InvalidInputValues,
 		}
 
-		public Code ErrorCode { get; private set; }
-
 		public EncryptionException(Code code, Exception inner, MethodBase method)
 			: base(code + " in " + method.Name, inner)
 		{
-			ErrorCode = code;
 		}
 
 		public EncryptionException(Code code, MethodBase method)
 			: base(code + " in " + method.Name)
 		{
-			ErrorCode = code;
 		}
 	}
 }

@@ -33,13 +33,15 @@ public class FrameworkTests
         }
     }
 
-    [Fact]
-    public void TreeTaskRunsItsNodesInOrderThenStops()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void TreeTaskRunsItsNodesInOrderThenStops(bool waitForBranches)
     {
         using (new GameRun(start: false))
         {
             List<string> steps = new List<string>();
-            TreeTask tree = new TreeTask(Service.Get<TaskManager>());
+            TreeTask tree = new TreeTask(Service.Get<TaskManager>(), waitForBranches);
             tree.addNode(Steps("a", steps));
             tree.addNode(Steps("b", steps));
             tree.Start();
@@ -50,11 +52,36 @@ public class FrameworkTests
         }
     }
 
+    [Fact]
+    public void TreeTaskWaitsForABranchAndKillStopsIt()
+    {
+        using (new GameRun(start: false))
+        {
+            TreeTask tree = new TreeTask(Service.Get<TaskManager>());
+            Task branch = new Task(Service.Get<TaskManager>(), Forever());
+            tree.addNode(Steps("a", new List<string>()), branch);
+            tree.addNode(Steps("b", new List<string>()));
+            tree.Start();
+            for (int i = 0; i < 10; i++) Host.Step();
+            Assert.True(branch.Running);
+            Assert.True(tree.Running);
+
+            tree.Kill();
+            for (int i = 0; i < 3; i++) Host.Step();
+            Assert.False(branch.Running);
+        }
+    }
+
     static IEnumerator Steps(string name, List<string> steps)
     {
         steps.Add(name + "1");
         yield return null;
         steps.Add(name + "2");
+    }
+
+    static IEnumerator Forever()
+    {
+        while (true) yield return null;
     }
 
     [Fact]
@@ -79,11 +106,18 @@ public class FrameworkTests
     }
 
     [Fact]
-    public void SecureIntRecoversAChangedValue()
+    public void SecureIntRecoversAChangedValueAndHoldsALargeOne()
     {
         SecureInt secure = 42;
         typeof(SecureInt).GetField("checkValue", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(secure, 1000L);
         Assert.Equal(42, (int)secure);
+
+        SecureInt big = 2000000000;
+        SecureUInt bigUnsigned = 4000000000u;
+        Assert.True(big == 2000000000 && big.Equals((SecureInt)2000000000));
+        Assert.Equal("2000000000", big.ToString());
+        Assert.True(bigUnsigned == 4000000000u && bigUnsigned.Equals((SecureUInt)4000000000u));
+        Assert.Equal("4000000000", bigUnsigned.ToString());
     }
 
     [Fact]

@@ -147,7 +147,7 @@ public class JournalTests
     }
 
     [Fact]
-    public void TheBranchTreeLightsTheNodesChapterOnePassed()
+    public void TheBranchTreeLightsTheNodesChapterOnePassedAndTheyStayLitOverAQuit()
     {
         using (GameRun run = new GameRun().ToMenu().ToStory())
         {
@@ -167,6 +167,9 @@ public class JournalTests
             Assert.Equal(VNUIManager.VNPopupScreen.NONE, Screen);
             Assert.False(GameRun.Live<BranchTreeController>().GetComponent<Canvas>().enabled);
             Assert.Empty(Host.Exceptions);
+
+            run.Restart();
+            Assert.True(GameUtility.GetGameData().isBranchTreeIconUnlocked("1", "2"));
         }
     }
 

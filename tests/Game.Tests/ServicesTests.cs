@@ -75,7 +75,7 @@ public class ServicesTests
         using (GameRun run = new GameRun().ToMenu())
         {
             Analytics.Recorded.Clear();
-            run.Do("send MainMenuController.OnButtonClick 2\nsend SaveLoadButton#2.OnClick\nsend VNSaveLoadHandler.Close");
+            run.Do("send MainMenuController.OnButtonClick 2\nsend SaveLoadButton#2.OnClick");
             run.ToStory();
             run.ReadTo("The door closes behind her");
             run.Do("send VNManager.ChangePopup SAVE\nsend SaveLoadButton#3.OnClick\nwait 1");

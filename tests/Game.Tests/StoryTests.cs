@@ -23,6 +23,18 @@ public class StoryTests
 
     static VNManager Story { get { return VNManager.Instance; } }
 
+    /// <summary>Whether the background's Spine sound cue "sfx_DoorSFX" plays a new sound now.</summary>
+    static bool CuePlays()
+    {
+        Spine.EventData data = new Spine.EventData();
+        typeof(Spine.EventData).GetProperty("Name").SetValue(data, "sfx_DoorSFX");
+        Spine.Event cue = new Spine.Event();
+        typeof(Spine.Event).GetProperty("Data").SetValue(cue, data);
+        int before = Object.FindObjectsOfType<AudioSource>().Count(a => a.isPlaying && a.clip.name == "DoorSFX");
+        GameRun.Live<VNBackgroundControl>().HandleEvent(null, 0, cue);
+        return Object.FindObjectsOfType<AudioSource>().Count(a => a.isPlaying && a.clip.name == "DoorSFX") > before;
+    }
+
     [Fact]
     public void NewGamePlaysTheMenuScareThenStartsChapterOne()
     {
@@ -107,13 +119,14 @@ public class StoryTests
     }
 
     [Fact]
-    public void SkipAndAutoAdvanceWithoutClicksAndTheMusicComesBack()
+    public void SkipAndAutoAdvanceWithoutClicksTheMusicComesBackAndCuesPlayOnlyOutsideSkip()
     {
         using (GameRun run = new GameRun().ToMenu().ToStory())
         {
             run.Do("send AutoSkipButtonScript#2.OnButtonDown\nsend AutoSkipButtonScript#2.OnButtonUp");
             Assert.Equal(VNManager.VNManagerInputMode.SKIP_MODE, Story.GetInputMode);
             Assert.Contains("SKIPPING...", run.Texts());
+            Assert.False(CuePlays());
             Assert.True(run.UntilText("Stay in the hall", 5f));
             Assert.Equal(VNManager.VNManagerInputMode.NORMAL_MODE, Story.GetInputMode);
             Assert.True(GameUtility.GetGameData().isTextAlreadyRead("1", "3"));
@@ -122,6 +135,7 @@ public class StoryTests
             run.Do("send QuestionButton#2.OnClick");
             run.Do("send AutoSkipButtonScript#1.OnButtonDown\nsend AutoSkipButtonScript#1.OnButtonUp");
             Assert.Contains("AUTO-NEXT...", run.Texts());
+            Assert.True(CuePlays());
             Assert.True(run.UntilText("Objective: Escape from the ghost!", 20f));
         }
     }
@@ -178,25 +192,13 @@ public class StoryTests
             ToQuestion(run);
             run.Do("wait 11\nsend QuestionButton#2.OnClick");
             run.ReadTo("She climbs the creaking stairs.");
-            Assert.StartsWith("AUTO SAVE SLOT_", GameUtility.GetGameData().getSaveData(GameConstants.GAME_AUTOSAVE_SAVE_SLOT));
+            Assert.Equal("AUTO SAVE SLOT", GameUtility.GetGameData().getSaveData(GameConstants.GAME_AUTOSAVE_SAVE_SLOT));
             run.Restart();
             run.Until(() => SceneStarter.Instance.m_onSplashDone && SceneStarter.Instance.m_isLoadingDone);
             run.Do("wait 1\nsend MainMenuController.OnButtonClick 0");
             Assert.True(run.UntilText("She climbs the creaking stairs."));
             Assert.Equal(2, GameUtility.GetGamePlayer().getPlayerVNVariable("courage"));
             Assert.Empty(Host.Exceptions);
-        }
-    }
-
-    [Fact]
-    public void AMissingSaveSlotLoadsNothing()
-    {
-        using (GameRun run = new GameRun().ToMenu())
-        {
-            VNSaveLoadHandler.LoadGameFlow(3);
-            run.Do("wait 2");
-            Assert.Equal("MobileStartScene", SceneManager.GetActiveScene().name);
-            Assert.Null(GameUtility.GetGamePlayer());
         }
     }
 
