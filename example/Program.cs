@@ -125,16 +125,15 @@ public static class Program
             case "ScriptScannerScene":
                 return new[] { "ScriptScanner start=1 end=1" };
             case "VATestScene":
-                // VATestControl wakes first: it starts the game player that the managers register with.
                 return new[]
                 {
-                    "VATestControl m_characterVoiceData={Characters={name=Isabella;VoiceFiles="
-                        + "{name=CH2S1\\_ISABELLA\\_001;type=Low},{name=CH2S1\\_ISABELLA\\_001;type=Normal},"
-                        + "{name=CH2S1\\_ISABELLA\\_001;type=NormalShout},{name=CH2S1\\_ISABELLA\\_001;type=Shout}}}",
                     "VNManager enabled=false",
                     "VNUIManager m_VNBranchTree=!BranchTreeController m_backlog=!VNBacklogText",
                     "VNDialogController m_TextBoxTemporary=!Text",
                     "VNSideBarScript NextLineQue=!",
+                    "VATestControl m_characterVoiceData={Characters={name=Isabella;VoiceFiles="
+                        + "{name=CH2S1\\_ISABELLA\\_001;type=Low},{name=CH2S1\\_ISABELLA\\_001;type=Normal},"
+                        + "{name=CH2S1\\_ISABELLA\\_001;type=NormalShout},{name=CH2S1\\_ISABELLA\\_001;type=Shout}}}",
                 };
             case "SpineFaceTestScene":
                 return new[] { "SkeletonAnimation+testScript m_skeletonDataAsset={skeletonJSON=Spine/FaceTest}" };

@@ -67,9 +67,6 @@ public class VATestControl : MonoBehaviour
 	/// </summary>
 	private void Awake () 
 	{
-		// The story managers of this scene register with the game player in their Awake, so the
-		// screen starts a fresh one before them, as a new game does.
-		ObriTro.GameLoader.Instance.LoadGame (99999);
 		LoadCharacterDropboxOptions ();
 		LoadEmotionDropboxOptions ();
 		LoadAnimationDropboxOptions ();

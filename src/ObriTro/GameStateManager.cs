@@ -25,7 +25,16 @@ namespace ObriTro
 
         private GameData m_gameData;
 
-        public Player GamePlayer { get; internal set; }
+        private Player m_gamePlayer;
+
+        /// <summary>
+        /// A fresh player, as for a new game, until a game is started or loaded.
+        /// </summary>
+        public Player GamePlayer
+        {
+            get { return m_gamePlayer ?? (m_gamePlayer = new GamePlayerHandler().GetPlayer(99999)); }
+            internal set { m_gamePlayer = value; }
+        }
 
         /// <summary>
         /// Read from disk on first use; missing files give a fresh profile.

@@ -175,7 +175,7 @@ public class JournalTests
             Assert.Empty(Host.Exceptions);
 
             run.Restart();
-            Assert.True(GameUtility.GetGameData().isBranchTreeIconUnlocked("1", "2"));
+            Assert.True(GameUtility.GetGameData().isBranchTreeIconUnlocked("1", "3"));
         }
     }
 
