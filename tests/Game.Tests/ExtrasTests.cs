@@ -140,12 +140,21 @@ public class ExtrasTests
     [Fact]
     public void AStageAchievementReachesSteamAndTheExtrasViewerListsIt()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = new GameRun().ToMenu())
         try
         {
-            GameData.BUILD_TYPE |= BUILD_TYPE_ENUM.STEAM;
+            // Only a Steam build with Steam running sends an achievement to Steam.
+            GameData data = GameUtility.GetGameData();
             SteamManager.StartForTest();
-            run.ToMenu().ToStory();
+            data.setAchivementClaimed("67");
+            SteamManager.StopForTest();
+            GameData.BUILD_TYPE |= BUILD_TYPE_ENUM.STEAM;
+            data.setAchivementClaimed("68");
+            Assert.True(data.isAchivementUnlocked("67") && data.isAchivementUnlocked("68"));
+            Assert.Empty(SteamUserStats.Achievements);
+
+            SteamManager.StartForTest();
+            run.ToStory();
             PlayUntil(run, () => GameUtility.GetGameData().isAchivementUnlocked("18"));
             Assert.Equal(new[] { "ACHIEVEMENT_18" }, SteamUserStats.Achievements);
 
@@ -158,32 +167,10 @@ public class ExtrasTests
             Assert.Contains("Chapter One", run.Texts());
             Assert.Contains("Finish chapter one.", run.Texts());
             Assert.Empty(Host.Exceptions);
-        }
-        finally { SteamManager.StopForTest(); }
-    }
-
-    [Fact]
-    public void AnAchievementGoesToSteamOnlyOnASteamBuildWithSteamRunning()
-    {
-        using (GameRun run = new GameRun().ToMenu())
-        try
-        {
-            GameData data = GameUtility.GetGameData();
-            SteamManager.StartForTest();
-            data.setAchivementClaimed("67");
-            Assert.Empty(SteamUserStats.Achievements);
-
-            SteamManager.StopForTest();
-            GameData.BUILD_TYPE |= BUILD_TYPE_ENUM.STEAM;
-            data.setAchivementClaimed("68");
-            Assert.True(data.isAchivementUnlocked("67") && data.isAchivementUnlocked("68"));
-
-            SteamManager.StartForTest();
-            data.setAchivementClaimed("170");
-            Assert.Equal(new[] { "ACHIEVEMENT_170" }, SteamUserStats.Achievements);
 
             // Every other id claimed claims the last one, 169, by its place in the catalogue.
-            for (int i = 0; i < 169; i++) data.setAchivementClaimed(i.ToString());
+            data = GameUtility.GetGameData();
+            for (int i = 0; i <= 170; i++) if (i != 169) data.setAchivementClaimed(i.ToString());
             Assert.True(data.isAchivementUnlocked("169"));
             Assert.True(run.UntilText("Achievement Unlocked: Completionist", 1f));
         }

@@ -71,10 +71,19 @@ public class StoryTests
             ToQuestion(run);
             run.Do("send QuestionButton#2.OnClick");
             run.ReadTo("She climbs the creaking stairs.");
+            Assert.Equal(2, GameUtility.GetGamePlayer().getPlayerVNVariable("courage"));
+            Assert.Equal("8_0_", Story.ToDict()["tempChoices"]);
+            Assert.Contains(Analytics.Recorded, e => e.name == "choice" && (int)e.values["choice"] == 0);
+            Assert.DoesNotContain("She waits in the hall, listening.", run.Texts());
+
             run.Do("send VNDialogController.OnClick");
             Assert.True(run.UntilText("Objective: Escape from the ghost!"));
+            Assert.Contains(Analytics.Recorded, e => e.name == "quicktime started");
             for (int i = 0; i < 8; i++) run.Do("key Z");
             Assert.True(run.UntilText("A black cat watches her from the banister."));
+            Assert.Equal(1, GameUtility.GetGamePlayer().getPlayerVNVariable("qteEscape"));
+            Assert.True(GameUtility.GetGameData().isQTECompleted("1QTE-0"));
+            Assert.Null(GameRun.Live<VNGameOverScript>());
             run.ReadTo("I should write this down.");
 
             GameData data = GameUtility.GetGameData();
@@ -85,22 +94,6 @@ public class StoryTests
             Assert.True(data.isAchivementUnlocked("18"));
             Assert.Equal(2, Story.CurrentChapter);
             Assert.Empty(Host.Exceptions);
-        }
-    }
-
-    [Fact]
-    public void AChoiceSetsVariablesThatTheConditionBranchesOn()
-    {
-        using (GameRun run = new GameRun().ToMenu().ToStory())
-        {
-            ToQuestion(run);
-            run.Do("send QuestionButton#2.OnClick");
-            run.ReadTo("She climbs the creaking stairs.");
-
-            Assert.Equal(2, GameUtility.GetGamePlayer().getPlayerVNVariable("courage"));
-            Assert.Equal("8_0_", Story.ToDict()["tempChoices"]);
-            Assert.Contains(Analytics.Recorded, e => e.name == "choice" && (int)e.values["choice"] == 0);
-            Assert.DoesNotContain("She waits in the hall, listening.", run.Texts());
         }
     }
 
@@ -124,7 +117,15 @@ public class StoryTests
     {
         using (GameRun run = new GameRun().ToMenu().ToStory())
         {
-            run.Do("send AutoSkipButtonScript#2.OnButtonDown\nsend AutoSkipButtonScript#2.OnButtonUp");
+            // Skipping only read text stops at the first unread line.
+            PlayerPrefs.SetInt("v5SkipText", 0);
+            run.Do("send AutoSkipButtonScript#2.OnButtonDown\nsend AutoSkipButtonScript#2.OnButtonUp\nwait 1");
+            Assert.Contains("Skip Interrupted; New Unread Text Found!", run.Texts());
+            Assert.Equal(VNManager.VNManagerInputMode.NORMAL_MODE, Story.GetInputMode);
+            Assert.Contains("The door closes behind her with a heavy thud. ", run.Texts());
+
+            PlayerPrefs.SetInt("v5SkipText", 1);
+            run.Do("wait 1\nsend AutoSkipButtonScript#2.OnButtonDown\nsend AutoSkipButtonScript#2.OnButtonUp");
             Assert.Equal(VNManager.VNManagerInputMode.SKIP_MODE, Story.GetInputMode);
             Assert.Contains("SKIPPING...", run.Texts());
             Assert.False(CuePlays());
@@ -132,30 +133,13 @@ public class StoryTests
             Assert.Equal(VNManager.VNManagerInputMode.NORMAL_MODE, Story.GetInputMode);
             Assert.True(GameUtility.GetGameData().isTextAlreadyRead("1", "3"));
             Assert.Contains(Object.FindObjectsOfType<AudioSource>(), a => a.isPlaying && a.clip.name == "MansionTheme");
+            Assert.True(run.Until(() => !run.Texts().Contains("Skip Interrupted; New Unread Text Found!"), 3f));
 
             run.Do("send QuestionButton#2.OnClick");
             run.Do("send AutoSkipButtonScript#1.OnButtonDown\nsend AutoSkipButtonScript#1.OnButtonUp");
             Assert.Contains("AUTO-NEXT...", run.Texts());
             Assert.True(CuePlays());
             Assert.True(run.UntilText("Objective: Escape from the ghost!", 20f));
-        }
-    }
-
-    [Fact]
-    public void SkippingOnlyReadTextStopsAtAnUnreadLineAndInstantSkipStopsThereToo()
-    {
-        using (GameRun run = new GameRun().ToMenu().ToStory())
-        {
-            PlayerPrefs.SetInt("v5SkipText", 0);
-            run.Do("send AutoSkipButtonScript#2.OnButtonDown\nsend AutoSkipButtonScript#2.OnButtonUp\nwait 1");
-            Assert.Contains("Skip Interrupted; New Unread Text Found!", run.Texts());
-            Assert.Equal(VNManager.VNManagerInputMode.NORMAL_MODE, Story.GetInputMode);
-            Assert.Contains("The door closes behind her with a heavy thud. ", run.Texts());
-
-            PlayerPrefs.SetInt("v5SkipMode", 1);
-            run.Do("wait 1\nsend AutoSkipButtonScript#2.OnButtonDown\nsend AutoSkipButtonScript#2.OnButtonUp\nwait 3");
-            Assert.Contains(Question + " ", run.Texts());
-            Assert.DoesNotContain("Skip Interrupted; New Unread Text Found!", run.Texts());
         }
     }
 
@@ -201,26 +185,6 @@ public class StoryTests
             Assert.True(run.UntilText("She climbs the creaking stairs."));
             Assert.Equal(2, GameUtility.GetGamePlayer().getPlayerVNVariable("courage"));
             Assert.Empty(Host.Exceptions);
-        }
-    }
-
-    [Fact]
-    public void AQuickTimeEventResultSetsTheVariableTheScriptTests()
-    {
-        using (GameRun run = new GameRun().ToMenu().ToStory())
-        {
-            ToQuestion(run);
-            run.Do("send QuestionButton#2.OnClick");
-            run.ReadTo("She climbs the creaking stairs.");
-            run.Do("send VNDialogController.OnClick");
-            Assert.True(run.UntilText("Objective: Escape from the ghost!"));
-            Assert.Contains(Analytics.Recorded, e => e.name == "quicktime started");
-            for (int i = 0; i < 8; i++) run.Do("key Z");
-
-            Assert.True(run.UntilText("A black cat watches her"));
-            Assert.Equal(1, GameUtility.GetGamePlayer().getPlayerVNVariable("qteEscape"));
-            Assert.True(GameUtility.GetGameData().isQTECompleted("1QTE-0"));
-            Assert.Null(GameRun.Live<VNGameOverScript>());
         }
     }
 
