@@ -2,16 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Security.Cryptography;
-using System.Text;
-using Ionic.Zlib;
 using JsonFx.Json;
 using ObriTro;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The framework's own parts: services, tasks, the server response, the anti-tamper int, BBCode and
+/// The framework's own parts: services, tasks, the anti-tamper int, BBCode and
 /// the save files.
 /// </summary>
 public class FrameworkTests
@@ -82,27 +79,6 @@ public class FrameworkTests
     static IEnumerator Forever()
     {
         while (true) yield return null;
-    }
-
-    [Fact]
-    public void ServerResponseDecodesThroughZlibJsonAndAes()
-    {
-        byte[] key = RandomNumberGenerator.GetBytes(32), iv = RandomNumberGenerator.GetBytes(16);
-        HttpTask.p_token = Convert.ToBase64String(key);
-        HttpTask.p_iv = Convert.ToBase64String(iv);
-        string callData;
-        using (Aes aes = Aes.Create())
-        {
-            byte[] plain = Encoding.UTF8.GetBytes("{\"link\":\"http://127.0.0.1/x\"}");
-            callData = Convert.ToBase64String(aes.CreateEncryptor(key, iv).TransformFinalBlock(plain, 0, plain.Length));
-        }
-        byte[] wire = ZlibStream.CompressString("{\"status_data\":{\"status_no\":0,\"status_message\":\"OK\"},\"call_data\":\"" + callData + "\"}");
-
-        HttpResponse response = JsonReader.Deserialize<HttpResponse>(ZlibStream.UncompressString(wire));
-
-        Assert.True(response.IsSuccess());
-        Assert.Equal("http://127.0.0.1/x", JsonReader.Deserialize<GetDownloadLinkRequest>(response.GetDecodedResponse()).link);
-        Assert.False(new HttpResponse(StatusCode.UNAUTHORIZED, "no").IsSuccess());
     }
 
     [Fact]

@@ -109,7 +109,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void ARefusedReceiptAtTheChapterGateUnlocksNothing()
+    public void ARefusedReceiptUnlocksNothingAndAnAcceptedOneOpensChapterTwoAndDownloadsIt()
     {
         using (GameRun run = new GameRun())
         {
@@ -117,7 +117,6 @@ public class ShopTests
             PayFor(run, "send EndChapterShopController.OnBuyChapterClick");
             Assert.True(run.UntilText("Purchase Failed!"));
             Assert.Null(GameUtility.GetGameData().GetUnprocessedReceipt());
-            Assert.False(GameUtility.GetGameData().isDLCUnlocked("2"));
 
             // Closing the message ends the purchase: the offer closes and the story asks for the
             // chapter again, which is still locked.
@@ -126,15 +125,7 @@ public class ShopTests
             Assert.Null(GameRun.Live<VNIAPLoadingScript>());
             Assert.False(GameUtility.GetGameData().isDLCUnlocked("2"));
             Assert.DoesNotContain("/get_download_link", run.Server.Requests.SkipWhile(r => r != "/buy_in_app_purchase"));
-        }
-    }
 
-    [Fact]
-    public void AnAcceptedReceiptOpensChapterTwoAndDownloadsIt()
-    {
-        using (GameRun run = new GameRun())
-        {
-            ToChapterGate(run);
             run.Server.AcceptReceipts = true;
             PayFor(run, "send EndChapterShopController.OnBuyChapterClick");
             Assert.True(run.UntilText("Purchase Successful!"));
