@@ -81,12 +81,6 @@ namespace GameServerStandIn
 
         public void Dispose() { try { m_listener.Stop(); m_listener.Close(); } catch (ObjectDisposedException) { } }
 
-        /// <summary>Whether the server has opened the chapter for the player.</summary>
-        public bool IsUnlocked(string playerKey, int chapter)
-        {
-            lock (m_lock) return m_state.players.TryGetValue(playerKey, out Player p) && p.unlocked.Contains(chapter);
-        }
-
         // ---- packages: content/<name>/ holds a bundle's files and package.txt its "id chapter version" ----
 
         void BuildPackages(string content)

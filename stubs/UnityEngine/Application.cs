@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum SystemLanguage { English = 10, French = 14, Japanese = 22, Portuguese = 28, Spanish = 34, Unknown = 42 }
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Application
@@ -23,17 +22,11 @@ namespace UnityEngine
         public static string streamingAssetsPath { get { return s_dataPath + "/StreamingAssets"; } }
         public static string temporaryCachePath { get { return s_persistentDataPath + "/Cache"; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isMobilePlatform { get { return false; } }
-        public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
-        public static string version { get { return "1.1.1"; } }
-        public static string unityVersion { get { return "2017.4"; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
-        public static int loadedLevel { get { return SceneManagement.SceneManager.GetActiveScene().buildIndex; } }
 
         /// <summary>URLs asked to open are kept, as the host has no browser or file manager.</summary>
         public static readonly List<string> OpenedUrls = new List<string>();
@@ -72,7 +65,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return s_values.ContainsKey(key); }
         public static void DeleteKey(string key) { s_values.Remove(key); }
-        public static void DeleteAll() { s_values.Clear(); }
         public static void SetInt(string key, int value) { s_values[key] = value; }
         public static void SetFloat(string key, float value) { s_values[key] = value; }
         public static void SetString(string key, string value) { s_values[key] = value ?? ""; }
@@ -83,21 +75,15 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { Write("Log", message); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write("Warning", message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Write("Error", message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { Host.Exceptions.Add(exception); Console.Error.WriteLine("[Exception] " + exception); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void Assert(bool condition, object message = null) { if (!condition) LogError("Assertion failed " + message); }
         public static void Break() { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
 
         /// <summary>Log lines of every level go to standard error when STANDIN_LOG is 1; exceptions always.</summary>
         public static bool ShowLogs = Environment.GetEnvironmentVariable("STANDIN_LOG") == "1";

@@ -67,7 +67,6 @@ namespace UnityEngine
             return asset != null && systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
         }
         public static AsyncOperation UnloadUnusedAssets() { AsyncOperation op = new AsyncOperation(); op.Complete(); return op; }
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 
     public class AssetBundle : Object
@@ -105,17 +104,12 @@ namespace UnityEngine
         public AssetBundleRequest LoadAssetAsync(string assetName) { return LoadAssetAsync(assetName, typeof(Object)); }
         public AssetBundleRequest LoadAssetAsync<T>(string assetName) where T : Object { return LoadAssetAsync(assetName, typeof(T)); }
         public AssetBundleRequest LoadAssetAsync(string assetName, Type type) { return new AssetBundleRequest(LoadAsset(assetName, type)); }
-        public string[] GetAllAssetNames()
-        {
-            return Directory.GetFiles(m_folder, "*", SearchOption.AllDirectories).Select(f => Path.GetRelativePath(m_folder, f).ToLowerInvariant()).ToArray();
-        }
         public void Unload(bool unloadAllLoadedObjects) { if (unloadAllLoadedObjects) AssetFiles.Forget(m_folder); }
     }
 
     public class AssetBundleRequest : AsyncOperation
     {
         public Object asset { get; private set; }
-        public Object[] allAssets { get { return asset == null ? new Object[0] : new[] { asset }; } }
         internal AssetBundleRequest(Object loaded) { asset = loaded; Complete(); }
     }
 
@@ -133,6 +127,5 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(m_bytes, skip, m_bytes.Length - skip);
             }
         }
-        public byte[] bytes { get { return m_bytes; } }
     }
 }

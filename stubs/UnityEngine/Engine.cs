@@ -242,7 +242,6 @@ namespace UnityEngine
             switch (y)
             {
                 case WaitForSeconds w: co.m_ready = () => Time.time >= now + w.m_Seconds; break;
-                case WaitForSecondsRealtime w: co.m_ready = () => !w.keepWaiting; w.Begin(); break;
                 case CustomYieldInstruction c: co.m_ready = () => !c.keepWaiting; break;
                 case Coroutine c: co.m_ready = () => c.m_done; break;
                 case AsyncOperation op: co.m_ready = () => op.isDone; break;

@@ -25,7 +25,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
         public static Vector3 acceleration { get; set; }
         public static float scrollWheel { get; set; }
-        public static bool multiTouchEnabled { get; set; }
 
         /// <summary>Host side: the key is down for the next frame and up on the one after.</summary>
         public static void Press(KeyCode key) { s_down.Add(key); s_held.Add(key); }
@@ -40,10 +39,8 @@ namespace UnityEngine
         internal static void Reset() { s_down.Clear(); s_held.Clear(); s_up.Clear(); }
 
         public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
         public static bool GetKeyDown(string name) { return GetKeyDown(Key(name)); }
-        public static bool GetKey(string name) { return GetKey(Key(name)); }
         public static bool GetKeyUp(string name) { return GetKeyUp(Key(name)); }
         /// <summary>Unity's key names: "a", "1", "space", "left shift", "enter" ...</summary>
         static KeyCode Key(string name)
@@ -55,11 +52,8 @@ namespace UnityEngine
             throw new System.ArgumentException("Input Key named: " + name + " is unknown");
         }
         public static bool GetMouseButtonDown(int button) { return s_down.Contains(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButton(int button) { return s_held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return s_up.Contains(KeyCode.Mouse0 + button); }
         public static bool anyKeyDown { get { return s_down.Count > 0; } }
-        public static bool anyKey { get { return s_held.Count > 0; } }
         public static float GetAxis(string axisName) { return axisName == "Mouse ScrollWheel" ? scrollWheel : 0f; }
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
     }
 }

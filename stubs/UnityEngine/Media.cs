@@ -6,15 +6,11 @@ using System.IO;
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, ASTC_RGBA_12x12 = 59 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
@@ -45,16 +41,12 @@ namespace UnityEngine
             return true;
         }
         public byte[] EncodeToPNG() { return m_png ?? BlankPng(); }
-        public byte[] EncodeToJPG() { return EncodeToPNG(); }
         public void ReadPixels(Rect source, int destX, int destY) { width = (int)source.width; height = (int)source.height; }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public bool Resize(int w, int h) { width = w; height = h; m_pixels = null; m_png = null; return true; }
         public Color[] GetPixels() { return m_pixels ?? (m_pixels = new Color[width * height]); }
         public void SetPixels(Color[] colors) { m_pixels = colors; }
-        public Color GetPixel(int x, int y) { return Color.clear; }
-        public Color GetPixelBilinear(float u, float v) { return Color.clear; }
-        public void SetPixel(int x, int y, Color color) { }
 
         static byte[] BlankPng()
         {
@@ -66,10 +58,8 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect { get { return rect; } }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
-        public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)); } }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
@@ -85,10 +75,7 @@ namespace UnityEngine
         public float length { get; private set; } = 1f;
         public int frequency { get; private set; } = 44100;
         public int channels { get; private set; } = 1;
-        public int samples { get { return (int)(length * frequency); } }
         public AudioDataLoadState loadState { get { return AudioDataLoadState.Loaded; } }
-        public bool LoadAudioData() { return true; }
-        public bool UnloadAudioData() { return true; }
 
         internal static AudioClip FromFile(string file) { return FromBytes(File.ReadAllBytes(file)); }
 
@@ -114,7 +101,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name) { return name.GetHashCode(); }
     }
 
     public class Material : Object
@@ -124,13 +110,6 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; color = source.color; }
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get; set; }
         public void SetFloat(string name, float value) { m_values[name] = value; }
-        public float GetFloat(string name) { return m_values.TryGetValue(name, out object v) ? (float)v : 0f; }
-        public void SetColor(string name, Color value) { m_values[name] = value; }
-        public Color GetColor(string name) { return m_values.TryGetValue(name, out object v) ? (Color)v : Color.white; }
-        public void SetTexture(string name, Texture value) { m_values[name] = value; }
-        public void SetVector(string name, Vector4 value) { m_values[name] = value; }
-        public bool HasProperty(string name) { return true; }
     }
 }

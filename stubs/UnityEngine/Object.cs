@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public virtual string name { get { return m_name; } set { m_name = value; } }
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() { return m_id; }
         internal virtual Object CloneAsset() { Object copy = (Object)MemberwiseClone(); copy.m_name = m_name; return copy; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
         public override int GetHashCode() { return m_id; }

@@ -72,10 +72,8 @@ namespace UnityEngine
         public bool isDone { get { m_task.Wait(TimeSpan.FromSeconds(30)); return m_task.IsCompleted; } }
         public override bool keepWaiting { get { return !isDone; } }
         public float progress { get { return isDone ? 1f : 0f; } }
-        public float uploadProgress { get { return progress; } }
         public string error { get { return isDone ? m_error : null; } }
         public byte[] bytes { get { return isDone ? m_bytes : new byte[0]; } }
-        public int bytesDownloaded { get { return bytes.Length; } }
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public Dictionary<string, string> responseHeaders { get { return isDone ? m_headers : new Dictionary<string, string>(); } }
         public Texture2D texture
@@ -87,7 +85,6 @@ namespace UnityEngine
             }
         }
         public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
-        public AudioClip audioClip { get { return GetAudioClip(false, false); } }
         public AudioClip GetAudioClip(bool threeD = false, bool stream = false) { return GetAudioClip(threeD, stream, AudioType.UNKNOWN); }
         public AudioClip GetAudioClip(bool threeD, bool stream, AudioType audioType)
         {
@@ -99,7 +96,6 @@ namespace UnityEngine
         public void Dispose() { }
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
     }
 
     public class WWWForm
