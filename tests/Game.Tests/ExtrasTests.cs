@@ -204,8 +204,8 @@ public class ExtrasTests
             run.Do("send MainMenuController.OnButtonClick 5");
             Assert.Contains("Achievements", run.Texts());
             Assert.False(ExtrasButton("Music Room").interactable);
-            run.Do("send VNExtras.ExtrasButtonSelected 00\nsend VNExtras.InitiateSelectedSection MusicRoom");
-            Assert.Contains("can't be pressed now", run.Output.ToString());
+            Assert.True(run.Refuses("send VNExtras.ExtrasButtonSelected 00"));
+            run.Do("send VNExtras.InitiateSelectedSection MusicRoom");
             Assert.Contains("no public method InitiateSelectedSection", run.Output.ToString());
             Assert.Null(GameRun.Live<MusicRoom>());
         }

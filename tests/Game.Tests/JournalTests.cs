@@ -143,8 +143,7 @@ public class JournalTests
 
             run.Do("send RelationshipControllerScript.Close\nsend VNManager.ChangePopup RELATIONSHIP");
             Assert.DoesNotContain("New", run.Texts());
-            run.Do("send RelationshipControllerScript.CharacterSelected 2");
-            Assert.Contains("can't be pressed now", run.Output.ToString());
+            Assert.True(run.Refuses("send RelationshipControllerScript.CharacterSelected 2"));
             Assert.Contains("Isabella Santos", run.Texts());
         }
     }
