@@ -79,6 +79,20 @@ public class VNSaveLoadHandler : MonoBehaviour
         }
     }
 
+    public void Close()
+    {
+        Service.Get<SoundService>().PlayOneShot("MouseButtonClick");
+
+        if (VNManager.Instance != null)
+        {
+            VNManager.Instance.ChangePopup(VNUIManager.VNPopupScreen.NONE);
+        }
+        else
+        {
+            Service.Get<PopupService>().CloseTopestPopup();
+        }
+    }
+
     /// <summary>
     /// Loads the slot's player and enters the story scene, which resumes at the saved line.
     /// </summary>

@@ -75,6 +75,8 @@ public class ServicesTests
         using (GameRun run = new GameRun().ToMenu())
         {
             Analytics.Recorded.Clear();
+            run.Do("send MainMenuController.OnButtonClick 2\nsend VNSaveLoadHandler.Close\nwait 1");
+            Assert.Null(GameRun.Live<VNSaveLoadHandler>());
             run.Do("send MainMenuController.OnButtonClick 2\nsend SaveLoadButton#2.OnClick");
             run.ToStory();
             run.ReadTo("The door closes behind her");
