@@ -122,7 +122,8 @@ public class EndingVN : MonoBehaviour
         // "[b]", "Hello", "[/b]".
         words = m_currentSentence.Split(' ');
 
-        // Started by name so FinishText can stop it with StopCoroutine by the same name.
+        // Started by name so FinishText, and the next StartSentence, can stop it by the same name.
+        StopCoroutine("TextScroller");
         StartCoroutine("TextScroller");
 
         //initialize
@@ -221,6 +222,11 @@ public class EndingVN : MonoBehaviour
 
         if (word == "[b]")
         {
+            if (isItalized)
+                m_VNTextBox.text = m_VNTextBox.text.Insert(m_tagIndex + m_currentLetterIndex, "<b></b>");
+            else
+                m_VNTextBox.text += "<b></b>";
+
             isBold = true;
             m_currentWordIndex++;
             m_tagIndex += 3;
@@ -378,10 +384,10 @@ public class EndingVN : MonoBehaviour
 
     public void updateControls()
     {
-        if (Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetMouseButtonDown(0))
+        if (!isAnimating && (Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetMouseButtonDown(0)))
         {
-            // Advances to the next entry on every press, even while the current line is still
-            // typing.
+            // Advances to the next entry on every press outside a fade, even while the current
+            // line is still typing.
             m_currentTextIndex++;
             NextCommandReceived();
         }

@@ -465,8 +465,8 @@ public class VNManager : MonoBehaviour
 					offsetState = newState;
 
 					// An autonext above 9999 means advance when the transition completes, not
-					// after a timer. TransitionTaskCompleted then calls NextCommandReceived once
-					// and clears the flag.
+					// after a timer. TransitionTaskCompleted then clears the flag and calls
+					// NextCommandReceived once.
 					if (currentItem.autonext > 9999)
 					{
 						TimedAutoNext = false;
@@ -1362,8 +1362,8 @@ public class VNManager : MonoBehaviour
 				NextCommandReceived();
 			}else if(m_isAutoNextAfterTransition)
 			{
-				NextCommandReceived();
 				m_isAutoNextAfterTransition = false;
+				NextCommandReceived();
 			}
 		}
 	}
@@ -1781,7 +1781,7 @@ public class VNManager : MonoBehaviour
 		{
 			m_currentStageIndex++;
 
-			if (m_currentStageIndex >= m_currentStageData.items.Length - 1)
+			if (m_currentStageIndex >= m_currentStageData.items.Length)
 				break;
 			VNItem item = m_currentStageData.items[m_currentStageIndex];
 

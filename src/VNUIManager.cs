@@ -225,8 +225,15 @@ public class VNUIManager : MonoBehaviour
         }
         else if (word == "[b]")
         {
-            // Unlike "[i]", no markup is written here. Letters are inserted at the offset even
-            // though no bold tags are in the text.
+            // As for "[i]", with the bold pair going inside an open italic pair.
+            if (isItalized)
+            {
+                VNManager.Instance.vnDialogController.TextBox.text = VNManager.Instance.vnDialogController.TextBox.text.Insert(m_tagIndex + m_currentLetterIndex, "<b></b>");
+            }
+            else
+            {
+                VNManager.Instance.vnDialogController.TextBox.text += "<b></b>";
+            }
             isBold = true;
             m_currentWordIndex++;
             m_tagIndex += 3;
@@ -339,6 +346,7 @@ public class VNUIManager : MonoBehaviour
         if (questionInstance)
         {
             questionInstance.GetComponent<VNQuestionDisplay>().Init(question);
+            m_VNQuestionCanvas = questionInstance;
         }
 
         StartSentence(question.questionText, "None");

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -80,13 +81,22 @@ public class GalleryTests
             Assert.Contains("Stay Together", run.Texts());
             Assert.Equal(1, Locked(run));
 
-            run.Do("send VNEndingsImage.OnClick");
-            Assert.True(run.UntilText("We stayed together until the morning came."));
+            // A press during the opening fade skips no line; one while a line types starts the next alone.
+            // A press during the opening fade skips no line; one while a line types starts the next
+            // alone, which finishes once, with its bold word typed inside its tags.
+            int finished = 0;
+            EndingVN.FinishSentenceAction += p => finished++;
+            run.Do("send VNEndingsImage.OnClick\nkey Space");
+            Assert.True(run.UntilText("We stayed"));
             EndingVN ending = GameRun.Live<EndingVN>();
             Assert.Equal("Together", ending.GetComponentsInChildren<Image>().Single().sprite.name);
             Assert.Contains("ISABELLA", run.Texts());
+            VNEndingsItems lines = (VNEndingsItems)typeof(EndingVN).GetField("m_EndingsData", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ending);
+            lines.VNEndingsText[1].VNText = "The house [b] never [/b] called for us again.";
             run.Do("key Space");
-            Assert.True(run.UntilText("The house never called for us again."));
+            Assert.True(run.UntilText("The house <b>never </b>called for us again. "));
+            run.Do("wait 1");
+            Assert.Equal(1, finished);
             run.Do("key Space\nwait 2");
             Assert.True(ending == null);
             Assert.Empty(Host.Exceptions);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using ObriTro;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -22,6 +23,11 @@ public class StoryTests
     }
 
     static VNManager Story { get { return VNManager.Instance; } }
+
+    static T Field<T>(object owner, string name)
+    {
+        return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+    }
 
     /// <summary>Whether the background's Spine sound cue "sfx_DoorSFX" plays a new sound now.</summary>
     static bool CuePlays()
@@ -103,12 +109,31 @@ public class StoryTests
         using (GameRun run = new GameRun().ToMenu().ToStory())
         {
             ToQuestion(run);
+            Assert.True(GameUtility.GetGamePlayer().m_vnuiManager.isQuestionPopupExisting());
             run.Do("send QuestionButton#3.OnClick");
             run.ReadTo("She waits in the hall, listening.");
 
             Assert.Equal(0, GameUtility.GetGamePlayer().getPlayerVNVariable("courage"));
             run.Do("send VNManager.ChangePopup BACKLOG");
             Assert.DoesNotContain(run.Texts(), t => t.Contains("She climbs the creaking stairs."));
+        }
+    }
+
+    [Fact]
+    public void LinesThatMoveOnWhenTypedChainAndABoldWordIsTypedInItsTags()
+    {
+        using (GameRun run = new GameRun().ToMenu().ToStory())
+        {
+            VNItem[] items = Field<VNStageData>(Story, "m_currentStageData").items;
+            items[2].vntext = "The door [b] closes [/b] behind her.";
+            items[3] = new VNItem { id = 1, name = "None", vntext = "Silence." };
+            foreach (VNItem line in new[] { items[2], items[3] }) { line.transition = "TRANSITION"; line.autonext = 10000; }
+
+            run.Do("wait 1\nsend VNDialogController.OnClick");
+            Assert.True(run.UntilText("The door <b>closes </b>behind her. "));
+            Assert.True(run.UntilText("Silence."));
+            Assert.True(run.UntilText(Question));
+            Assert.Empty(Host.Exceptions);
         }
     }
 
