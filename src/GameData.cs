@@ -52,11 +52,11 @@ public class GameData {
     {
         string ldata = getSaveData(slot);
 
-        // getSaveData returns null for a slot holding a null value as well as a missing one; Add
-        // would then throw because the key exists.
+        // getSaveData returns null for a slot holding a null value as well as a missing one, so
+        // the slot is set by key rather than added.
         if (ldata == null)
         {
-            saveData.Add(slot.ToString(), data);
+            saveData[slot.ToString()] = data;
             IsDirty = true;
         }
         else

@@ -16,7 +16,7 @@ public class GameDataHandler
 
 	/// <summary>
 	/// Loads gameData; a missing file gives a new default GameData, and if decryption returns "-1"
-	/// it tries the .bak copy once.
+	/// or the file is empty it tries the .bak copy once.
 	/// </summary>
 	public GameData GetData(bool isBackup = false)
 	{
@@ -67,7 +67,12 @@ public class GameDataHandler
 		} catch (ZlibException) {
 			throw new SystemException("Invalid Data compression");
 		}
-		// Reached only for an empty file, and the caller gets null instead of defaults.
-		return null;
+		// Reached only for an empty file, as an interrupted write leaves; read like invalid data.
+		if(!isBackup) {
+			return GetData(true);
+		}
+		GameData emptyData = new GameData();
+		emptyData.RunDefaultStateScript();
+		return emptyData;
 	}
 }

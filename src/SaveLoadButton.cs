@@ -85,7 +85,7 @@ public class SaveLoadButton : MonoBehaviour, IPointerEnterHandler
         if (System.IO.File.Exists(filePath))
         {
             byte[] bytes = System.IO.File.ReadAllBytes(filePath);
-            Texture2D tex = new Texture2D(128, 128, TextureFormat.ASTC_RGBA_12x12, false);
+            Texture2D tex = new Texture2D(128, 128, TextureFormat.RGBA32, false);
             // LoadImage resizes the texture to the decoded image, so the Rect below uses the
             // image's real width and height.
             tex.LoadImage(bytes);

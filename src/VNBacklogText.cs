@@ -96,6 +96,7 @@ public class VNBacklogText : MonoBehaviour {
         // switched off again afterwards.
         m_backlogText.SetActive(true);
         m_backlogSpeechText.SetActive(true);
+        m_ChapterSeparator.SetActive(true);
         foreach (var backlogLine in dialogDictCache)
         {
             GameObject newBacklog;

@@ -66,9 +66,8 @@ public class VNCharacterControl : MonoBehaviour {
 
     public void CharacterEvent(Spine.Event e)
     {
-        // Returns early when the event has no string payload, even though only its name is read
-        // after that.
-        if (e == null || e.String == null)
+        // Only the event's name is read, so an event without a string payload plays too.
+        if (e == null)
             return;
 
         string[] args = e.Data.Name.Split('_');

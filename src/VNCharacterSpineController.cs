@@ -178,8 +178,8 @@ public class VNCharacterSpineController : MonoBehaviour
 	{
 		if(Application.isPlaying == false)
 		{
-			// Edit-mode preview with a fixed pose, arm and emotion.
-			Init("01", "Side01", "Emotion03Jolly", 99);	
+			// Edit-mode preview with a fixed pose, arm and emotion, and no eye override.
+			Init("01", "Side01", "Emotion03Jolly", 0);	
 		}
 	}
 
@@ -271,7 +271,10 @@ public class VNCharacterSpineController : MonoBehaviour
 
 			// Each Mix at alpha 1 replaces what earlier Mix calls set on the same timelines. Later
 			// entries win, so the override animation below has the final say.
-			currentEmotionAnim.Mix(skeleton, 0f, Time.deltaTime, true, null, 1f);
+			if(currentEmotionAnim != null)
+			{
+				currentEmotionAnim.Mix(skeleton, 0f, Time.deltaTime, true, null, 1f);
+			}
 
 			if(currentEmotionVariable.blink != EmotionVariables.BlinkType.None)
 			{
@@ -822,6 +825,8 @@ public class VNCharacterSpineController : MonoBehaviour
 		{
 			correctType = overrideMouthType;
 		}
+		// A shout opens the mouth with the Lipshout entries that follow the four Liptalk ones.
+		int shoutOffset = correctType == EmotionVariables.MouthType.Shout ? 3 : 0;
 
 		switch(m_currentMouthIndex)
 		{
@@ -841,23 +846,23 @@ public class VNCharacterSpineController : MonoBehaviour
 			}break;
 			case 1:
 			{
-				MouthAnimChange(1);
+				MouthAnimChange(1 + shoutOffset);
 			}break;
 			case 2:
 			{
-				MouthAnimChange(2);
+				MouthAnimChange(2 + shoutOffset);
 			}break;
 			case 3:
 			{
-				MouthAnimChange(3);
+				MouthAnimChange(3 + shoutOffset);
 			}break;
 		}
 	}
 
 	private void MouthAnimChange(int idx)
 	{
-		// Out-of-range indices are ignored. Only 0–3 are reached from updateTalkMouth, so the
-		// Lipshout entries are never selected here.
+		// Out-of-range indices are ignored. updateTalkMouth picks 0–3, or 4–6 (the Lipshout
+		// entries) for a shout.
 		if(idx < 0 || idx >= mouthAnimations.Count)
 		{
 			return;

@@ -128,10 +128,9 @@ public class VNOptions : MonoBehaviour
 		// match the enum order.
 		for (l_iClamp = 0; l_iClamp < m_CharacterVoiceSlider.Length; l_iClamp++)
 		{
-			float l_Value = 1;
+			// A missing key stores 0.5, which the slider shows.
+			float l_Value = 0.5f;
 
-			// A missing key stores 0.5 but the slider shows 1 this time; 0.5 only appears from the
-			// next opening on.
 			if (!PlayerPrefs.HasKey(GameData.PLAYER_PREFS_VERSION + "VolumeName_" + Enum.GetName(typeof(VolumeName), l_iClamp)))
 			{
 				Debug.Log("Set Default!");

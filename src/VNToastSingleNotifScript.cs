@@ -12,7 +12,7 @@ public class VNToastSingleNotifScript : MonoBehaviour {
 	float m_duration;
 
 	/// <summary>
-	/// A missing icon returns before the fade starts and before the duration is stored.
+	/// A missing icon is logged and the toast shows without changing its icon.
 	/// </summary>
 	public void Init(string text, string iconPath, float duration)
 	{
@@ -24,9 +24,9 @@ public class VNToastSingleNotifScript : MonoBehaviour {
 		if(loadSprite == null)
 		{
 			D.Error("Error while initializing Toast image not found. Image:"+iconPath,true);
-			return;
 		}
-		m_icon.sprite = loadSprite;
+		else
+			m_icon.sprite = loadSprite;
 		m_fadeScript.isInverse = false;
 		m_fadeScript.ForceExecuteFade ();
 		m_duration = duration;

@@ -112,6 +112,9 @@ public class FrameworkTests
         using (new GameRun(start: false))
         {
             GameLoader.Instance.LoadGameStateDatas();
+            // An empty older gameData file, as an interrupted write leaves, reads as a fresh profile.
+            System.IO.Directory.CreateDirectory(LocalPath.GameStatePath);
+            System.IO.File.WriteAllBytes(LocalPath.GameStatePath + ObriTroUtilities.GameStateFileName() + "gameData", new byte[0]);
             GameStateManager state = GameUtility.GetGameStateManager();
             GameData data = state.GetGameData;
             data.setGalleryUnlocked("MansionHall");

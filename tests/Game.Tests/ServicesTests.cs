@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Firebase.Messaging;
 using Spine;
 using ObriTro;
@@ -198,8 +199,12 @@ public class ServicesTests
             Assert.Equal(new[] { "Isabella" }, GameRun.Live<Dropdown>().options.Select(o => o.text));
             Assert.NotNull(GameRun.Live<VNCharacterControl>());
 
+            // An emotion with a shouting mouth talks with the shout mouths.
+            GameRun.Live<VNCharacterControl>().ChangeEmotion("Emotion12Outrage");
             run.Do("send VATestControl.CharTalk");
             Assert.True(run.Until(() => UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && a.clip.name == "CH2S1_ISABELLA_001"), 1f));
+            FieldInfo mouth = typeof(VNCharacterSpineController).GetField("currentMouthAnim", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(run.Until(() => (mouth.GetValue(GameRun.Live<VNCharacterSpineController>()) as Spine.Animation)?.Name.StartsWith("Lipshout") == true, 1f));
             Assert.Empty(Host.Exceptions);
         }
     }

@@ -181,6 +181,12 @@ public class StoryTests
             run.Do("key Escape");
             Assert.Equal(VNUIManager.VNPopupScreen.NONE, GameUtility.GetGamePlayer().m_vnuiManager.m_currentPopupScreen);
             Assert.DoesNotContain("\t\t\t\tIsabella: So this is the house. ", run.Texts());
+
+            // A chapter change logged after the first opening shows its separator on the next.
+            Story.Init(2);
+            Assert.True(run.UntilText("I should write this down."));
+            run.Do("send VNManager.ChangePopup BACKLOG");
+            Assert.All(Field<List<GameObject>>(GameRun.Live<VNBacklogText>(), "textObjects"), line => Assert.True(line.activeSelf));
         }
     }
 
