@@ -178,7 +178,7 @@ namespace ObriTro
                         unChangeTime += Time.deltaTime;
                     }
 
-                    yield return www;
+                    yield return null;
                 }
 
                 m_requestTime = Time.time - startTime;
@@ -278,12 +278,15 @@ namespace ObriTro
                         {
                             string errorString = Encoding.UTF8.GetString(www.bytes);
                             // The 400 body is JSON whose numeric code is cast straight to
-                            // StatusCode.
-                            ErrorResponse res = JsonReader.Deserialize<ErrorResponse>(errorString);
-                            Debug.LogError("Codes: " + res.code);
-                            m_responseObj.Status = (StatusCode)res.code;
-                            m_responseObj.Message = res.message;
-                            Debug.LogError("Status: " + m_responseObj.Status + " Message: " + res.message);
+                            // StatusCode; an empty or non-JSON body keeps the default.
+                            ErrorResponse res = null;
+                            try { res = JsonReader.Deserialize<ErrorResponse>(errorString); } catch (Exception) { }
+                            if (res != null) {
+                                Debug.LogError("Codes: " + res.code);
+                                m_responseObj.Status = (StatusCode)res.code;
+                                m_responseObj.Message = res.message;
+                                Debug.LogError("Status: " + m_responseObj.Status + " Message: " + res.message);
+                            }
                         }
                         HandleError();
                     }
@@ -329,14 +332,13 @@ namespace ObriTro
         }
 
         /// <summary>
-        /// EndRequest, and with it the callback and failure event, runs only for Forbidden on the
-        /// start scene or with an invalid session, or for errors with neither retry nor showError
-        /// set. If the network is down and showError is set, it returns at once.
+        /// Every error ends the request, with the callback and failure event, so the queue goes on.
         /// </summary>
         private void HandleError()
         {
             if (ObriTroUtilities.IsNetworkNotAvailable() && m_showError)
             {
+                EndRequest(false);
                 return;
             }
 
@@ -348,6 +350,7 @@ namespace ObriTro
                 if (sceneService.CurrentScene != sceneService.StartScene && !PlayerStatus.SessionInvalid)
                 {
                     Debug.Log("Error and session is not valid. show a popup");
+                    EndRequest(false);
                 }
                 else {
                     EndRequest(false);
@@ -355,7 +358,7 @@ namespace ObriTro
             }
             else if (m_forceRetry || m_showError)
             {
-
+                EndRequest(false);
             }
             else
             {

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
 using ObriTro;
 using UnityEngine;
 using Xunit;
@@ -108,6 +111,49 @@ public class FirstRunTests
             Assert.True(run.UntilText("Unauthorized attempt to download DLC"));
             Assert.DoesNotContain("/download/bgchapter2", run.Server.Requests);
             Assert.False(File.Exists(Path.Combine(DLCDownloader.DLCPath, "bgchapter2")));
+        }
+    }
+
+    [Fact]
+    public void EachFailedRequestEndsWithItsCallbackAndTheQueueGoesOn()
+    {
+        using (GameRun run = new GameRun(start: false))
+        using (HttpListener other = new HttpListener())
+        {
+            // Another server: 400 with the query as its body.
+            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            other.Prefixes.Add(url);
+            other.Start();
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                while (true)
+                {
+                    HttpListenerContext c = other.GetContext();
+                    byte[] body = Encoding.UTF8.GetBytes(Uri.UnescapeDataString(c.Request.Url.Query.TrimStart('?')));
+                    c.Response.StatusCode = 400;
+                    c.Response.OutputStream.Write(body, 0, body.Length);
+                    c.Response.Close();
+                }
+            });
+
+            // Failures with retry set, a forbidden code, an empty body, a page, and with showError
+            // set while the network is down.
+            List<StatusCode> ended = new List<StatusCode>();
+            BELRENEXAction done = p => ended.Add(((HttpResponse)p[0]).Status);
+            HttpService http = Service.Get<HttpService>();
+            http.GET(run.Server.Url + "/download/none", 1, ServerType.BELRENEXAuth, done, retry: true);
+            http.GET(url + "?" + Uri.EscapeDataString("{\"code\":403,\"message\":\"No\"}"), 2, ServerType.BELRENEXAuth, done);
+            http.GET(url + "?", 3, ServerType.BELRENEXAuth, done);
+            http.GET(url + "?%3Chtml%3E", 4, ServerType.BELRENEXAuth, done);
+            http.GET(run.Server.Url + "/download/none", 5, ServerType.BELRENEXAuth, done, showError: true);
+            Application.internetReachability = NetworkReachability.NotReachable;
+
+            Assert.True(run.Until(() => ended.Count == 5));
+            Assert.Equal(new[] { StatusCode.UNKNOWN, StatusCode.Forbidden, StatusCode.UNKNOWN, StatusCode.UNKNOWN, StatusCode.UNKNOWN }, ended);
+            Assert.Empty(Host.Exceptions);
         }
     }
 
