@@ -265,7 +265,7 @@ public class GameUtility {
             }
         }
 		        
-        return false;
+        return true;
     }
 
 	/// <summary>

@@ -185,21 +185,21 @@ namespace ObriTro
 					{
 							System.IO.Directory.CreateDirectory (m_localPath);
 					}
-				} else {
+				} else if (m_localPath != string.Empty) {
 						System.IO.Directory.CreateDirectory (m_localPath);
 				}
 
-				// From here on, m_localPath holds the full file path, not the folder.
-				m_localPath = m_localPath + m_fileName;
-				System.IO.File.WriteAllBytes(m_localPath, www.bytes);
+				// m_localPath stays the folder, so GetCompletePath gives this same path.
+				string filePath = m_localPath + m_fileName;
+				System.IO.File.WriteAllBytes(filePath, www.bytes);
 				
 				// Both branches make the same callback.
 				if (m_delegate != null) {
 
 					if (decompress) {
-						m_delegate.DownloadSuccess (this, www, m_localPath);
+						m_delegate.DownloadSuccess (this, www, filePath);
 					} else {
-						m_delegate.DownloadSuccess (this, www, m_localPath);
+						m_delegate.DownloadSuccess (this, www, filePath);
 					}
 				}
 			}

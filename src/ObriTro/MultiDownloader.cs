@@ -254,6 +254,12 @@ namespace ObriTro
             }
             UnityEngine.Debug.Log("Downloading Failed for file = " + downloader.GetFileName() + " From url = " + downloader.GetUrl());
             AddIntoFailedList(downloader);
+            if(m_delegate != null && m_parallel_load > 0)
+            {
+                int completeCount = m_completeTask == null ? 0 : m_completeTask.Count;
+                int failedCount = m_failedTask == null ? 0 : m_failedTask.Count;
+                m_delegate.DownloadProgress(completeCount, failedCount, m_totalTasks);
+            }
         }
 
         /// <summary>

@@ -115,6 +115,21 @@ public class FirstRunTests
     }
 
     [Fact]
+    public void ADownloadIsWrittenWhereGetCompletePathSays()
+    {
+        using (GameRun run = new GameRun(start: false))
+        {
+            // Into a folder, and with no folder and a full file name.
+            Downloader[] downloads = { new Downloader(run.Server.Url + "/download/chapter1vf", Path.Combine(run.Folder, "dl"), "a.zip", 1),
+                new Downloader(run.Server.Url + "/download/chapter1vf", "", Path.Combine(run.Folder, "b.zip"), 2) };
+            ObriTro.Task[] tasks = downloads.Select(d => d.StartDownload()).ToArray();
+            Assert.True(run.Until(() => tasks.All(t => !t.Running)));
+            Assert.All(downloads, d => Assert.True(File.Exists(d.GetCompletePath())));
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+
+    [Fact]
     public void EachFailedRequestEndsWithItsCallbackAndTheQueueGoesOn()
     {
         using (GameRun run = new GameRun(start: false))
