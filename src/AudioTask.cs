@@ -5,6 +5,7 @@ using ObriTro;
 public class AudioTask : Task {
 
 	private AudioSource m_audioSource;
+	private bool m_pausedSource;
 
 	/// <summary>
 	/// With no coroutine given, the task plays the source and ends when it stops playing.
@@ -44,22 +45,24 @@ public class AudioTask : Task {
     
     /// <summary>
     /// Pause and UnPause keep the source in step with the coroutine, so a paused task doesn't keep
-    /// sounding.
+    /// sounding; UnPause plays the source again only if Pause paused it.
     /// </summary>
     public override void Pause()
     {
         if (m_audioSource != null && m_audioSource.isPlaying)
         {
             m_audioSource.Pause();
+            m_pausedSource = true;
         }
         base.Pause();
     }
 
     public override void UnPause()
     {
-        if (m_audioSource != null && !m_audioSource.isPlaying)
+        if (m_audioSource != null && m_pausedSource)
         {
             m_audioSource.Play();
+            m_pausedSource = false;
         }
         base.UnPause();
     }

@@ -256,20 +256,20 @@ public class SecureInt : IComparable<SecureInt>, IComparable
     }
 
     /// <summary>
-    /// A null right operand returns early. With any invalid side, both == and != return false.
+    /// A null operand equals only null. With any invalid side, both == and != return false.
     /// </summary>
     public static bool operator ==(SecureInt one, SecureInt two)
     {
-        if (SecureInt.ReferenceEquals(two, (SecureInt)null))
-            return false;
+        if (SecureInt.ReferenceEquals(one, (SecureInt)null) || SecureInt.ReferenceEquals(two, (SecureInt)null))
+            return SecureInt.ReferenceEquals(one, two);
 
         return one.isValid() && two.isValid() && one.value == two.value;
     }
 
     public static bool operator !=(SecureInt one, SecureInt two)
     {
-        if (SecureInt.ReferenceEquals(two, (SecureInt)null))
-            return true;
+        if (SecureInt.ReferenceEquals(one, (SecureInt)null) || SecureInt.ReferenceEquals(two, (SecureInt)null))
+            return !SecureInt.ReferenceEquals(one, two);
 
         return one.isValid() && two.isValid() && one.value != two.value;
     }

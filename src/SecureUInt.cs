@@ -244,20 +244,20 @@ public class SecureUInt : IComparable<SecureUInt>, IComparable /// unsigned inte
     }
 
     /// <summary>
-    /// A null right operand returns false. Otherwise both sides must pass validation.
+    /// A null operand equals only null. Otherwise both sides must pass validation.
     /// </summary>
     public static bool operator ==(SecureUInt one, SecureUInt two)
     {
-        if (SecureUInt.ReferenceEquals(two, (SecureUInt)null))
-            return false;
+        if (SecureUInt.ReferenceEquals(one, (SecureUInt)null) || SecureUInt.ReferenceEquals(two, (SecureUInt)null))
+            return SecureUInt.ReferenceEquals(one, two);
 
         return one.isValid() && two.isValid() && one.value == two.value;
     }
 
     public static bool operator !=(SecureUInt one, SecureUInt two)
     {
-        if (SecureUInt.ReferenceEquals(two, (SecureUInt)null))
-            return true;
+        if (SecureUInt.ReferenceEquals(one, (SecureUInt)null) || SecureUInt.ReferenceEquals(two, (SecureUInt)null))
+            return !SecureUInt.ReferenceEquals(one, two);
 
         // Returns false, not true, when either side is invalid.
         return one.isValid() && two.isValid() && one.value != two.value;

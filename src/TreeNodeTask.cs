@@ -85,7 +85,7 @@ public class TreeNodeTask : ObriTro.Task
     {
         // Wraps the coroutine with this task's own behaviour, so the new node runs on the same
         // host.
-        TreeNodeTask temp = new TreeNodeTask(m_monoClass, coroutine);
+        TreeNodeTask temp = new TreeNodeTask(monoClass, coroutine);
         m_parent = temp;
     }
 
@@ -98,7 +98,7 @@ public class TreeNodeTask : ObriTro.Task
 
     public void setNextTrunk(IEnumerator coroutine)
     {
-        TreeNodeTask temp = new TreeNodeTask(m_monoClass, coroutine);
+        TreeNodeTask temp = new TreeNodeTask(monoClass, coroutine);
         m_trunk = temp;
     }
 
@@ -108,7 +108,7 @@ public class TreeNodeTask : ObriTro.Task
     public void addNextBranch(ObriTro.Task task) { m_branch = task; }
     public void addNextBranch(IEnumerator coroutine)
     {
-        m_branch = new ObriTro.Task(m_monoClass, coroutine);
+        m_branch = new ObriTro.Task(monoClass, coroutine);
     }
 
     /// <summary>

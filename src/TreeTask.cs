@@ -163,9 +163,12 @@ public class TreeTask : ObriTro.Task
     /// </summary>
     private IEnumerator doTaskWaitUnitlAllFinished()
     {
-        // An empty tree returns at once and leaves both running flags as they were.
         if (m_currentTrunk == null)
+        {
+            m_isTrunkRunning = false;
+            m_running = false;
             yield break;
+        }
 
         m_currentTrunk.Start();
 
@@ -291,8 +294,8 @@ public class TreeTask : ObriTro.Task
 
     public void addTree(TreeTask tree)
     {
-        // null node handling
-        if (tree == null)
+        // null or empty tree handling
+        if (tree == null || tree.isEmpty)
             return;
 
         // first node in
@@ -304,9 +307,9 @@ public class TreeTask : ObriTro.Task
         }
         else// a node is already in
         {
-            // Joins the other tree's first node after this tip; if that tree is empty, this links
-            // a null trunk and makes the tip null.
+            // Joins the other tree's first node after this tip.
             m_tipTrunk.setNextTrunk(tree.currentTrunk);
+            tree.currentTrunk.parent = m_tipTrunk;
             m_tipTrunk = tree.tipTrunk;  // update tip
         }
     }

@@ -46,6 +46,11 @@ public class FrameworkTests
 
             Assert.Equal(new[] { "a1", "a2", "b1", "b2" }, steps);
             Assert.False(tree.Running);
+
+            TreeTask empty = new TreeTask(Service.Get<TaskManager>(), waitForBranches);
+            empty.Start();
+            Host.Step();
+            Assert.False(empty.Running || empty.isTrunkRunning);
         }
     }
 
@@ -69,6 +74,57 @@ public class FrameworkTests
         }
     }
 
+    [Fact]
+    public void TreeTaskJoinsAnotherTreeAfterAnEmptyOneAndKillReachesItsBranch()
+    {
+        using (new GameRun(start: false))
+        {
+            List<string> steps = new List<string>();
+            TreeTask tree = new TreeTask(Service.Get<TaskManager>()), other = new TreeTask(Service.Get<TaskManager>());
+            Task branch = new Task(Service.Get<TaskManager>(), Forever());
+            tree.addNode(Steps("a", steps), branch);
+            tree.addTree(new TreeTask(Service.Get<TaskManager>()));
+            other.addNode(Steps("b", steps));
+            tree.addTree(other);
+            tree.addNode(Steps("c", steps));
+            tree.Start();
+            for (int i = 0; i < 10; i++) Host.Step();
+            Assert.Equal(new[] { "a1", "a2", "b1", "b2", "c1", "c2" }, steps);
+            Assert.True(tree.Running);
+
+            tree.Kill();
+            for (int i = 0; i < 3; i++) Host.Step();
+            Assert.False(branch.Running);
+
+            TreeNodeTask node = new TreeNodeTask(Service.Get<TaskManager>());
+            node.setNextTrunk(Forever());
+            node.addNextBranch(Forever());
+            Assert.Same(Service.Get<TaskManager>(), node.nextTrunk.monoClass);
+            Assert.Same(Service.Get<TaskManager>(), node.nextBranches.monoClass);
+        }
+    }
+
+    [Fact]
+    public void AudioTaskResumesOnlyTheSoundItPaused()
+    {
+        using (new GameRun(start: false))
+        {
+            AudioSource source = new GameObject("Sound").AddComponent<AudioSource>();
+            source.clip = new AudioClip();
+            AudioTask task = new AudioTask(Service.Get<TaskManager>(), source, Forever());
+            task.Start();
+            task.Pause();
+            task.UnPause();
+            Assert.False(source.isPlaying);
+
+            source.Play();
+            task.Pause();
+            Assert.False(source.isPlaying);
+            task.UnPause();
+            Assert.True(source.isPlaying);
+        }
+    }
+
     static IEnumerator Steps(string name, List<string> steps)
     {
         steps.Add(name + "1");
@@ -82,7 +138,7 @@ public class FrameworkTests
     }
 
     [Fact]
-    public void SecureIntRecoversAChangedValueAndHoldsALargeOne()
+    public void SecureIntRecoversAChangedValueHoldsALargeOneAndComparesWithNull()
     {
         SecureInt secure = 42;
         typeof(SecureInt).GetField("checkValue", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(secure, 1000L);
@@ -94,6 +150,11 @@ public class FrameworkTests
         Assert.Equal("2000000000", big.ToString());
         Assert.True(bigUnsigned == 4000000000u && bigUnsigned.Equals((SecureUInt)4000000000u));
         Assert.Equal("4000000000", bigUnsigned.ToString());
+
+        SecureInt none = null;
+        SecureUInt noneUnsigned = null;
+        Assert.True(none == null && !(none != null) && !(none == big) && none != big);
+        Assert.True(noneUnsigned == null && !(noneUnsigned != null) && !(noneUnsigned == bigUnsigned) && noneUnsigned != bigUnsigned);
     }
 
     [Fact]
