@@ -174,8 +174,7 @@ public class SoundService : CSingleton<SoundService>
 
 	public bool isBGMPlaying(string soundName)
 	{
-		// Compares the source's object name, not its clip name, with soundName.
-		if (m_BGMSource == null || m_BGMSource.name != soundName)
+		if (m_BGMSource == null || m_BGMSource.clip == null || m_BGMSource.clip.name != soundName)
 			return false;
 
 		return m_BGMSource.isPlaying;
@@ -282,9 +281,9 @@ public class SoundService : CSingleton<SoundService>
 			if (m_VoiceSource == null)
 				m_VoiceSource = soundPool.AddComponent<AudioSource>();
 			
-			// A clip still loaded on the voice source is reported as ended before it is replaced,
+			// A line whose end check is still running is reported as ended before it is replaced,
 			// so listeners see every voice line end once.
-			if (m_VoiceSource.clip != null)
+			if (m_VoiceFlowChecker != null)
                 OnPlayVoiceEnd(m_VoiceSource.clip.name);
 			
 			configureAudioSource(m_VoiceSource, SoundOpt.None, volume, pitch, priority);
@@ -366,7 +365,13 @@ public class SoundService : CSingleton<SoundService>
 
     public void PlaySong(string filename, BELRENEXAction callback = null)
     {
-        StartCoroutine(PlaySongTask(filename, callback, 1f, 1f, 128));
+        if (playBGMEnumerator != null)
+        {
+            StopCoroutine(playBGMEnumerator);
+        }
+
+        playBGMEnumerator = PlaySongTask(filename, callback, 1f, 1f, 128);
+        StartCoroutine(playBGMEnumerator);
     }
 
     private IEnumerator PlaySongTask(string filename, BELRENEXAction callback = null, float volume = 1f,
@@ -410,13 +415,13 @@ public class SoundService : CSingleton<SoundService>
             AudioClip clip = www.GetAudioClip(true, false, AudioType.MPEG);
             clip.name = filename;
 
-            while(clip.loadState != AudioDataLoadState.Loaded)
+            while(clip.loadState != AudioDataLoadState.Loaded && clip.loadState != AudioDataLoadState.Failed)
             {
                 Debug.Log("clip.loadState: " + clip.loadState);
                 yield return null;
             }
 
-            if (clip != null)
+            if (clip != null && clip.loadState == AudioDataLoadState.Loaded)
             {
                 if (m_BGMSource == null)
                     m_BGMSource =
@@ -689,6 +694,8 @@ public class SoundService : CSingleton<SoundService>
 
 		// Raises the voice end event for UI sounds as well as voice lines.
 		OnPlayVoiceEnd(audioSource.clip.name);
+		if (audioSource == m_VoiceSource)
+			m_VoiceFlowChecker = null;
 		
 		string clipName = audioSource.clip.name;
 		

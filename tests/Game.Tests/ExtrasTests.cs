@@ -227,6 +227,7 @@ public class ExtrasTests
             Assert.True(run.Until(() => Music.clip.name == "MansionTheme" && Music.isPlaying));
             SongButton song = GameRun.Live<MusicRoom>().GetComponentsInChildren<SongButton>().Single(s => s.AssetName == "MansionTheme");
             Assert.True(run.Until(() => song.transform.Find("m_glowImage").gameObject.activeSelf));
+            Assert.True(Service.Get<SoundService>().isBGMPlaying("MansionTheme"));
             Assert.NotNull(GameRun.Live<MusicRoom>().transform.Find("m_Image").GetComponent<Image>().sprite);
             Assert.Empty(Host.Exceptions);
         }

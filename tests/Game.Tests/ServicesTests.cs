@@ -198,8 +198,13 @@ public class ServicesTests
             Assert.Equal(new[] { "Isabella" }, GameRun.Live<Dropdown>().options.Select(o => o.text));
             Assert.NotNull(GameRun.Live<VNCharacterControl>());
 
+            int ends = 0;
+            Service.Get<SoundService>().PlayVoiceEndEvent += p => ends += (string)p[0] == "CH2S1_ISABELLA_001" ? 1 : 0;
             run.Do("send VATestControl.CharTalk");
             Assert.True(run.Until(() => UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && a.clip.name == "CH2S1_ISABELLA_001"), 1f));
+            Assert.True(run.Until(() => ends == 1, 5f));
+            run.Do("send VATestControl.CharTalk");
+            Assert.False(run.Until(() => ends > 1, 0.2f));
             Assert.Empty(Host.Exceptions);
         }
     }
