@@ -199,12 +199,17 @@ public class ServicesTests
             Assert.Equal(new[] { "Isabella" }, GameRun.Live<Dropdown>().options.Select(o => o.text));
             Assert.NotNull(GameRun.Live<VNCharacterControl>());
 
-            // An emotion with a shouting mouth talks with the shout mouths.
+            // An emotion with a shouting mouth talks with the shout mouths, and a line ends once.
             GameRun.Live<VNCharacterControl>().ChangeEmotion("Emotion12Outrage");
+            int ends = 0;
+            Service.Get<SoundService>().PlayVoiceEndEvent += p => ends += (string)p[0] == "CH2S1_ISABELLA_001" ? 1 : 0;
             run.Do("send VATestControl.CharTalk");
             Assert.True(run.Until(() => UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && a.clip.name == "CH2S1_ISABELLA_001"), 1f));
             FieldInfo mouth = typeof(VNCharacterSpineController).GetField("currentMouthAnim", BindingFlags.NonPublic | BindingFlags.Instance);
             Assert.True(run.Until(() => (mouth.GetValue(GameRun.Live<VNCharacterSpineController>()) as Spine.Animation)?.Name.StartsWith("Lipshout") == true, 1f));
+            Assert.True(run.Until(() => ends == 1, 5f));
+            run.Do("send VATestControl.CharTalk");
+            Assert.False(run.Until(() => ends > 1, 0.2f));
             Assert.Empty(Host.Exceptions);
         }
     }
