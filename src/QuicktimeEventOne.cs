@@ -57,14 +57,17 @@ public class QuicktimeEventOne : VNQuicktimeEventControl
     {
         if (isStarted)
         {
-            // The success check comes after the clamp, so progress reaches exactly 1 at most. The
-            // end checks stay active after OnQuickTimeEnd and can fire again on later ticks.
+            // The success check comes after the clamp, so progress reaches exactly 1 at most. Each
+            // end clears isStarted, so the event ends once even when more ticks run before the
+            // object is destroyed, and a win skips this tick's time check.
             m_progress -= m_decaySpeed * difficultyDecayCoef * Time.deltaTime;
             m_progress = Mathf.Clamp(m_progress, 0, 1);
             if (m_progress >= 1)
             {
+                isStarted = false;
                 GameUtility.GetGameData().setQTECompleted("1QTE");
                 OnQuickTimeEnd(VNQuicktimeEventControl.Status.Completed);
+                return;
             }
 
             // The serialized limit is used directly as the countdown, so its configured value is
@@ -73,6 +76,7 @@ public class QuicktimeEventOne : VNQuicktimeEventControl
 
             if (m_timeLimit <= 0)
             {
+                isStarted = false;
                 OnQuickTimeEnd(VNQuicktimeEventControl.Status.Failed);
             }
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using ObriTro;
 using UnityEngine;
 using UnityEngine.Analytics;
@@ -207,7 +208,7 @@ public class StoryTests
     }
 
     [Fact]
-    public void AFailedQuickTimeEventEndsTheGameAndRetryReloadsTheCheckpoint()
+    public void AFailedQuickTimeEventEndsTheGameRetryReloadsTheCheckpointAndAWinInTheLastTickCounts()
     {
         using (GameRun run = new GameRun().ToMenu().ToStory())
         {
@@ -222,6 +223,17 @@ public class StoryTests
             Assert.True(run.UntilText("She climbs the creaking stairs."));
             Assert.Contains(Analytics.Recorded, e => e.name == "quicktimefailedchoice" && (string)e.values["Choice"] == "Continue");
             Assert.Equal(2, GameUtility.GetGamePlayer().getPlayerVNVariable("courage"));
+
+            // The tap that fills the bar lands in the frame before the time runs out.
+            run.Do("wait 1\nsend VNDialogController.OnClick");
+            Assert.True(run.UntilText("Objective: Escape from the ghost!"));
+            for (int i = 0; i < 6; i++) run.Do("key Z");
+            FieldInfo limit = typeof(QuicktimeEventOne).GetField("m_timeLimit", BindingFlags.Instance | BindingFlags.NonPublic);
+            Assert.True(run.Until(() => (float)limit.GetValue(GameRun.Live<QuicktimeEventOne>()) - Time.fixedDeltaTime - Time.fixedDeltaTime <= 0));
+            run.Do("key Z\nwait 1");
+            Assert.Equal(1, GameUtility.GetGamePlayer().getPlayerVNVariable("qteEscape"));
+            Assert.Null(GameRun.Live<VNGameOverScript>());
+            Assert.Empty(Host.Exceptions);
         }
     }
 
