@@ -43,8 +43,8 @@ public class CGChapterFiveRebeccaHuggingAshton : VNBackgroundControl
 			case 1:
 			{
 				// Animation names must match the skeleton data exactly, including case.
-				m_SkeletonAnimation.state.SetAnimation(0, "Scene0201Initital", false);
-				m_SkeletonAnimation.state.AddAnimation(0, "Scene0202idle", true, 0f);
+				m_SkeletonAnimation.state.SetAnimation(0, "Scene0201Initial", false);
+				m_SkeletonAnimation.state.AddAnimation(0, "Scene0202Idle", true, 0f);
 				if(!GameUtility.GetGameData().isGalleryUnlocked("CGChapter5/CGChapterFiveRebeccaHuggingAshton1"))
 				{
 					GameUtility.GetGameData().setGalleryUnlocked("CGChapter5/CGChapterFiveRebeccaHuggingAshton1");

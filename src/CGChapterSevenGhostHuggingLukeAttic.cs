@@ -29,9 +29,8 @@ public class CGChapterSevenGhostHuggingLukeAttic : VNBackgroundControl
         switch (state)
         {
             case 1:
-                // The clip is set without looping and nothing is queued after it, so it holds on
-                // its last frame.
-                m_SkeletonAnimation.state.SetAnimation(0, "Scene0201Idle", false);
+                // The idle clip loops, as the other idle clips do.
+                m_SkeletonAnimation.state.SetAnimation(0, "Scene0201Idle", true);
                 // The unlock check runs every time state 1 is entered, but a second entry only
                 // repeats the lookup.
                 if (!GameUtility.GetGameData().isGalleryUnlocked("CGChapter7/CGChapterSevenGhostHuggingLukeAttic1"))

@@ -55,12 +55,16 @@ public class CGChapterSevenSurvivorsNightmareRealmGhost : VNBackgroundControl
                 anim = m_AshtonObject;
                 break;
         }
-        // anim is left null for any state outside 1 to 6, so this line needs a matched case.
-        anim.gameObject.SetActive(true);
-        anim.state.SetAnimation(0, "Scene0101Initial", false);
-        anim.state.AddAnimation(0, "Scene0102Idle", true, 0);
+        // anim is left null for any state outside 1 to 6, such as 7, so only the background
+        // below is refreshed.
+        if (anim != null)
+        {
+            anim.gameObject.SetActive(true);
+            anim.state.SetAnimation(0, "Scene0101Initial", false);
+            anim.state.AddAnimation(0, "Scene0102Idle", true, 0);
+        }
 
-        // The background replays its intro on every reveal.
+        // The background replays its intro on every call, state 7 included.
         m_BGObject.gameObject.SetActive(true);
         m_BGObject.state.SetAnimation(0, "Scene0101Initial", false);
         m_BGObject.state.AddAnimation(0, "Scene0102Idle", true, 0);
@@ -114,7 +118,7 @@ public class CGChapterSevenSurvivorsNightmareRealmGhost : VNBackgroundControl
     }
 
     /// <summary>
-    /// State 7 has no case in changeState.
+    /// State 7 has no case in changeState, so it reveals no survivor.
     /// </summary>
     public override void action_7()
     {

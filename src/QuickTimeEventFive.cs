@@ -242,7 +242,7 @@ public class QuickTimeEventFive : VNQuicktimeEventControl
 
     public void TakePicture()
     {
-        if (batteryLife < 0 || inCooldown || !isStarted)
+        if (batteryLife <= 0 || inCooldown || !isStarted)
         {
             return;
         }
@@ -503,9 +503,8 @@ public class QuickTimeEventFive : VNQuicktimeEventControl
         if (hitColliders.Length > 0)
         {
             Debug.Log("Collider detected");
-            // Only the first overlap counts. If another collider comes first, a ghost inside the
-            // box is missed.
-            if (hitColliders[0].gameObject == m_Ghost)
+            // The shot hits when any overlap is the ghost, whatever else is inside the box.
+            if (Array.Exists(hitColliders, hit => hit.gameObject == m_Ghost))
             {
                 return true;
             }

@@ -115,6 +115,10 @@ public class QuickTimeEventFour : VNQuicktimeEventControl
 	private float darkFactor;
 	private float darkAmount;
 
+	private Coroutine changeDistortRoutine;
+	private Coroutine reduceDistortRoutine;
+	private Coroutine increaseDistortRoutine;
+
 	/// <summary>
 	/// Multiplies the prompt's time window. It stays 1.0 unless the saved difficulty is 0, which
 	/// gives 1.5, so a 1s countdown lasts 1.5s.
@@ -225,9 +229,9 @@ public class QuickTimeEventFour : VNQuicktimeEventControl
 		} else {
 			visualQueAnimator.SetTrigger ("startAppearing");
 
-			// StopCoroutine with a freshly created enumerator does not match a running instance.
-			StopCoroutine (ReduceDistort ());
-			StopCoroutine (IncreaseDistort ());
+			// Stops the last round's pull-back or miss distortion, which may still be running.
+			if (reduceDistortRoutine != null) StopCoroutine (reduceDistortRoutine);
+			if (increaseDistortRoutine != null) StopCoroutine (increaseDistortRoutine);
 
 			StartCoroutine (Entering ());
 		}
@@ -266,7 +270,7 @@ public class QuickTimeEventFour : VNQuicktimeEventControl
 	private IEnumerator QuickTime()
 	{
 		Debug.Log ("Quicktime...");
-		StartCoroutine(ChangeDistort());
+		changeDistortRoutine = StartCoroutine(ChangeDistort());
 
 		float counter = 0;
 		while (true) {
@@ -284,8 +288,8 @@ public class QuickTimeEventFour : VNQuicktimeEventControl
 
 					StartCoroutine (Exiting ());
 
-					StopCoroutine (ChangeDistort ());
-					StartCoroutine (ReduceDistort ());
+					StopCoroutine (changeDistortRoutine);
+					reduceDistortRoutine = StartCoroutine (ReduceDistort ());
 
 					ghostObject.SetActive (false);
 					Service.Get<SoundService>().stopLoopingSound();
@@ -298,11 +302,11 @@ public class QuickTimeEventFour : VNQuicktimeEventControl
 			} else {
 				failedAttempts++;
 				visualQueAnimator.SetTrigger ("startWrong");
-				StopCoroutine (ChangeDistort());
+				StopCoroutine (changeDistortRoutine);
 
 				StartCoroutine (Exiting ());
 
-				StartCoroutine (IncreaseDistort ());
+				increaseDistortRoutine = StartCoroutine (IncreaseDistort ());
 
 				StartCoroutine (CameraShake());
 

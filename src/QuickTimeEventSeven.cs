@@ -239,7 +239,7 @@ public class QuickTimeEventSeven : VNQuicktimeEventControl
 		//To make it smoother, the indicator value should respind to the accelerometer values if its about to converge towards zero in a range
 		if((m_Slider.value < 0.6f && IndicatorAmount>0) || (m_Slider.value > 0.4f && IndicatorAmount<0))
 		{
-			IndicatorAmount += speedAxis * -1;
+			IndicatorAmount += speedAxis;
 		}
 	}
 

@@ -92,7 +92,7 @@ public class QuickTimeEventSix : VNQuicktimeEventControl
         Service.Get<SoundService>().playLoopingSound("GhostlyShriekSFX");
 
         Spine.TrackEntry trackEntry;
-        trackEntry = m_skeletonData.state.SetAnimation(0, "Scene0201Intial", false);
+        trackEntry = m_skeletonData.state.SetAnimation(0, "Scene0201Initial", false);
         // The idle clip is queued to loop after the one-shot intro on the same track.
         trackEntry = m_skeletonData.state.AddAnimation(0, "Scene0202Idle", true, 0);
 
@@ -104,9 +104,8 @@ public class QuickTimeEventSix : VNQuicktimeEventControl
     {
         if(IsStarted)
         {
-            // Both end checks read the values from the previous frame, and IsStarted is cleared
-            // only after both have run. If progress and time finish in the same frame, both the
-            // success and failure paths fire.
+            // Both end checks read the values from the previous frame. If progress and time
+            // finish in the same frame, only the success path runs.
             if (m_progress >= 1)
             {
                 VNToastScript.m_VNToastController.ForceDisappearNotification(VNToastMode.QTE);
@@ -115,7 +114,7 @@ public class QuickTimeEventSix : VNQuicktimeEventControl
                 IsStarted = false;
             }
 
-            if (m_time <= 0)
+            else if (m_time <= 0)
             {
                 VNToastScript.m_VNToastController.ForceDisappearNotification(VNToastMode.QTE);
                 StartCoroutine(FadeOut());
@@ -123,14 +122,14 @@ public class QuickTimeEventSix : VNQuicktimeEventControl
                 IsStarted = false;
             }
 
-            // Decay uses the frame's deltaTime, but the timer and each tap use fixedDeltaTime, so
-            // the timer runs at a fixed rate per rendered frame.
+            // Decay and the timer use the frame's deltaTime; each tap adds a fixed step based on
+            // fixedDeltaTime.
             m_progress -= m_decaySpeed * difficultyDecayCoef * Time.deltaTime;
             // Clamping after decay keeps progress in [0, 1]. A tap in Progress can push it above
             // 1, and that value is only clamped on the next frame.
             m_progress = Mathf.Clamp(m_progress, 0, 1);
 
-            m_time -= Time.fixedDeltaTime;
+            m_time -= Time.deltaTime;
 
             if (Input.GetKeyDown(KeyCode.D))
             {

@@ -31,13 +31,14 @@ public class QuicktimeEventTwo : VNQuicktimeEventControl
     // Update is called once per frame
     void Update()
     {
-        // A wrong key is ignored. After a win, Update keeps counting presses.
+        // A wrong key is ignored. A win stops the countdown, so it can't also fail this frame.
         if (Input.GetKeyDown(m_currentKey))
         {
             m_currentScore++;
             if (m_currentScore >= m_victoryInt)
             {
                 Debug.LogError("SUCCESS!");
+                StopAllCoroutines();
                 OnQuickTimeEnd(VNQuicktimeEventControl.Status.Completed);
             }
             else
@@ -76,7 +77,7 @@ public class QuicktimeEventTwo : VNQuicktimeEventControl
         m_currentTimer = Random.Range(0.5f, 0.75f);
         m_startTimer = m_currentTimer;
         // Started by name so that StopAllCoroutines in Update can cancel it before the next
-        // letter.
+        // letter or on a win.
         StartCoroutine("Countdown");
     }
 
