@@ -37,6 +37,8 @@ public class CreditsController : MonoBehaviour {
 
     bool didCompleteCreditsView; //did auto scroll complete
 
+    bool m_isEnding; //closing fade started; ends the credits once
+
     BELRENEXAction m_OnEnd;
     
     RotationPingPongScript m_RotationPingPongScript;
@@ -121,11 +123,15 @@ public class CreditsController : MonoBehaviour {
     /// </summary>
     public void HandleCompleteEnd()
     {
+        // A scroll that ends after a skip has started the close is still a skip.
+        if (m_isEnding) return;
         didCompleteCreditsView = true;
         HandleEnd();
     }
 
     public void HandleEnd() {
+        if (m_isEnding) return;
+        m_isEnding = true;
         ObriTro.Service.Get<PopupService>().FadeIn(1, new BELRENEXAction(CloseCredits));
     }
 

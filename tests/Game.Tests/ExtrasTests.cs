@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using ObriTro;
 using Steamworks;
@@ -274,6 +275,12 @@ public class ExtrasTests
 
             Assert.True(run.Until(() => GameRun.Live<CreditsController>() == null));
             Assert.True(run.Until(() => Music.clip.name == "LetterMainTheme" && Music.isPlaying));
+
+            // A click skips once the scroll runs; the scroll ending under the closing fade is no full view.
+            List<object> ends = new List<object>();
+            Service.Get<PopupService>().ShowCreditsCanvas(new BELRENEXAction(p => ends.Add(p[0])), true);
+            run.Do("wait 3.2\nkey Mouse0\nkey Mouse0\nwait 3");
+            Assert.Equal(new object[] { false }, ends);
             Assert.Empty(Host.Exceptions);
         }
     }
