@@ -206,9 +206,10 @@ public class JournalController : MonoBehaviour {
                     OpenEMansion(0);
                     break;
                 case JournalSections.Profiles:
-                    m_CurrentProfile = 0;
+                    // -1 matches no profile, so OpenProfile(0) renders the first one.
+                    m_CurrentProfile = -1;
                     m_JournalSectionControls[_WhichSection].GetComponent<JournalDefaultButtonScript>().ToggleDefault();
-                    OpenProfile(m_CurrentProfile);
+                    OpenProfile(0);
                     break;
             }
             m_CurrentSection = (JournalSections)_WhichSection;
@@ -345,6 +346,7 @@ public class JournalController : MonoBehaviour {
         m_CurrentSpread = 1;
         leftPage = 0;
         rightPage = 1;
+        sets = new int[] { 0, 1, 2, 3, 4, 5 };
 
         MinUnlockedChecker();
 
@@ -367,7 +369,7 @@ public class JournalController : MonoBehaviour {
         MinUnlockedChecker();
 
         // Reopening the profile already shown does nothing. LoadJournalSection sets
-        // m_CurrentProfile to 0 first, so OpenProfile(0) from there skips this block.
+        // m_CurrentProfile to -1 first, so OpenProfile(0) from there renders.
         if (_WhoseProfile != m_CurrentProfile && !m_isTransitioning)
         {
             m_CurrentProfile = _WhoseProfile;

@@ -56,7 +56,7 @@ public class JournalTests
 
             run.Do("send JournalController.LoadJournalSection 1\nwait 1");
             Assert.Contains("The Hall: a broken chandelier hangs over the stairs.", run.Texts());
-            run.Do("send JournalController.LoadJournalSection 2\nsend JournalController.OpenProfileTab 0\nwait 1");
+            run.Do("send JournalController.LoadJournalSection 2\nwait 1");
             Assert.Contains("Isabella Santos", run.Texts());
             Assert.Contains("A writer looking for a quiet house.", run.Texts());
 
@@ -92,6 +92,13 @@ public class JournalTests
             run.Do("send VNManager.ChangePopup JOURNAL\nwait 1\nsend JournalController.ChangePage true\nwait 2");
             Assert.Contains("I could not sleep that night.", run.Texts());
             Assert.DoesNotContain("We moved into the old house today.", run.Texts());
+
+            // Seven mansion entries take two spreads; coming back to the mansion starts on the first.
+            for (int id = 1; id <= 7; id++) Player.unlockJournalData(id, 2);
+            run.Do("send JournalController.LoadJournalSection 1\nwait 1\nsend JournalController.ChangePage true\nwait 2");
+            Assert.DoesNotContain("The Hall: a broken chandelier hangs over the stairs.", run.Texts());
+            run.Do("send JournalController.LoadJournalSection 0\nwait 1\nsend JournalController.LoadJournalSection 1\nwait 1");
+            Assert.Contains("The Hall: a broken chandelier hangs over the stairs.", run.Texts());
             Assert.Empty(Host.Exceptions);
         }
     }
