@@ -44,13 +44,14 @@ public class GalleryFocusObjectFullScreen : MonoBehaviour
     }
 
     /// <summary>
-    /// The first call ends the fade-in; the next one ends the fade-out and destroys the object.
+    /// The first call ends the fade-in; the next one, or one after Close, ends the fade-out and
+    /// destroys the object.
     /// </summary>
     public void FinishAnimating()
     {
         isAnimating = false;
 
-        if (isOpened)
+        if (isOpened || m_TweenFade.isInverse)
         {
             Destroy(gameObject);
         }

@@ -136,7 +136,8 @@ public class GalleryFullScreenScript : MonoBehaviour {
 	{
 		isAnimating = false;
 	
-		if (isOpened)
+		// A fade that ends after Close, even the first one, closes the viewer.
+		if (isOpened || m_fadeScript.isInverse)
 		{
 			GameObject.Destroy(gameObject);
             // The instantiated item is a separate object and would remain after the viewer is

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using System.Globalization;
 using ObriTro;
 
 /// <summary>
@@ -116,11 +117,11 @@ public class VNGalleryScript : MonoBehaviour
 				// throws.
 				if (currentItem.posX != null)
 				{
-					posX = float.Parse(currentItem.posX);
+					posX = float.Parse(currentItem.posX, CultureInfo.InvariantCulture);
 				}
 				if (currentItem.posY != null)
 				{
-					posY = float.Parse(currentItem.posY);
+					posY = float.Parse(currentItem.posY, CultureInfo.InvariantCulture);
                 }
 				if (currentItem.BGAction != null)
 				{

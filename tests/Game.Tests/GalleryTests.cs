@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,19 +20,24 @@ public class GalleryTests
     [Fact]
     public void TheGalleryShowsWhatWasSeenInPlayFullScreen()
     {
+        CultureInfo culture = CultureInfo.CurrentCulture;
         using (GameRun run = new GameRun())
+        try
         {
             // Chapter one shows the hall; the key is what an addfocusobject item shows.
             run.ToMenu().ToStory();
             run.Do("send VNUIManager.SetFocusObjectOn OldKey\nkey Escape\nsend VNConfirmationScript.Yes");
             Assert.True(run.UntilText("New Game"));
+            // The data writes positions with a dot, whatever the system's locale.
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            GameUtility.GetGalleryData().VNGalleryBatches[9].VNGalleryItems[0].posX = "0.5";
             run.Do("send MainMenuController.OnButtonClick 4\nwait 1");
 
             // Backgrounds: the hall seen in chapter one, the garden of chapter two still locked.
             Assert.Equal(1, Locked(run));
             Assert.Equal("MansionHall", Thumbnail(GameRun.Live<VNGalleryImage>()).name);
             run.Do("send VNGalleryImage.OnClick\nwait 2");
-            VNBackgroundControl hall = Object.FindObjectsOfType<VNBackgroundControl>().Single(b => b.transform.position.x == 10000f);
+            VNBackgroundControl hall = Object.FindObjectsOfType<VNBackgroundControl>().Single(b => b.transform.position.x == 10000.5f);
             Assert.StartsWith("MansionHall", hall.name);
             run.Do("send GalleryFullScreenScript.Close\nwait 1");
             Assert.Null(GameRun.Live<GalleryFullScreenScript>());
@@ -40,8 +46,14 @@ public class GalleryTests
             run.Do("send VNGallery.SelectCategory 1\nwait 1\nsend VNGalleryImage.OnClick\nwait 1");
             Assert.Equal("OldKey", Object.FindObjectOfType<GalleryFocusObjectFullScreen>().GetComponentsInChildren<Image>()
                 .Select(i => i.sprite).First(s => s != null).name);
+            // A click closes it once shown; Escape closes it while it still fades in.
+            run.Do("key Mouse0\nwait 1");
+            Assert.Null(Object.FindObjectOfType<GalleryFocusObjectFullScreen>());
+            run.Do("send VNGalleryImage.OnClick\nkey Escape\nwait 1");
+            Assert.Null(Object.FindObjectOfType<GalleryFocusObjectFullScreen>());
             Assert.Empty(Host.Exceptions);
         }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]
