@@ -53,7 +53,7 @@ public class RunningCatScript : MonoBehaviour
 			{
 				StartFunction ();
 			}
-			else if (transform.position.x > 0.3f) 
+			else if (!m_GoLeft && transform.position.x > 0.3f) 
 			{
 				StartFunction ();
 			}
