@@ -8,10 +8,21 @@ using System.Collections;
 public class MobileSpecialSplashScreenScript : MonoBehaviour {
     [SerializeField]
     private VNConfirmationScript m_SpecialAndroidConfirmationCanvas;
+    private bool m_isInSettings = false;
     private void Awake()
     {
         Debug.LogError("starting");
         CheckAndroidPermission();
+    }
+
+    private void OnApplicationPause(bool isPaused)
+    {
+        // Back from the settings page that Fix opened, the permission is checked again.
+        if (!isPaused && m_isInSettings)
+        {
+            m_isInSettings = false;
+            CheckAndroidPermission();
+        }
     }
 
     void OnFinishPermission(bool doWait)
@@ -51,7 +62,7 @@ public class MobileSpecialSplashScreenScript : MonoBehaviour {
     void OnGrantPermission()
     {
         // If the request is denied, the same canvas is reused to offer the app settings page or
-        // quit. It does not check again after returning from settings.
+        // quit. It checks again on returning from settings.
         AndroidPermissionsManager.RequestPermission(new[] {"android.permission.READ_EXTERNAL_STORAGE"}, new AndroidPermissionCallback(
                 (string grantedPermission) =>
                 {
@@ -64,6 +75,7 @@ public class MobileSpecialSplashScreenScript : MonoBehaviour {
 
     void RedirectToSettings()
     {
+        m_isInSettings = true;
         try
         {
             using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
