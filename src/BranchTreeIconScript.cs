@@ -90,9 +90,10 @@ public class BranchTreeIconScript : MonoBehaviour, IPointerEnterHandler, IPointe
         bool _toLight = TO_LIGHT_UP_OPTIMIZE.Contains(m_id); //should the node be lit up, for optimization
 
         //IF ICON AND SHOULD NOT BE LIT IS GIVE UP
+        // A node already lit returns true, so a second path that reaches it lights up too.
         if ((m_isIcon && !_toLight) ||
             m_isLit)
-            return false;
+            return m_isLit;
 
         
         // Path nodes start unlit and only light if some node further along returns true.

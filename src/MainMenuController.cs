@@ -106,7 +106,7 @@ public class MainMenuController : MonoBehaviour {
 	void Update () {
 		// The player key may arrive after Start, so it is polled every frame and appended once;
 		// the flag stops it being added again.
-		if (!isPlayerKeyAddedToUi && GameUtility.GetGameData().playerKey != null) {
+		if (!isPlayerKeyAddedToUi && m_VersionInfo != null && GameUtility.GetGameData().playerKey != null) {
 			m_VersionInfo.text += "(" + GameUtility.GetGameData ().playerKey + ")";
 			isPlayerKeyAddedToUi = true;
 		}

@@ -34,7 +34,7 @@ public class MenuButtonScript : MonoBehaviour {
 	{
 		// Lerp eases the scale toward 1 by a factor of deltaTime*4 each frame, so the 1.1 hover
 		// pop decays over roughly a quarter to half a second.
-		m_RectTransform.localScale = Vector2.Lerp(m_RectTransform.localScale, new Vector2(1f, 1f), Time.deltaTime * 4.0f);
+		m_RectTransform.localScale = Vector3.Lerp(m_RectTransform.localScale, Vector3.one, Time.deltaTime * 4.0f);
 	}
 	
 	void OnEnable ()
@@ -66,7 +66,7 @@ public class MenuButtonScript : MonoBehaviour {
 	{
 		m_ButtonText.SetActive (_isEntered);
 		if (_isEntered) { 
-			m_RectTransform.localScale = new Vector2 (1.1f, 1.1f);
+			m_RectTransform.localScale = new Vector3 (1.1f, 1.1f, 1f);
 			// The badge is hidden only while a new relationship is flagged, and shown again on
 			// exit, so hovering never clears the flag itself.
 			if (specialButton == SpecialButton.Relationship & VNManager.Instance.m_NewRelationshipFound) {

@@ -205,7 +205,14 @@ public class SceneStarter : MonoBehaviour
 
 	public void OnMessageReceived(object sender, MessageReceivedEventArgs e)
 	{
-		UnityEngine.Debug.Log("Received a new message: " + e.Message.Notification.Body + " from: " + e.Message.From);
+		// A data-only message has no notification part.
+		UnityEngine.Debug.Log("Received a new message: " + (e.Message.Notification != null ? e.Message.Notification.Body : "") + " from: " + e.Message.From);
+	}
+
+	void OnDestroy()
+	{
+		FirebaseMessaging.TokenReceived -= OnTokenReceived;
+		FirebaseMessaging.MessageReceived -= OnMessageReceived;
 	}
 
 	#endregion

@@ -26,7 +26,7 @@ public class VideoPlayerUnityTexture : MonoBehaviour
     {
         if (Input.anyKeyDown == true)
         {
-            StopCoroutine(task);
+            if (task != null) StopCoroutine(task);
             OnEnd();
         }
     }
