@@ -200,9 +200,10 @@ public class TweenFade : MonoBehaviour
 		this.toAlphaValue = toAlpha;
 		this.fadeTime = time;
 
-		// Init enables the component, which runs OnEnable and its own fade as well; the task below
-		// then waits on a second sequence.
+		// Init enables the component, which runs OnEnable and its own fade as well; that fade is
+		// stopped so only the sequence the task below waits on runs.
 		this.Init();
+		this.StopCoroutine("FadeSequence");
 
 		this.LerpT = 0;
 
@@ -219,6 +220,7 @@ public class TweenFade : MonoBehaviour
 		this.fadeTime = time;
 
 		this.Init();
+		this.StopCoroutine("FadeSequence");
 
 		this.LerpT = 0;
 

@@ -130,8 +130,8 @@ public class TweenMove : MonoBehaviour
 
 		if (!this.enabled)
 		{
-			this.enabled = true;
 			this.justEnabled = true;
+			this.enabled = true;
 		}
 	
 		// Any running move is stopped so two coroutines never drive the position at once.

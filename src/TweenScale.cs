@@ -51,6 +51,8 @@ public class TweenScale : MonoBehaviour
             this.toScaleValue = this.toScale;
         }
 
+		// Stops a scale still running from an earlier enable, so one coroutine drives LerpT.
+		StopAllCoroutines();
 		StartCoroutine(Scale());
 	}
 

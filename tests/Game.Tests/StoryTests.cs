@@ -144,6 +144,43 @@ public class StoryTests
     }
 
     [Fact]
+    public void TheFadeScaleAndMoveRunOnceAtTheirSpeedAndAMoveRunsAgainWhenEnabled()
+    {
+        using (GameRun run = new GameRun().ToMenu().ToStory())
+        {
+            TweenFade fade = Service.Get<PopupService>().FadeComponent;
+            Assert.True(run.Until(() => !fade.enabled));
+            int faded = 0, scaled = 0;
+            fade.finishAction = p => faded++;
+            Service.Get<TaskManager>().StartCoroutine(fade.FadeInCoroutine(1f));
+            run.Do("wait 0.5");
+            Assert.InRange(fade.GetComponent<CanvasGroup>().alpha, 0.4f, 0.7f);
+            run.Do("wait 1");
+            Assert.Equal(1, faded);
+
+            VNCharacterControl isabella = GameUtility.GetGamePlayer().m_vnuiManager.m_CharDictionary["Isabella"];
+            TweenScale scale = isabella.GetComponent<TweenScale>();
+            scale.finishAction = p => scaled++;
+            isabella.Scale(1.5f, 1f);
+            run.Do("wait 0.3");
+            scale.enabled = false;
+            scale.enabled = true;
+            run.Do("wait 0.6");
+            Assert.Equal(0, scaled);
+            run.Do("wait 0.6");
+            Assert.Equal(1, scaled);
+
+            isabella.Move(1f, -1f, 0f);
+            run.Do("wait 1.5");
+            TweenMove move = isabella.GetComponent<TweenMove>();
+            move.toPosition = new Vector3(1f, move.toPosition.y, move.toPosition.z);
+            move.enabled = true;
+            run.Do("wait 1.5");
+            Assert.Equal(1f, isabella.transform.position.x);
+        }
+    }
+
+    [Fact]
     public void TheBacklogListsWhatWasSaid()
     {
         using (GameRun run = new GameRun().ToMenu().ToStory())
