@@ -46,7 +46,7 @@ public class CurveTweenScale : MonoBehaviour {
         }
         set
         {
-            this.transform.localScale = value;
+            this.transform.localScale = new Vector3(value.x, value.y, this.transform.localScale.z);
         }
     }
 
@@ -83,7 +83,7 @@ public class CurveTweenScale : MonoBehaviour {
             result.y = t * m_initialSize.y;
 		}
 
-        // Assigning a Vector2 to localScale sets z to 0.
+        // objectScale sets x and y only; z keeps its scale.
         objectScale = result;
 
         if (m_timeCounter >= m_duration)

@@ -77,6 +77,7 @@ public class ImageSpriteFramesAnimation : MonoBehaviour
         yield return new WaitForSeconds(m_TimeBeforeRepeat);
         m_isCooldown = false;
         m_CurrentFrame = 0;
+        ChangeFrame(m_CurrentFrame);
     }
 
     void Update ()

@@ -30,7 +30,7 @@ public class TweenScale : MonoBehaviour
         }
         set
         {
-            this.transform.localScale = value;
+            this.transform.localScale = new Vector3(value.x, value.y, this.transform.localScale.z);
         }
     }
    	
@@ -66,7 +66,7 @@ public class TweenScale : MonoBehaviour
 
 			if (LerpT >= 1.0f)
 			{
-				// Only x and y are interpolated; z becomes 0 when the Vector2 is assigned.
+				// Only x and y are interpolated; z keeps its scale.
 				this.objectScale = this.toScaleValue;
 			
 				OnceFinished();
