@@ -79,16 +79,14 @@ public class ScriptScanner : MonoBehaviour
 		else
 		{
 			int i = from;
-			// Stage i is loaded before the bound check, so the file numbered to + 1 is also loaded
-			// and must exist.
 			while (true) 
 			{
-				// open the xml and find the items
-				LoadStageData (i);
 				if (i > to)
 				{
 					break;
 				}
+				// open the xml and find the items
+				LoadStageData (i);
 				// check every item found in the list
 
 				AddToList(m_currentStageData.ChapterName, m_currentStageData.Background, Type.BG);

@@ -71,8 +71,8 @@ public class TestService : CSingleton
         if (Directory.Exists(saveFolder) && !firstSaveFlag)
         {
             Directory.Delete(saveFolder, true);
-            firstSaveFlag = true;
         }
+        firstSaveFlag = true;
 
         // A slot that already has a file is not saved again, so reloading into a point already on
         // the stack pushes no duplicate entry.
@@ -135,11 +135,15 @@ public class TestService : CSingleton
         var tempList = saveStack.Pop();
 
         // Exhausted points are deleted from disk so that SaveGame can write that slot again later.
-        // Popping past the bottom throws, so a fully explored tree must end through the
-        // empty-stack check above.
+        // An exhausted bottom point means the whole tree is explored and the run ends.
         while (choiceChecker(tempList))
         {
             File.Delete(saveFolder + ObriTroUtilities.GameStateFileName() + tempList[0]);
+            if (saveStack.Count == 0)
+            {
+                Debug.LogError("!TEST RUN END!");
+                return;
+            }
             tempList = saveStack.Pop();
             runRoute = runRoute.Remove(runRoute.Length - 1);
         }

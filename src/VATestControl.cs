@@ -249,6 +249,10 @@ public class VATestControl : MonoBehaviour
 	{
 		Loudness loudness = ((Loudness)m_loudnessDropDown.value);
 		CharacterPackage character = GetCharacter (currentCharacter);
+		if (character == null)
+		{
+			return;
+		}
 		string fileName = null;
 		switch (loudness)
 		{

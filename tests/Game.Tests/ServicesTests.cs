@@ -172,6 +172,13 @@ public class ServicesTests
                 Assert.True(run.UntilText("What does she do?"));
                 Assert.Equal(1, routes.GetChoice());
                 Assert.Equal("VNScene 1", SceneManager.GetActiveScene().name);
+
+                // Saving at the question again keeps its point, and once both choices are taken the run ends.
+                routes.SaveGame("5");
+                Assert.Equal(1, routes.GetChoice());
+                routes.UpdateChoice(1);
+                routes.WriteQuestion(1);
+                Assert.Contains("!TEST RUN END!", LogOf(routes.LoadGame));
             }
             finally { Directory.SetCurrentDirectory(folder); }
         }
@@ -186,6 +193,8 @@ public class ServicesTests
             Assert.Contains("[Log] Isabella\n", log);
             Assert.Contains("\nItem: MansionHall, Type: BG, Count: 1\n", log);
             Assert.Contains("\nItem: cgchapter1/CGChapterOneIsabellaMarianneCat, Type: BG, Count: 1\n", log);
+            // A range ending at the last stage file loads nothing past it.
+            Assert.Contains("\nItem: MansionHall, Type: BG, Count: 2\n", LogOf(() => GameRun.Live<ScriptScanner>().Scan(5, 5)));
         }
     }
 
