@@ -107,8 +107,13 @@ public class GameDataV2Handler
 		} catch (ZlibException) {
 			throw new SystemException("Invalid Data compression");
 		}
-		// An empty file returns null, not defaults.
-		return null;
+		// An empty file, as an interrupted write leaves, is read like invalid data.
+		if(!isBackup) {
+			return GetDataGame(true);
+		}
+		GameData emptyData = new GameData();
+		emptyData.RunDefaultStateScript();
+		return new DictionaryExtended(emptyData.ToDict());
 	}
 
 	/// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Text;
 using ObriTro;
 using UnityEngine;
@@ -62,26 +61,6 @@ public class FirstRunTests
             Assert.Empty(run.Server.Requests);
             Assert.Null(GameRun.Live<DLCDownloader>());
             Assert.Equal(0, PlayerPrefs.GetInt("v5FirstStart"));
-        }
-    }
-
-    [Fact]
-    public void TheRunningCatStartsTheNewGameOnlyOnceItHasCrossedTheScreen()
-    {
-        using (GameRun run = new GameRun().ToMenu())
-        {
-            // After the first new game the menu's scare is a random pick; here it is the cat, which
-            // runs left from the right of the screen.
-            PlayerPrefs.SetInt("v5FirstNewGame", 1);
-            FieldInfo gimmick = typeof(SceneStarter).GetField("m_CurrentGimmick", BindingFlags.NonPublic | BindingFlags.Instance);
-            gimmick.SetValue(SceneStarter.Instance, Enum.Parse(gimmick.FieldType, "RunningCat"));
-            RunningCatScript cat = Host.Behaviours().OfType<RunningCatScript>().Single();
-            cat.transform.position = new Vector3(1f, 0f, 0f);
-            run.Do("send MainMenuController.OnButtonClick 1\nwait 0.5");
-            Assert.True(cat.transform.position.x < 1f);
-            Assert.False(GameStatus.LoadingScene);
-            Assert.True(run.UntilText("So this is the house."));
-            Assert.True(cat.transform.position.x < -0.3f);
         }
     }
 

@@ -202,6 +202,11 @@ public class FrameworkTests
             Assert.Equal(JsonWriter.Serialize(data.ToDict()), JsonWriter.Serialize(read.ToDict()));
             Assert.Equal(JsonWriter.Serialize(data.ToDictSaves()), JsonWriter.Serialize(read.ToDictSaves()));
             Assert.Equal(JsonWriter.Serialize(data.ToDictRead()), JsonWriter.Serialize(read.ToDictRead()));
+            // An empty gameDataV2, as an interrupted write leaves, reads from its backup.
+            state.persistReadAndGameData();
+            System.IO.File.WriteAllBytes(LocalPath.GameStatePath + ObriTroUtilities.GameStateFileName() + "gameDataV2", new byte[0]);
+            read.FromDictGameData(handler.GetDataGame());
+            Assert.Equal(JsonWriter.Serialize(data.ToDict()), JsonWriter.Serialize(read.ToDict()));
 
             GamePlayer readPlayer = (GamePlayer)new GamePlayerHandler().GetPlayer(2);
             readPlayer.m_vnManager = player.m_vnManager;

@@ -63,6 +63,26 @@ public class StoryTests
     }
 
     [Fact]
+    public void TheRunningCatStartsTheNewGameOnlyOnceItHasCrossedTheScreen()
+    {
+        using (GameRun run = new GameRun().ToMenu())
+        {
+            // After the first new game the menu's scare is a random pick; here it is the cat, which
+            // runs left from the right of the screen.
+            PlayerPrefs.SetInt("v5FirstNewGame", 1);
+            FieldInfo gimmick = typeof(SceneStarter).GetField("m_CurrentGimmick", BindingFlags.NonPublic | BindingFlags.Instance);
+            gimmick.SetValue(SceneStarter.Instance, System.Enum.Parse(gimmick.FieldType, "RunningCat"));
+            RunningCatScript cat = Host.Behaviours().OfType<RunningCatScript>().Single();
+            cat.transform.position = new Vector3(1f, 0f, 0f);
+            run.Do("send MainMenuController.OnButtonClick 1\nwait 0.5");
+            Assert.True(cat.transform.position.x < 1f);
+            Assert.False(GameStatus.LoadingScene);
+            Assert.True(run.UntilText("So this is the house."));
+            Assert.True(cat.transform.position.x < -0.3f);
+        }
+    }
+
+    [Fact]
     public void TheInterpreterRunsEachItemAndMovesToTheNextStage()
     {
         using (GameRun run = new GameRun().ToMenu())
