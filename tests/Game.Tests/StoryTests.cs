@@ -315,8 +315,7 @@ public class StoryTests
             run.Do("wait 1\nsend VNDialogController.OnClick");
             Assert.True(run.UntilText("Objective: Escape from the ghost!"));
             for (int i = 0; i < 6; i++) run.Do("key Z");
-            FieldInfo limit = typeof(QuicktimeEventOne).GetField("m_timeLimit", BindingFlags.Instance | BindingFlags.NonPublic);
-            Assert.True(run.Until(() => (float)limit.GetValue(GameRun.Live<QuicktimeEventOne>()) - Time.fixedDeltaTime - Time.fixedDeltaTime <= 0));
+            Assert.True(run.Until(() => Field<float>(GameRun.Live<QuicktimeEventOne>(), "m_timeLimit") - Time.fixedDeltaTime - Time.fixedDeltaTime <= 0));
             run.Do("key Z\nwait 1");
             Assert.Equal(1, GameUtility.GetGamePlayer().getPlayerVNVariable("qteEscape"));
             Assert.Null(GameRun.Live<VNGameOverScript>());
