@@ -85,19 +85,19 @@ public class testScript : MonoBehaviour {
 	IEnumerator NormalBlink() {
 		// The first loop skips index 0 and plays 2, 3, 0; the second plays 0, 3, 2, 1, ending on
 		// frame 1, the one IndexAttachments sets at start.
-		List<int> m_eyeIndexes =new List<int>{1,2,3,0};
+		List<int> eyeIndexes =new List<int>{1,2,3,0};
 
 		while (true) {
 			yield return new WaitForSeconds(Random.Range(2.55f,5f));
-			for (int i=1; i<m_eyeIndexes.Count; i++) {
-				ChangeFaceComponentItem (FaceComponents.EYELIDS, m_eyeIndexes [i]);
+			for (int i=1; i<eyeIndexes.Count; i++) {
+				ChangeFaceComponentItem (FaceComponents.EYELIDS, eyeIndexes [i]);
 				yield return new WaitForFixedUpdate ();
 			}
 
 			yield return new WaitForSeconds (.1f);
 
-			for (int i=m_eyeIndexes.Count-1; i>=0; i--) {
-				ChangeFaceComponentItem (FaceComponents.EYELIDS, m_eyeIndexes [i]);
+			for (int i=eyeIndexes.Count-1; i>=0; i--) {
+				ChangeFaceComponentItem (FaceComponents.EYELIDS, eyeIndexes [i]);
 				yield return new WaitForFixedUpdate ();
 			}
 		}
@@ -275,8 +275,8 @@ public class testScript : MonoBehaviour {
 			
 			m_MeshAttachment.Add(attachments[0] as MeshAttachment);
 
-            // 4 is EYELIDS and 1 is LIPS; both start on their second frame.
-            if (j==4 || j==1)
+            // Eyelids and lips both start on their second frame.
+            if (j==(int)FaceComponents.EYELIDS || j==(int)FaceComponents.LIPS)
             {
                 m_Slots[j].attachment = attachments[0];
                 ChangeFaceComponentItem((FaceComponents)j, 1);
