@@ -229,19 +229,19 @@ public class TestService : CSingleton
 
     void RefreshBars(int currentChapter)
     {
-        int temp = 0;
+        int meterIndex = 0;
 
-        // Seven chapters; each chapter's meters cover the six others, so temp runs 0 to 5 while i
+        // Seven chapters; each chapter's meters cover the six others, so meterIndex runs 0 to 5 while i
         // skips the current chapter.
         for(int i = 0; i < 7; i++)
         {
             if (i != currentChapter) {
-                RelationshipMeter meter = m_RelationshipStatus[currentChapter].m_RelationshipMeters[temp];
+                RelationshipMeter meter = m_RelationshipStatus[currentChapter].m_RelationshipMeters[meterIndex];
                 // Value is shown as a fraction of the maximum, e.g. 30 out of 60 gives 0.5.
                 float currentValue = (float)(GameUtility.GetGamePlayer().getPlayerVNVariable(meter.m_Variable)) / meter.m_MaxValue;
 
                 relationshipString += meter.m_WhoseRelationship + " " + currentValue + " ";
-                temp++;
+                meterIndex++;
             }
         }
     }
