@@ -104,7 +104,6 @@ public class ScriptScanner : MonoBehaviour
 		}
 
 		string result = string.Empty;
-		int count = 0;
 		// Chapters are listed in first-seen order, and items within a chapter alphabetically.
 		foreach (string chapter in chapterNames)
 		{
@@ -116,7 +115,6 @@ public class ScriptScanner : MonoBehaviour
 				ItemData itemData = chData.items[item];
 				if (itemData.type == Type.BG)
 				{
-					count++;
 					result += "Item: " + item + ", Type: " + itemData.type.ToString() + ", Count: " + itemData.count + "\n";
 				}
 			}
