@@ -289,16 +289,16 @@ public class VNUIManager : MonoBehaviour
     /// </summary>
     private string GetCurrentSentence()
     {
-        string temp = string.Empty;
+        string plainText = string.Empty;
         // TextBoxTemporary is rewritten for each word to measure it, but TextBox is put back as it
         // was. The caller then sets TextBox from the return value.
-        string bandaid = VNManager.Instance.vnDialogController.TextBox.text;
-        string bandaidHack = string.Empty;
+        string shownText = VNManager.Instance.vnDialogController.TextBox.text;
+        string markedUpSentence = string.Empty;
         for (int i = 0; i < words.Length; i++)
         {
             if (words[i] == "[i]")
             {
-                bandaidHack += "<i>";
+                markedUpSentence += "<i>";
                 // After a tag, i is moved onto the next word so that word is added in this same
                 // pass. If that word is another tag, i-- steps back so the next loop pass handles
                 // it.
@@ -306,28 +306,28 @@ public class VNUIManager : MonoBehaviour
             }
             else if (words[i] == "[/i]")
             {
-                bandaidHack += "</i>";
+                markedUpSentence += "</i>";
                 i++;
             }
             else if (words[i] == "[b]")
             {
-                bandaidHack += "<b>";
+                markedUpSentence += "<b>";
                 i++;
             }
             else if (words[i] == "[/b]")
             {
-                bandaidHack += "</b>";
+                markedUpSentence += "</b>";
                 i++;
             }
             if (i < words.Length)
             {
                 if (words[i] != "[b]" && words[i] != "[i]" && words[i] != "[/b]" && words[i] != "[/i]")
                 {
-                    VNManager.Instance.vnDialogController.TextBoxTemporary.text = temp + words[i] + " ";
-                    bandaidHack += words[i];
-                    bandaidHack += " ";
-                    temp += words[i];
-                    temp += " ";
+                    VNManager.Instance.vnDialogController.TextBoxTemporary.text = plainText + words[i] + " ";
+                    markedUpSentence += words[i];
+                    markedUpSentence += " ";
+                    plainText += words[i];
+                    plainText += " ";
                 }
                 else
                 {
@@ -335,8 +335,8 @@ public class VNUIManager : MonoBehaviour
                 }
             }
         }
-        VNManager.Instance.vnDialogController.TextBox.text = bandaid;
-        return bandaidHack;
+        VNManager.Instance.vnDialogController.TextBox.text = shownText;
+        return markedUpSentence;
 
     }
 
@@ -477,23 +477,23 @@ public class VNUIManager : MonoBehaviour
             VNManager.Instance.QueueBGM();
         }
 
-        Object temp = null;
+        Object backgroundAsset = null;
         // "bundle/asset" loads from the named bundle, with the bundle name in lower case. A name
         // without a slash loads from the background assets. Anything after a second slash is
         // ignored.
         string[] bundleLocation = BGName.Split('/');
         if (bundleLocation.Length > 1) {
-            temp = Service.Get<AssetService>().GetRegularAsset<Object>(bundleLocation[0].ToLower(), bundleLocation[1]);
+            backgroundAsset = Service.Get<AssetService>().GetRegularAsset<Object>(bundleLocation[0].ToLower(), bundleLocation[1]);
         } else {
-            temp = Service.Get<AssetService>().GetBackgroundAssets(BGName);
+            backgroundAsset = Service.Get<AssetService>().GetBackgroundAssets(BGName);
         }
-        if (temp == null)
+        if (backgroundAsset == null)
         {
             D.Error("Unable to Find background with name: " + BGName);
             return;
         }
 
-        GameObject backgroundInstance = Instantiate(temp) as GameObject;
+        GameObject backgroundInstance = Instantiate(backgroundAsset) as GameObject;
 
         // A prefab from a bundle may have no VNBackgroundControl, so the component is added when
         // it is missing.
@@ -558,14 +558,14 @@ public class VNUIManager : MonoBehaviour
 
     public VNCharacterControl CharAdd(string Key, string armPose, string bodyPose, string emotion, int overrideEye)
     {
-        Object temp = Service.Get<AssetService>().GetRegularAsset<Object>("characterprefab", Key);
-        if (temp == null)
+        Object characterAsset = Service.Get<AssetService>().GetRegularAsset<Object>("characterprefab", Key);
+        if (characterAsset == null)
         {
             D.Error("Unable to Find character with name: " + Key);
             return null;
         }
 
-        GameObject characterInstance = Instantiate(temp) as GameObject;
+        GameObject characterInstance = Instantiate(characterAsset) as GameObject;
         VNCharacterControl charControls = characterInstance.GetComponent<VNCharacterControl>();
 
         charControls.Init(Key, armPose, bodyPose, emotion, overrideEye, m_charAddCounter);
@@ -904,9 +904,9 @@ public class VNUIManager : MonoBehaviour
                 // key marks that it was accepted.
                 if (!PlayerPrefs.HasKey(GameData.PLAYER_PREFS_VERSION + "spoiler_warning"))
                 {
-                    string temp = "This feature shows the outline of your current chapter, and has content that others might deem as spoilers.\n" +
+                    string message = "This feature shows the outline of your current chapter, and has content that others might deem as spoilers.\n" +
                         "Do you want to proceed?";
-                    Service.Get<PopupService>().ShowWarningCanvas(temp, ((param) => { onProceedYes(param); }), ((param) => { onProceedNo(param); }));
+                    Service.Get<PopupService>().ShowWarningCanvas(message, ((param) => { onProceedYes(param); }), ((param) => { onProceedNo(param); }));
                 }
                 else
                 {
