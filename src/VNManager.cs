@@ -425,7 +425,7 @@ public class VNManager : MonoBehaviour
 		float timeToAutoNext = 0;
 
 		//Default state Change
-		VNManagerState offsetState = m_currentState;
+		VNManagerState nextState = m_currentState;
 
 		//Always set to ui here only
 		m_uiManager.ToggleUI(true);
@@ -462,7 +462,7 @@ public class VNManager : MonoBehaviour
 				// the skip loop is not held up.
 				if (newState == VNManagerState.FORCE_TRANSITION || m_currentInputMode != VNManagerInputMode.SKIP_MODE)
 				{
-					offsetState = newState;
+					nextState = newState;
 
 					// An autonext above 9999 means advance when the transition completes, not
 					// after a timer. TransitionTaskCompleted then clears the flag and calls
@@ -534,7 +534,7 @@ public class VNManager : MonoBehaviour
 					//Set As Read
 					GameUtility.GetGameData().setTextAsRead(m_currentStageData.Chapter.ToString(), currentItem.vnidx.ToString());
 
-					offsetState = VNManagerState.TRANSITION;
+					nextState = VNManagerState.TRANSITION;
 					m_uiManager.StartSentence(currentItem.vntext, currentItem.name);
 
 					bool IsNarration = true;
@@ -696,7 +696,7 @@ public class VNManager : MonoBehaviour
 
 			case VNActions.gotochapter:
 				{
-					offsetState = VNManagerState.FORCE_TRANSITION;
+					nextState = VNManagerState.FORCE_TRANSITION;
 
 					m_nextStageValue = int.Parse(currentItem.Value);
 					handleNextChapter();
@@ -724,7 +724,7 @@ public class VNManager : MonoBehaviour
 				{
 					if (!isInSkipStates())
 					{
-						offsetState = VNManagerState.FORCE_TRANSITION;
+						nextState = VNManagerState.FORCE_TRANSITION;
 						this.StartTask(fadeBGChange(currentItem.Value, currentItem.size));
 					}
 					else {
@@ -772,10 +772,10 @@ public class VNManager : MonoBehaviour
 							Service.Get<SoundService>().PlayOneShot(currentItem.Value);
 						else
 							Service.Get<SoundService>().PlayOneShot(currentItem.Value, TransitionTaskCompleted);
-					}else if (offsetState == VNManagerState.FORCE_TRANSITION) {
+					}else if (nextState == VNManagerState.FORCE_TRANSITION) {
 						// Nothing plays in skip mode, so a forced transition waiting on the sound
 						// would never complete.
-						offsetState = VNManagerState.IDLE;
+						nextState = VNManagerState.IDLE;
 					}
 
 					if (currentItem.transition == null)
@@ -872,7 +872,7 @@ public class VNManager : MonoBehaviour
 						
 						m_uiManager.StartQuicktime(currentItem);
 						changeInputMode(VNManagerInputMode.NORMAL_MODE);
-						offsetState = VNManagerState.FORCE_TRANSITION;
+						nextState = VNManagerState.FORCE_TRANSITION;
 
 						if (m_currentState == VNManagerState.INSTANT_SKIP)
 							doneInstantSkip();
@@ -889,7 +889,7 @@ public class VNManager : MonoBehaviour
 			case VNActions.gameover:
 				{
 					changeInputMode(VNManagerInputMode.NORMAL_MODE);
-					offsetState = VNManagerState.FORCE_TRANSITION;
+					nextState = VNManagerState.FORCE_TRANSITION;
 					Service.Get<PopupService>().ShowGameOverCanvas();
 				}
 				break;
@@ -998,7 +998,7 @@ public class VNManager : MonoBehaviour
 					}
 					else {
 						m_isAutoNextAfterTransition = false;
-						offsetState = VNManagerState.IDLE;
+						nextState = VNManagerState.IDLE;
 					}
 				}
 				break;
@@ -1112,7 +1112,7 @@ public class VNManager : MonoBehaviour
 				{
 					if (!isInSkipStates())
 					{
-						offsetState = VNManagerState.FORCE_TRANSITION;
+						nextState = VNManagerState.FORCE_TRANSITION;
 						Service.Get<PopupService>().ShowInGameTitleCanvas(currentItem.Value, currentItem.variable1, TransitionTaskCompleted);
 					}
 					AutoNext = true;
@@ -1128,14 +1128,14 @@ public class VNManager : MonoBehaviour
 			if (!isInSkipStates())
 			{
 				//Register if force transition
-				if (offsetState == VNManagerState.FORCE_TRANSITION)
+				if (nextState == VNManagerState.FORCE_TRANSITION)
 				{
 					// The action name is what the matching TransitionTaskCompleted call must pass;
 					// fadeBGChange, for example, sends "bgchange". The state returns to IDLE only
 					// when this list is empty.
 					m_forceTransitionAction.Add(m_currentAction.ToString());
 				}
-				changeState(offsetState);
+				changeState(nextState);
 			}
 			else
 			{
@@ -1161,7 +1161,7 @@ public class VNManager : MonoBehaviour
 
 		//IF NOW IS SKIP MODE AND THIS ITEM IS A FORCE TRANSITION, DONT DO AUTO, COS ITS RESERVED.
 		//IF NOT IN SKIP MODE, DO TIMER TO AUTO NEXT.
-		if ((m_currentInputMode == VNManagerInputMode.SKIP_MODE && offsetState == VNManagerState.FORCE_TRANSITION)
+		if ((m_currentInputMode == VNManagerInputMode.SKIP_MODE && nextState == VNManagerState.FORCE_TRANSITION)
 			|| m_currentInputMode != VNManagerInputMode.SKIP_MODE)
 		{
 			// The timer is scheduled unless skip mode is already advancing this item. A forced
@@ -1467,39 +1467,39 @@ public class VNManager : MonoBehaviour
 		// Tags are recognised only as whole space-separated words. After a tag the next word is
 		// appended at once; if that word is itself a tag, x-- lets the loop handle it again. "a
 		// [b] bold [/b] c" gives "a <b>bold </b>c ", always with a trailing space.
-		var result = dialog.Split(' ');
+		var words = dialog.Split(' ');
 
-		for (int x = 0; x < result.Length; x++)
+		for (int x = 0; x < words.Length; x++)
 		{
-			if (result[x] == "[i]")
+			if (words[x] == "[i]")
 			{
 				output += "<i>";
 				x++;
 			}
-			else if (result[x] == "[/i]")
+			else if (words[x] == "[/i]")
 			{
 				output += "</i>";
 				x++;
 			}
-			else if (result[x] == "[b]")
+			else if (words[x] == "[b]")
 			{
 				output += "<b>";
 				x++;
 			}
-			else if (result[x] == "[/b]")
+			else if (words[x] == "[/b]")
 			{
 				output += "</b>";
 				x++;
 			}
 
-			if (x < result.Length)
+			if (x < words.Length)
 			{
-				if (result[x] != "[b]" &&
-					result[x] != "[i]" &&
-					result[x] != "[/b]" &&
-					result[x] != "[/i]")
+				if (words[x] != "[b]" &&
+					words[x] != "[i]" &&
+					words[x] != "[/b]" &&
+					words[x] != "[/i]")
 				{
-					output += result[x];
+					output += words[x];
 					output += " ";
 				}else {
 					x--;
@@ -1528,14 +1528,14 @@ public class VNManager : MonoBehaviour
 	{
 		// '&' is checked first. "a&b" is an AND of two checks and "a|b" is an OR. A string holding
 		// both is split on '&' only, and each part goes whole to parseAndCheckCondition.
-		string[] strArr = conditionString.Split('&');
+		string[] conditionParts = conditionString.Split('&');
 
 		ConditionType type = ConditionType.None;
 
-		if (strArr.Length <= 1)
+		if (conditionParts.Length <= 1)
 		{
-			strArr = conditionString.Split('|');
-			if (strArr.Length <= 1)
+			conditionParts = conditionString.Split('|');
+			if (conditionParts.Length <= 1)
 			{
 				type = ConditionType.None;
 			}
@@ -1555,9 +1555,9 @@ public class VNManager : MonoBehaviour
 			case ConditionType.And:
 				{
 					condition = true;
-					foreach (var str in strArr)
+					foreach (var part in conditionParts)
 					{
-						if (!GameUtility.parseAndCheckCondition(str))
+						if (!GameUtility.parseAndCheckCondition(part))
 						{
 							condition = false;
 							break;
@@ -1568,9 +1568,9 @@ public class VNManager : MonoBehaviour
 			case ConditionType.Or:
 				{
 					condition = false;
-					foreach (var str in strArr)
+					foreach (var part in conditionParts)
 					{
-						if (GameUtility.parseAndCheckCondition(str))
+						if (GameUtility.parseAndCheckCondition(part))
 						{
 							condition = true;
 							break;
@@ -1579,9 +1579,9 @@ public class VNManager : MonoBehaviour
 				}
 				break;
 			default:
-				if (strArr.Length > 0)
+				if (conditionParts.Length > 0)
 				{
-					condition = GameUtility.parseAndCheckCondition(strArr[0]);
+					condition = GameUtility.parseAndCheckCondition(conditionParts[0]);
 				}
 				break;
 		}
@@ -1864,12 +1864,12 @@ public class VNManager : MonoBehaviour
 		// This is a vnidx, compared against each item's vnidx during replay, not an array index.
 		this.m_loadingDataTargetIndex = info.Get<int>("currentIndexValue");
 		m_tempChoiceCache.Clear();
-		var tChoiceData = info.Get<string>("tempChoices").Split('_');
+		var choiceParts = info.Get<string>("tempChoices").Split('_');
 		// The trailing '_' leaves an empty last element, which i + 1 < Length drops. "12_1_40_0_"
 		// splits into 5 parts and yields (12,1) and (40,0); an empty string yields nothing.
-		for (int i = 0; i + 1 < tChoiceData.Length; i+=2)
+		for (int i = 0; i + 1 < choiceParts.Length; i+=2)
 		{
-			m_tempChoiceCache.Add(int.Parse(tChoiceData[i]), int.Parse(tChoiceData[i+1]));
+			m_tempChoiceCache.Add(int.Parse(choiceParts[i]), int.Parse(choiceParts[i+1]));
 		}
 
 
