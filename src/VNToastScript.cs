@@ -48,7 +48,7 @@ public class VNToastScript : MonoBehaviour
 					foundNotification = true;
 					if(duration < 0)
 					{
-						GiveObject(m_NotificationObjects[i],duration);
+						SetModeNotification(m_NotificationObjects[i],duration);
 					}
 					break;
 				}
@@ -70,32 +70,32 @@ public class VNToastScript : MonoBehaviour
 		m_NotificationObjects.Add (newNotif.GetComponent<VNToastSingleNotifScript> ());
 		if(duration < 0)
 		{
-			GiveObject(newNotif.GetComponent<VNToastSingleNotifScript> (),duration);
+			SetModeNotification(newNotif.GetComponent<VNToastSingleNotifScript> (),duration);
 		}
 	}
 
-	void GiveObject(VNToastSingleNotifScript _GetNotification, float _GetDuration)
+	void SetModeNotification(VNToastSingleNotifScript notification, float duration)
 	{
-		if(_GetDuration == -1.0f)
+		if(duration == -1.0f)
 		{
-			m_CurrentAutoNextNotification = _GetNotification;
+			m_CurrentAutoNextNotification = notification;
 		}
-		else if(_GetDuration == -2.0f)
+		else if(duration == -2.0f)
 		{
-			m_CurrentSkipNotification = _GetNotification;
+			m_CurrentSkipNotification = notification;
 		}
-		else if(_GetDuration == -3.0f)
+		else if(duration == -3.0f)
 		{
-			m_QTENotification = _GetNotification;
+			m_QTENotification = notification;
 		}
 	}
 
 	/// <summary>
 	/// Clearing the reference lets the next request for that mode show again.
 	/// </summary>
-	public void ForceDisappearNotification(VNToastMode _WhichNotif)
+	public void ForceDisappearNotification(VNToastMode mode)
 	{
-		switch(_WhichNotif)
+		switch(mode)
 		{
 			case VNToastMode.Next:
 				if(m_CurrentAutoNextNotification != null)
