@@ -41,9 +41,9 @@ public class SkeletonUtilityKinematicShadow : MonoBehaviour {
 		float scale = Vector3.Distance(transform.position, rootSpaceForwardPt);	
 		shadowRoot.transform.localScale = Vector3.one;
 
-		Joint[] properties = shadowRoot.GetComponentsInChildren<Joint>();
-		foreach (Joint prop in properties) {
-			prop.connectedAnchor *= scale;
+		Joint[] shadowJoints = shadowRoot.GetComponentsInChildren<Joint>();
+		foreach (Joint joint in shadowJoints) {
+			joint.connectedAnchor *= scale;
 		}
 
 		//DESTROY

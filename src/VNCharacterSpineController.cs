@@ -652,7 +652,7 @@ public class VNCharacterSpineController : MonoBehaviour
 
 	private IEnumerator BlinkTask(float speed)
 	{
-		var m_eyeIndexes = new List<int> { 0, 1, 2, 3 };
+		var blinkFrames = new List<int> { 0, 1, 2, 3 };
 		
 		while( true )
 		{
@@ -675,17 +675,17 @@ public class VNCharacterSpineController : MonoBehaviour
 			// Normal closes through frames 1..3 and reopens down to frame 0. Small starts at frame
 			// 2 and reopens only to frame 1, which matches the resting time that
 			// SetEmotionVariablesWithEmotion gives Small.
-			for(int i = 1 + type; i < m_eyeIndexes.Count; ++i )
+			for(int i = 1 + type; i < blinkFrames.Count; ++i )
 			{
-				blinkAnimationTime = getTimeForFrame30(m_eyeIndexes[i]);
+				blinkAnimationTime = getTimeForFrame30(blinkFrames[i]);
 				yield return new WaitForFixedUpdate();
 			}
 
 			yield return new WaitForSeconds(0.1f);
 
-			for(int i = m_eyeIndexes.Count-1; i >= 0+type; --i )
+			for(int i = blinkFrames.Count-1; i >= 0+type; --i )
 			{
-				blinkAnimationTime = getTimeForFrame30(m_eyeIndexes[i]);
+				blinkAnimationTime = getTimeForFrame30(blinkFrames[i]);
 				yield return new WaitForFixedUpdate();
 
 				// The type is re-read every frame, so an emotion change during the reopen either

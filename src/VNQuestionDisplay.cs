@@ -28,32 +28,32 @@ public class VNQuestionDisplay : MonoBehaviour
         VNUIManager.FinishSentenceAction -= TransitionTaskCompleted;
     }
 
-    public void Init(VNQuestion quesiton)
+    public void Init(VNQuestion question)
     {
         var template_rect = m_questionChoiceTemplate.GetComponent<RectTransform>();
-        this.m_currentQuestion = quesiton;
-        int choices = quesiton.getChoiceAmount();
+        this.m_currentQuestion = question;
+        int choiceCount = question.getChoiceAmount();
         // The first choice starts half a template height higher for each extra choice, so the
         // stack is centred. Three choices of height 60 start at y = 60.
-        float start_position_y = (choices - 1) * (template_rect.sizeDelta.y / 2);
+        float start_position_y = (choiceCount - 1) * (template_rect.sizeDelta.y / 2);
 
         float newY = 0f;    // new y Position after calculating the size of the "questionChoice"
         float padding = 8f; // Change How far away each choice Element is
-        GameObject itemobj;
+        GameObject choiceObject;
 
-        for (int i = 0; i < quesiton.getChoiceAmount(); i++)
+        for (int i = 0; i < question.getChoiceAmount(); i++)
         {
             if (i != 0)
             {
                 start_position_y = newY;   // Otherwise upper Choice will stay and down choice will also get overlapped
             }
 
-            itemobj = Instantiate(m_questionChoiceTemplate, new Vector2(m_questionChoiceTemplate.transform.localPosition.x, start_position_y), Quaternion.identity) as GameObject;
+            choiceObject = Instantiate(m_questionChoiceTemplate, new Vector2(m_questionChoiceTemplate.transform.localPosition.x, start_position_y), Quaternion.identity) as GameObject;
 
-            itemobj.transform.SetParent(m_buttonsParent.transform, false);
+            choiceObject.transform.SetParent(m_buttonsParent.transform, false);
 
-            itemobj.GetComponentInChildren<Text>().text = quesiton.choices[i].choiceText;
-            itemobj.GetComponentInChildren<QuestionButton>().id = i;
+            choiceObject.GetComponentInChildren<Text>().text = question.choices[i].choiceText;
+            choiceObject.GetComponentInChildren<QuestionButton>().id = i;
 
             // Each next choice sits one template height plus padding lower. With height 60 and
             // padding 8 the rows go 60, -8, -76.
