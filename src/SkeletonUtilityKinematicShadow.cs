@@ -17,7 +17,7 @@ public class SkeletonUtilityKinematicShadow : MonoBehaviour {
 	void Start () {
 		// The clone is taken before this object's joints, rigidbodies and colliders are destroyed,
 		// so the shadow keeps the physics setup.
-		shadowRoot = (GameObject)Instantiate(gameObject);
+		shadowRoot = Instantiate(gameObject);
 		if (hideShadow)
 			shadowRoot.hideFlags = HideFlags.HideInHierarchy;
 		

@@ -103,19 +103,16 @@ public class VNBacklogText : MonoBehaviour {
             switch (backlogLine.type)
             {
                 case VNBackLogData.Type.Speech:
-                    newBacklog = Instantiate(m_backlogSpeechText, new Vector2(0, 0), Quaternion.identity)
-                        as GameObject;
+                    newBacklog = Instantiate(m_backlogSpeechText, new Vector2(0, 0), Quaternion.identity);
                     newBacklog.GetComponent<VNBacklogSpeechScript>().Init(backlogLine);
                     break;
                 case VNBackLogData.Type.ChangeChapter:
-                    newBacklog = Instantiate(m_ChapterSeparator, new Vector2(0, 0), Quaternion.identity)
-                        as GameObject;
+                    newBacklog = Instantiate(m_ChapterSeparator, new Vector2(0, 0), Quaternion.identity);
                     break;
                 case VNBackLogData.Type.Question:
                 case VNBackLogData.Type.Narration:
                 default:
-                    newBacklog = Instantiate(m_backlogText, new Vector2(0, 0), Quaternion.identity)
-                        as GameObject;
+                    newBacklog = Instantiate(m_backlogText, new Vector2(0, 0), Quaternion.identity);
                     newBacklog.GetComponent<Text>().text = backlogLine.text;
                     break;
 

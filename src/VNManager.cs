@@ -910,7 +910,7 @@ public class VNManager : MonoBehaviour
                 {
 					if (!isInSkipStates())
 					{
-						m_cameraShakeScript.DoShake((float)currentItem.speed, currentItem.size);
+						m_cameraShakeScript.DoShake(currentItem.speed, currentItem.size);
 					}
 					AutoNext = true;
 

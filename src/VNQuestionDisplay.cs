@@ -48,7 +48,7 @@ public class VNQuestionDisplay : MonoBehaviour
                 start_position_y = newY;   // Otherwise upper Choice will stay and down choice will also get overlapped
             }
 
-            choiceObject = Instantiate(m_questionChoiceTemplate, new Vector2(m_questionChoiceTemplate.transform.localPosition.x, start_position_y), Quaternion.identity) as GameObject;
+            choiceObject = Instantiate(m_questionChoiceTemplate, new Vector2(m_questionChoiceTemplate.transform.localPosition.x, start_position_y), Quaternion.identity);
 
             choiceObject.transform.SetParent(m_buttonsParent.transform, false);
 

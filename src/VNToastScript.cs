@@ -63,7 +63,7 @@ public class VNToastScript : MonoBehaviour
 
 	void ForceCreateNewNotification (string text, string iconPath, float duration)
 	{
-		GameObject newNotif = Instantiate (m_SingleNotification) as GameObject;
+		GameObject newNotif = Instantiate (m_SingleNotification);
 		newNotif.transform.SetParent (m_NotificationsTransform, false);
 		newNotif.SetActive (true);
 		newNotif.GetComponent<VNToastSingleNotifScript> ().Init (text, iconPath, duration);
