@@ -440,7 +440,7 @@ public class PopupService : CSingleton {
     }
     #region Helper functions - Private Functions
     //Separate layers and change depth.
-    GameObject CreateUiLayer(string uilayerName, bool aboveEverthing = false) {
+    GameObject CreateUiLayer(string uilayerName, bool aboveEverything = false) {
         // Looks up the mobile layer bundle first and falls back to the shared "uilayers" bundle.
         UnityEngine.Object popupObject = Service.Get<AssetService>().GetRegularAsset<Object>("mobileuilayers", uilayerName);
         if (popupObject == null)
@@ -454,7 +454,7 @@ public class PopupService : CSingleton {
 
         // The regular counter grows for every layer, including above-everything ones.
         m_currentLayer++;
-        if (aboveEverthing) {
+        if (aboveEverything) {
             m_currentAboveEverythingDepth++;
         }
 
@@ -462,7 +462,7 @@ public class PopupService : CSingleton {
         if (canvasComponent != null) {
             // Sorting order comes from the above-everything depth or the regular layer counter,
             // depending on the flag.
-            canvasComponent.sortingOrder = aboveEverthing ? m_currentAboveEverythingDepth : m_currentLayer;
+            canvasComponent.sortingOrder = aboveEverything ? m_currentAboveEverythingDepth : m_currentLayer;
         }
 
 		Debug.Log (uilayerName);

@@ -269,7 +269,7 @@ public class SceneService : CSingleton<SceneService>
     /// tasks progressStep is 0.3, so progress reaches 0.9 after the last. An empty list just yields
     /// one frame.
     /// </summary>
-    IEnumerator preScenLoadingFlow(List<Task> loadingTaskList)
+    IEnumerator preSceneLoadingFlow(List<Task> loadingTaskList)
     {
         if (loadingTaskList.Count > 0)
         {

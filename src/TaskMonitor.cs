@@ -78,9 +78,9 @@ public class TaskMonitor {
         m_tasks.Add(task);
     }
 
-    public void startMonitorTask (IEnumerator corutine)
+    public void startMonitorTask (IEnumerator coroutine)
     {
-        Task task = m_mono.StartTask(corutine);
+        Task task = m_mono.StartTask(coroutine);
         m_tasks.Add(task);
     }
 

@@ -14,11 +14,11 @@ public class TreeTask : ObriTro.Task
     private bool    m_isTrunkRunning;
     private bool    m_runNextTrunkUntilAllBranchesFinished;
 
-    public TreeTask(MonoBehaviour monoClass, bool runNextTrunkUnitlAllBranchesFinishe = false) : base(monoClass)
+    public TreeTask(MonoBehaviour monoClass, bool runNextTrunkUntilAllBranchesFinished = false) : base(monoClass)
     {
         m_currentTrunk   = null;
         m_tipTrunk = null;
-        m_runNextTrunkUntilAllBranchesFinished = runNextTrunkUnitlAllBranchesFinishe;
+        m_runNextTrunkUntilAllBranchesFinished = runNextTrunkUntilAllBranchesFinished;
     }
 
     public TreeNodeTask currentTrunk { get { return m_currentTrunk; } }
@@ -78,7 +78,7 @@ public class TreeTask : ObriTro.Task
         }
     }
 
-    private bool isSiblinRunning(TreeNodeTask node)
+    private bool isSiblingRunning(TreeNodeTask node)
     {
         return (m_currentTrunk.parent != null && m_currentTrunk.parent.nextBranches != null && m_currentTrunk.parent.nextBranches.Running);
     }
@@ -89,7 +89,7 @@ public class TreeTask : ObriTro.Task
         
     }
 
-    private IEnumerator doTaskWaitUnitlTrunkFinished()
+    private IEnumerator doTaskWaitUntilTrunkFinished()
     {
         if (m_currentTrunk == null)
         {
@@ -161,7 +161,7 @@ public class TreeTask : ObriTro.Task
     /// In this mode the chain moves forward only once both the current trunk and its parent's
     /// branch have stopped, and only the direct parent's branch is checked.
     /// </summary>
-    private IEnumerator doTaskWaitUnitlAllFinished()
+    private IEnumerator doTaskWaitUntilAllFinished()
     {
         if (m_currentTrunk == null)
         {
@@ -174,7 +174,7 @@ public class TreeTask : ObriTro.Task
 
         while (m_running)
         {
-            if (m_currentTrunk.Running || isSiblinRunning(m_currentTrunk))
+            if (m_currentTrunk.Running || isSiblingRunning(m_currentTrunk))
             {
                 if (m_paused)
                 {
@@ -235,9 +235,9 @@ public class TreeTask : ObriTro.Task
 
         // The mode is fixed by the constructor flag; Start only picks which loop to run.
         if (m_runNextTrunkUntilAllBranchesFinished)
-            m_monoClass.StartCoroutine(doTaskWaitUnitlAllFinished());
+            m_monoClass.StartCoroutine(doTaskWaitUntilAllFinished());
         else
-            m_monoClass.StartCoroutine(doTaskWaitUnitlTrunkFinished());
+            m_monoClass.StartCoroutine(doTaskWaitUntilTrunkFinished());
     }
 
     public void addNode(TreeNodeTask node)

@@ -59,7 +59,7 @@ namespace ObriTro
 			// Only one task is created until Invalidate clears it.
 			if (m_task == null)
 			{
-				m_task = Task.Create(DownloadFromUrlAndCacheCourtine(decompress));
+				m_task = Task.Create(DownloadFromUrlAndCacheCoroutine(decompress));
 			}
 			return m_task;
 		}
@@ -110,7 +110,7 @@ namespace ObriTro
 		}
 		
 		// Coroutine
-		private IEnumerator DownloadFromUrlAndCacheCourtine(bool decompress = false)
+		private IEnumerator DownloadFromUrlAndCacheCoroutine(bool decompress = false)
 		{
 			WWW www = new WWW(m_url);
 			

@@ -25,7 +25,7 @@ namespace ObriTro
         /// <summary>
         /// Minimum duration of a request in seconds. Faster responses are padded up to this length.
         /// </summary>
-        private readonly float m_mimTime = 0.4f;
+        private readonly float m_minTime = 0.4f;
         /// <summary>
         /// Seconds without any progress change before the request counts as timed out. This limits
         /// stall time, not total time.
@@ -184,9 +184,9 @@ namespace ObriTro
                 m_requestTime = Time.time - startTime;
 
                 // For example, a reply after 0.1 s is held another 0.3 s.
-                if (m_requestTime < m_mimTime)
+                if (m_requestTime < m_minTime)
                 {
-                    yield return new WaitForSeconds(m_mimTime - m_requestTime);
+                    yield return new WaitForSeconds(m_minTime - m_requestTime);
                 }
 
                 // The stall timer below the limit means the loop ended because the request

@@ -119,13 +119,13 @@ namespace UnityExtensions
 			return Task.Create(monoClass, animation.PlayTillEnd(clipName, startNow), true).UntilDone;;
 		}
 		
-		private static IEnumerator PlayTillEnd(this Animation animation, string clipName = "", bool starNow = false)
+		private static IEnumerator PlayTillEnd(this Animation animation, string clipName = "", bool startNow = false)
 		{
 			if(animation == null || !animation.gameObject.activeSelf)
 			{
 				yield break;
 			}
-			if(starNow)
+			if(startNow)
 			{
                 if (clipName != string.Empty)
                 {
@@ -155,13 +155,13 @@ namespace UnityExtensions
 			return Task.Create(monoClass, animation.PlaySpeedupTillEnd(clipName, startNow, speedUp), true).UntilDone;;
 		}
 		
-		private static IEnumerator PlaySpeedupTillEnd(this Animation animation, string clipName = "", bool starNow = false, float speedUp = 1.0f)
+		private static IEnumerator PlaySpeedupTillEnd(this Animation animation, string clipName = "", bool startNow = false, float speedUp = 1.0f)
 		{
 			if(animation == null || !animation.gameObject.activeSelf)
 			{
 				yield break;
 			}
-			if(starNow)
+			if(startNow)
 			{
 				if(clipName != string.Empty)
 				{
