@@ -34,7 +34,7 @@ public class SoundService : CSingleton<SoundService>
 	private IEnumerator m_VoiceFlowChecker;
 	private IEnumerator playBGMEnumerator;
 
-	private BELRENEXAction ir;
+	private BELRENEXAction m_playVoiceEnd;
 
 	/// <summary>
 	/// Raised with the name of the clip that finished or was replaced; both accessors are
@@ -46,12 +46,12 @@ public class SoundService : CSingleton<SoundService>
 		[MethodImplAttribute(MethodImplOptions.Synchronized)]
 		add
 		{ 
-			ir += value;
+			m_playVoiceEnd += value;
 		}
 		[MethodImplAttribute(MethodImplOptions.Synchronized)]
 		remove
 		{
-			ir -= value;
+			m_playVoiceEnd -= value;
 		}
 	}
 
@@ -334,9 +334,9 @@ public class SoundService : CSingleton<SoundService>
 	protected virtual void OnPlayVoiceEnd(string soundName)
 	{
 		// Invoke the event listeners to let them know we're done.
-		if (ir != null)
+		if (m_playVoiceEnd != null)
 		{
-			ir(soundName);
+			m_playVoiceEnd(soundName);
 		}
 	}
 
