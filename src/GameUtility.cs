@@ -77,9 +77,9 @@ public class GameUtility {
     {
 
 		string conditionVarName = string.Empty;
-		int sel = -1;
+		int operatorCode = -1;
 		string conditionValues = string.Empty;
-		int condVar = 0;
+		int compareValue = 0;
 		bool isVarName = true;
 
         for (int i = 0; i < conditionString.Length; ++i)
@@ -92,7 +92,7 @@ public class GameUtility {
 
 			if (isVarName) {
 				//Detect Operator and assign name
-				if ((sel = getCharOperatorValue(currentChar)) == -1) {
+				if ((operatorCode = getCharOperatorValue(currentChar)) == -1) {
 					conditionVarName += currentChar;
 				} else {
 					isVarName = false;
@@ -109,7 +109,7 @@ public class GameUtility {
 			D.Error ("NO VARIABLE NAME IN CONDITION!");
 			return false;
 		}
-		if (sel == -1) {
+		if (operatorCode == -1) {
 			D.Error ("NO VALID OPERATOR FOUND!");
 			return false;
 		}
@@ -119,22 +119,22 @@ public class GameUtility {
 		}
 
 		//If its not int, may be a player variable
-		if (!int.TryParse(conditionValues, out condVar)) {
+		if (!int.TryParse(conditionValues, out compareValue)) {
 			D.Log ("Operator Value not Int, Proceed to checking as variable: "+conditionValues);
-			condVar = GameUtility.GetGamePlayer().getPlayerVNVariable(conditionValues);
+			compareValue = GameUtility.GetGamePlayer().getPlayerVNVariable(conditionValues);
 		}
 
 		float currentConditionVarValue = GameUtility.GetGamePlayer ().getPlayerVNVariable (conditionVarName);
 
-		switch(sel){
+		switch(operatorCode){
 		case 0:
-			if(currentConditionVarValue == condVar) return true;
+			if(currentConditionVarValue == compareValue) return true;
 			break;
 		case 1:
-			if(currentConditionVarValue > condVar) return true;
+			if(currentConditionVarValue > compareValue) return true;
 			break;
 		case 2:
-			if (currentConditionVarValue < condVar)	return true;
+			if (currentConditionVarValue < compareValue)	return true;
 			break;
 		}
 
@@ -166,7 +166,7 @@ public class GameUtility {
     public static List <Task> generateParallelTaskList(MonoBehaviour mono, List <Task> taskList, int parallelTaskCnt)
     {
         List <Task> parallelTasks = new List<Task>();
-        ParallelTasks tmp = new ParallelTasks(mono);
+        ParallelTasks group = new ParallelTasks(mono);
 
         if (taskList == null)
         {
@@ -176,11 +176,11 @@ public class GameUtility {
         for (int i = 0; i < taskList.Count; ++i)
         {
             Task task = taskList[i];
-            tmp.addTask(task);
+            group.addTask(task);
             if (i % parallelTaskCnt == parallelTaskCnt - 1 || i == taskList.Count - 1)
             {
-                parallelTasks.Add(tmp);
-                tmp = new ParallelTasks(mono);
+                parallelTasks.Add(group);
+                group = new ParallelTasks(mono);
             }
         }
         return parallelTasks;
@@ -194,18 +194,18 @@ public class GameUtility {
     {
 		string variableName = string.Empty;
 		int opSelector = -1;
-		int maxValues = -1;
-		string maxInValueStr = string.Empty;
-		int maxInValueInt = 0;
+		int amount = -1;
+		string amountText = string.Empty;
+		int parsedAmount = 0;
 		bool setName = true;
 
 		for (int i = 0; i < value.Count; ++i)
         {
 			variableName = string.Empty;
 			opSelector = -1;
-			maxValues = -1;
-			maxInValueStr = string.Empty;
-			maxInValueInt = 0;
+			amount = -1;
+			amountText = string.Empty;
+			parsedAmount = 0;
 			setName = true;
 
             for (int j = 0; j < value[i].Length; ++j)
@@ -229,7 +229,7 @@ public class GameUtility {
 
 				} else {
 					//append value
-					maxInValueStr += currentChar;
+					amountText += currentChar;
 				}
             }
 			 
@@ -243,24 +243,24 @@ public class GameUtility {
 				D.Error ("NO VALID OPERATOR FOUND!");
 				return false;
 			}
-			if (!int.TryParse (maxInValueStr, out maxInValueInt)) {
+			if (!int.TryParse (amountText, out parsedAmount)) {
 				D.Error ("OPERATOR VALUE IS INVALID NUMBER!");
 				return false;
 			}
 
-			maxValues = int.Parse (maxInValueStr);
+			amount = int.Parse (amountText);
 			
 			switch(opSelector){
                 case 0:
                     int currValue = GameUtility.GetGamePlayer().getPlayerVNVariable(variableName);
-                    GameUtility.GetGamePlayer().setPlayerVNVariable(variableName, currValue - maxValues, false, _isFromLoading);
+                    GameUtility.GetGamePlayer().setPlayerVNVariable(variableName, currValue - amount, false, _isFromLoading);
 				    break;
                 case 1:
-                    GameUtility.GetGamePlayer().setPlayerVNVariable(variableName, maxValues, false, _isFromLoading);
+                    GameUtility.GetGamePlayer().setPlayerVNVariable(variableName, amount, false, _isFromLoading);
 				    break;
                 case 2:
                     int currValue2 = GameUtility.GetGamePlayer().getPlayerVNVariable(variableName);
-                    GameUtility.GetGamePlayer().setPlayerVNVariable(variableName, currValue2 + maxValues, false, _isFromLoading);
+                    GameUtility.GetGamePlayer().setPlayerVNVariable(variableName, currValue2 + amount, false, _isFromLoading);
 				    break;
             }
         }
@@ -271,15 +271,15 @@ public class GameUtility {
 	/// <summary>
 	/// Codes here: 1 is set, 2 add, 0 subtract. They differ from getCharOperatorValue.
 	/// </summary>
-	private static int getCharValue(char m_currChar){
+	private static int getCharValue(char currentChar){
 
 		int value = -1;
 
-		if (m_currChar == '=') {
+		if (currentChar == '=') {
 			value = 1;
-		} else if (m_currChar == '+') {
+		} else if (currentChar == '+') {
 			value = 2;
-		} else if (m_currChar == '-') {
+		} else if (currentChar == '-') {
 			value = 0;
 		}
 		return value;

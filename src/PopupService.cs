@@ -252,9 +252,9 @@ public class PopupService : CSingleton {
 	}
 
 	public void ShowAchievementCanvas(){
-		GameObject archiveObject = CreateUiLayer ("AchievementCanvas", true);
-		if (archiveObject) {
-			archiveObject.GetComponent<VNAchievementScript> ().Init ();
+		GameObject achievementObject = CreateUiLayer ("AchievementCanvas", true);
+		if (achievementObject) {
+			achievementObject.GetComponent<VNAchievementScript> ().Init ();
 			Debug.Log ("Achievement Canvas loaded");
 		}
 	}

@@ -99,17 +99,17 @@ public class TaskMonitor {
 
 		while (m_areRunning) {
 
-            bool tmp = false;
+            bool anyRunning = false;
 
 			foreach (Task task in m_tasks) {
                 if (task.Running)
                 {
-                    tmp = true;
+                    anyRunning = true;
                     break;
                 }
                 finishedTaskList.Add(task);
 			}
-            m_areRunning = tmp;
+            m_areRunning = anyRunning;
 
             foreach(Task finishedTask in finishedTaskList)
             {

@@ -54,19 +54,17 @@ public class TreeTask : ObriTro.Task
 
     private bool unPauseAllBranches(TreeNodeTask currentTrunk)
     {
-        // Despite its name, this becomes true when at least one branch is still running, not all
-        // of them.
-        bool areAllBranchesRunning = false;
+        bool anyBranchRunning = false;
         for (TreeNodeTask node = currentTrunk; node.parent != null; node = node.parent)
         {
             if (node.parent.nextBranches == null)
                 continue;
             node.parent.nextBranches.UnPause();
             if (node.parent.nextBranches.Running)
-                areAllBranchesRunning = true;
+                anyBranchRunning = true;
         }
 
-        return areAllBranchesRunning;
+        return anyBranchRunning;
     }
 
     private void killAllBranches(TreeNodeTask currentTrunk)
@@ -126,7 +124,7 @@ public class TreeTask : ObriTro.Task
                 {
                     // Branches get unpaused even after the trunk ends, so they go on running while
                     // the task waits for them.
-                    bool areAllBranchesRunning = unPauseAllBranches(m_currentTrunk);
+                    bool anyBranchRunning = unPauseAllBranches(m_currentTrunk);
                     if (m_currentTrunk.nextTrunk != null)
                     {
                         // ready next node
@@ -136,7 +134,7 @@ public class TreeTask : ObriTro.Task
                     {
                         // At the last node the task keeps running until every branch up the parent
                         // chain has finished, although the trunk itself counts as done.
-                        m_running = areAllBranchesRunning;
+                        m_running = anyBranchRunning;
                         m_isTrunkRunning = false;
                     }         
                 }

@@ -25,12 +25,12 @@ public class Utilities
     /// </summary>
     public static Dictionary<string, string> GetDictionaryFromQueryString(string sParams)
     {
-        string[] p = sParams.Split(new char[] { '&' });
+        string[] pairs = sParams.Split(new char[] { '&' });
         Dictionary<string, string> dictionary = new Dictionary<string, string>();
-        foreach (string str in p)
+        foreach (string pair in pairs)
         {
-            string[] strArray2 = str.Split(new char[] { '=' });
-            dictionary.Add(strArray2[0], strArray2[1]);
+            string[] keyAndValue = pair.Split(new char[] { '=' });
+            dictionary.Add(keyAndValue[0], keyAndValue[1]);
         }
         return dictionary;
     }
@@ -47,9 +47,9 @@ public class Utilities
     /// </summary>
     public static string FormattedTimeSince(long timestamp, bool isExpiredTime)
     {
-        DateTime t = ObriTro.ObriTroUtilities.ConvertFromUnixTimestamp(timestamp);
-        DateTime a = DateTime.UtcNow;
-        long interval = (long)(a - t).TotalSeconds;
+        DateTime time = ObriTro.ObriTroUtilities.ConvertFromUnixTimestamp(timestamp);
+        DateTime now = DateTime.UtcNow;
+        long interval = (long)(now - time).TotalSeconds;
         string stringInterval = !isExpiredTime ? " ago" : " later";
         if (isExpiredTime)
         {
@@ -95,7 +95,7 @@ public class Utilities
         }
         else
         {
-            returnTime = t.ToString("dd/MM/yyyy");
+            returnTime = time.ToString("dd/MM/yyyy");
         }
         return returnTime;
     }

@@ -14,7 +14,7 @@ namespace ObriTro
 			childNodes.Add(new BBCodeObject());
 			
 			
-			string someString = string.Empty;
+			string token = string.Empty;
 			BBCodeObject currentObject = childNodes[0];
 			ParsingState parsingState = ParsingState.Contents;
 			foreach(char currChar in str)
@@ -25,53 +25,53 @@ namespace ObriTro
 					if(currChar == '[')
 					{
 						parsingState = ParsingState.Tags;
-						if(someString != string.Empty)
+						if(token != string.Empty)
 						{
-							currentObject.content += someString;
+							currentObject.content += token;
 						}
-						someString = string.Empty;
+						token = string.Empty;
 					}
 					else
 					{
-						someString+=currChar;
+						token+=currChar;
 					}
 					break;
 					
 				case ParsingState.Tags:
-					if(someString == string.Empty && currChar == '/')
+					if(token == string.Empty && currChar == '/')
 					{
 						parsingState = ParsingState.CloseTags;
 					}
 					else if(currChar == ']')
 					{
 						parsingState = ParsingState.Contents;
-						if(someString != string.Empty)
+						if(token != string.Empty)
 						{
 							BBCodeObject child = new BBCodeObject();
-							child.tag = someString;
+							child.tag = token;
 							currentObject.content += "[bbcodechild]";
 							currentObject.AddChild(child);
 							currentObject = child;
 						}
-						someString = string.Empty;
+						token = string.Empty;
 					}
 					else if(currChar == '=')
 					{
 						parsingState = ParsingState.TagAttribs;
 						
-						if(someString != string.Empty)
+						if(token != string.Empty)
 						{
 							BBCodeObject child = new BBCodeObject();
-							child.tag = someString;
+							child.tag = token;
 							currentObject.content += "[bbcodechild]";
 							currentObject.AddChild(child);
 							currentObject = child;
 						}
-						someString = string.Empty;
+						token = string.Empty;
 					}
 					else if(currChar != ' ')
 					{
-						someString += currChar;
+						token += currChar;
 					}
 					break;
 					
@@ -79,9 +79,9 @@ namespace ObriTro
 					if(currChar == ']')
 					{
 						parsingState = ParsingState.Contents;
-						if(currentObject.tag != someString)
+						if(currentObject.tag != token)
 						{
-							currentObject.content += ("[/" + someString + "]");
+							currentObject.content += ("[/" + token + "]");
 						}
 						else if(currentObject.parent != null)
 						{
@@ -92,11 +92,11 @@ namespace ObriTro
 							currentObject = new BBCodeObject();
 							childNodes.Add(currentObject);
 						}
-						someString = string.Empty;
+						token = string.Empty;
 					}
 					else if(currChar != ' ')
 					{
-						someString += currChar;
+						token += currChar;
 					}
 					break;
 					
@@ -104,22 +104,22 @@ namespace ObriTro
 					if(currChar == ']')
 					{
 						parsingState = ParsingState.Contents;
-						if(someString != string.Empty)
+						if(token != string.Empty)
 						{
-							currentObject.attribute = someString;
+							currentObject.attribute = token;
 						}
-						someString = string.Empty;
+						token = string.Empty;
 					}
 					else
 					{
-						someString += currChar;
+						token += currChar;
 					}
 					break;
 				}
 			}
-			if(someString != string.Empty)
+			if(token != string.Empty)
 			{
-				currentObject.content += someString;
+				currentObject.content += token;
 			}
 			while(currentObject.tag != string.Empty)
 			{

@@ -132,7 +132,7 @@ namespace ObriTro
 		public virtual string GetDecodedResponse (bool isLoginResponse = false)
 		{
 		
-			byte[] tmpdata = System.Convert.FromBase64String (call_data);
+			byte[] cipherBytes = System.Convert.FromBase64String (call_data);
 
 			AesEncryption encryption;
 
@@ -142,7 +142,7 @@ namespace ObriTro
 				encryption = new AesEncryption (System.Convert.FromBase64String (HttpTask.p_token), System.Convert.FromBase64String (HttpTask.p_iv));
 			}
 			
-			string decipheredData = encryption.DecryptStringFromBytes_Aes (tmpdata);
+			string decipheredData = encryption.DecryptStringFromBytes_Aes (cipherBytes);
 			return decipheredData;
 		}
 	}

@@ -147,17 +147,17 @@ namespace ObriTro
 		while (m_taskQueue != null && m_taskQueue.Count > 0 && !m_idle)
            {
 				
-				Decompresser d = m_taskQueue[0];
-				m_currentTask = d;
+				Decompresser decompresser = m_taskQueue[0];
+				m_currentTask = decompresser;
 				// The item reports back through DecompressSuccess and DecompressFailed, which fill
 				// the completed and failed lists.
-				d.SetDelegate(this);
-				d.Invalidate();
-				Thread NewThreadTask = d.StartDecompress();
+				decompresser.SetDelegate(this);
+				decompresser.Invalidate();
+				Thread thread = decompresser.StartDecompress();
 
 				while(true)
 				{
-					if (NewThreadTask.IsAlive) 
+					if (thread.IsAlive) 
 					{
 						yield return new WaitForEndOfFrame();
 					}
