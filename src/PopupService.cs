@@ -113,14 +113,12 @@ public class PopupService : CSingleton {
 
 	public GameObject ShowErrorPopup(string title, string message, GameErrorType errorType = GameErrorType.OtherErrors, string buttonName = "", BELRENEXAction action = null, bool aboveEverything = false)
 	{
-		GameObject popup = CreateUiLayer ("General_InfoPopup", aboveEverything);
-		return popup;
+		return CreateUiLayer ("General_InfoPopup", aboveEverything);
 	}
 		
 	public GameObject ShowGeneralInfoPopup(string title, string message, string buttonLabelName = "", bool aboveEverything = false, BELRENEXAction action = null, bool useLabelTextAsKey = false)
 	{
-		GameObject popup = CreateUiLayer("General_InfoPopup", aboveEverything);
-		return popup;
+		return CreateUiLayer("General_InfoPopup", aboveEverything);
 	}
 
     public void ShowPolling()

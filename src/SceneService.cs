@@ -297,8 +297,7 @@ public class SceneService : CSingleton<SceneService>
         
 
         // LoadLevelAsync replaces every loaded scene with this one.
-        AsyncOperation async = Application.LoadLevelAsync(m_currentScene);
-        yield return async;
+        yield return Application.LoadLevelAsync(m_currentScene);
 
         D.Warn(m_currentScene + " is refreshed successfully!");
 
@@ -381,8 +380,7 @@ public class SceneService : CSingleton<SceneService>
         // change while the old level stays loaded.
         if (sceneName != PVPArenaScene && sceneName != DungeonSelectScene)
         {
-            AsyncOperation async = Application.LoadLevelAsync(sceneName);
-            yield return async;
+            yield return Application.LoadLevelAsync(sceneName);
         }
 
         D.Warn(m_currentScene + " is loaded successfully!");

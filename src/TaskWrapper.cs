@@ -78,13 +78,11 @@ public class TaskWrapper : Task {
 	/// f) waits one second.
 	/// </summary>
 	public void addCoroutine(int waitFrames, BELRENEXAction action, params object[] param){
-		TaskCoroutineWrapper taskCoroutineWrapper = new TaskCoroutineWrapper (waitFrames, action, param);
-		m_coroutineList.Add (taskCoroutineWrapper);
+		m_coroutineList.Add (new TaskCoroutineWrapper (waitFrames, action, param));
 	}
 
 	public void addCoroutine(float waitTime, BELRENEXAction action, params object[] param){
-		TaskCoroutineWrapper taskCoroutineWrapper = new TaskCoroutineWrapper (waitTime, action, param);
-		m_coroutineList.Add (taskCoroutineWrapper);
+		m_coroutineList.Add (new TaskCoroutineWrapper (waitTime, action, param));
 	}
 
 	/// <summary>

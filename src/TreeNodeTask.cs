@@ -77,29 +77,25 @@ public class TreeNodeTask : ObriTro.Task
     public void setParent(TreeNodeTask task) { m_parent = task; }
     public void setParent(ObriTro.Task task)
     {
-        TreeNodeTask temp = new TreeNodeTask(task);
-        m_parent = temp;
+        m_parent = new TreeNodeTask(task);
     }
 
     public void setParent(IEnumerator coroutine)
     {
         // Wraps the coroutine with this task's own behaviour, so the new node runs on the same
         // host.
-        TreeNodeTask temp = new TreeNodeTask(monoClass, coroutine);
-        m_parent = temp;
+        m_parent = new TreeNodeTask(monoClass, coroutine);
     }
 
     public void setNextTrunk(TreeNodeTask task) { m_trunk = task; }
     public void setNextTrunk(ObriTro.Task task)
     {
-        TreeNodeTask temp = new TreeNodeTask(task);
-        m_trunk = temp;
+        m_trunk = new TreeNodeTask(task);
     }
 
     public void setNextTrunk(IEnumerator coroutine)
     {
-        TreeNodeTask temp = new TreeNodeTask(monoClass, coroutine);
-        m_trunk = temp;
+        m_trunk = new TreeNodeTask(monoClass, coroutine);
     }
 
     /// <summary>

@@ -45,8 +45,7 @@ public sealed class UtilityBinding
 	}
 
 	public static string getFromKeychain(string service, string key) {
-		string secret = string.Empty;
-		secret = PlayerPrefs.GetString (service+"+"+key);
+		string secret = PlayerPrefs.GetString (service+"+"+key);
 		// A missing key and an empty stored value both come back as an empty string, without
 		// decrypting.
 		if (string.IsNullOrEmpty (secret)) {

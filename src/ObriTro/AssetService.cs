@@ -108,8 +108,7 @@ namespace ObriTro
                 if (bundleName != AssetBundleConstants.DEMO_ASSETS)
                 {
                     Log("LOADING ASSETS THAT DOES NOT EXISTS REVERTING TO DEMO ASSETS: " + bundleName + " " + assetName);
-                    operation = LoadObjectFromBundleAsync(AssetBundleConstants.DEMO_ASSETS, assetName);
-                    return operation;
+                    return LoadObjectFromBundleAsync(AssetBundleConstants.DEMO_ASSETS, assetName);
                 }
                 else
                 {
@@ -307,8 +306,7 @@ namespace ObriTro
                 return null;
             }
 
-            var asset = LoadObjectFromBundle<UnityEngine.Object>("bgchapter" + bundleNumber, assetName);
-            return asset;
+            return LoadObjectFromBundle<UnityEngine.Object>("bgchapter" + bundleNumber, assetName);
         }
 
         public LoadAssetOperationFull GetAsyncBackgroundAsset(string assetName)
@@ -321,8 +319,7 @@ namespace ObriTro
                 return null;
             }
 
-            var operation = LoadObjectFromBundleAsync("bgchapter" + bundleNumber, assetName);
-            return operation;
+            return LoadObjectFromBundleAsync("bgchapter" + bundleNumber, assetName);
         }
 
         public T GetRegularAsset<T>(string bundleName, string assetName) where T : UnityEngine.Object
@@ -353,9 +350,7 @@ namespace ObriTro
             string assetName = splitPath[splitPath.Length - 1];
             string bundleName = splitPath[splitPath.Length - 2].ToLower();
 
-            var operation = LoadObjectFromBundleAsync(bundleName, assetName);
-
-            return operation;
+            return LoadObjectFromBundleAsync(bundleName, assetName);
         }
 
         public void UnloadAllBundles(bool forceUnload)

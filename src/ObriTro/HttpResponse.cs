@@ -142,8 +142,7 @@ namespace ObriTro
 				encryption = new AesEncryption (System.Convert.FromBase64String (HttpTask.p_token), System.Convert.FromBase64String (HttpTask.p_iv));
 			}
 			
-			string decipheredData = encryption.DecryptStringFromBytes_Aes (cipherBytes);
-			return decipheredData;
+			return encryption.DecryptStringFromBytes_Aes (cipherBytes);
 		}
 	}
 }

@@ -267,14 +267,7 @@ namespace ObriTro
                         // exact "400: Bad Request" error.
                         m_responseObj = new HttpResponse(StatusCode.UNKNOWN, "Server not available!\nPlease try again");
 
-                        string error = string.Empty;
-                        string errorCompare = string.Empty;
-
-                        error = www.error;
-
-                        errorCompare = "400: Bad Request";
-
-                        if (string.Compare(error, errorCompare) == 0)
+                        if (string.Compare(www.error, "400: Bad Request") == 0)
                         {
                             string errorString = Encoding.UTF8.GetString(www.bytes);
                             // The 400 body is JSON whose numeric code is cast straight to

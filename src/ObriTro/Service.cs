@@ -145,7 +145,7 @@ namespace ObriTro
 
             if (!s_serviceMap.ContainsKey(typeof(T)))
             {
-                object service = (object)s_gameObject.AddComponent<T>();
+                object service = s_gameObject.AddComponent<T>();
                 s_serviceMap.Add(typeof(T), service);
             }
         }

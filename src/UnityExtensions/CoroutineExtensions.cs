@@ -13,8 +13,7 @@ namespace UnityExtensions
   		/// </summary>
   		public static ObriTro.Task StartTask(this MonoBehaviour monoClass, IEnumerator coroutine)
 		{
-    		ObriTro.Task task = ObriTro.Task.Create(monoClass, coroutine, true);
-    		return task;
+    		return ObriTro.Task.Create(monoClass, coroutine, true);
 		}
 		/// <summary>
   		/// <para>Startes a new Special Task to run a coroutine that is tied to no MonoBehaviour.</para>
@@ -23,8 +22,7 @@ namespace UnityExtensions
   		/// </summary>
   		public static ObriTro.Task StartGlobalTask(this MonoBehaviour monoClass, IEnumerator coroutine)
 		{
-    		ObriTro.Task task = ObriTro.Task.Create(null, coroutine, true);
-    		return task;
+    		return ObriTro.Task.Create(null, coroutine, true);
 		}
 	}
 }
