@@ -160,14 +160,7 @@ namespace ObriTro
             {
 				m_progress = 1.0f;
 
-				byte[] temp;
-				string tmpPath = "";
-
 				if (decompress) {
-					temp = www.bytes;
-
-					tmpPath = m_localPath;
-
 					// With decompress set, the target folder switches to persistentDataPath.
 					m_localPath = Application.persistentDataPath;
 				}
