@@ -7,9 +7,9 @@ using System;
 /// </summary>
 public class AndroidNotification : NotificationHandler
 {
-	private ELANNotification[] notifications = new ELANNotification[5];
+	private ELANNotification[] notifications = new ELANNotification[(int)NotificationType.MAX];
 
-    private int[] notificationKeys = new int[5];
+    private int[] notificationKeys = new int[(int)NotificationType.MAX];
 
 	public AndroidNotification ()
 	{
@@ -20,7 +20,7 @@ public class AndroidNotification : NotificationHandler
 
         // Ids for slots 1-4 are kept in PlayerPrefs so the same reminder keeps its id across
         // launches.
-        for (int i = 1; i < 5; i++) {
+        for (int i = 1; i < (int)NotificationType.MAX; i++) {
             notificationKeys[i] = PlayerPrefs.GetInt(notificationKeyStrings[i], 0);
             if (notificationKeys[i] == 0) {
                 // A stored 0 means no id has been created yet, so a new nonzero-looking id is made

@@ -443,7 +443,7 @@ public class PopupService : CSingleton {
         UnityEngine.Object popupObject = Service.Get<AssetService>().GetRegularAsset<Object>("mobileuilayers", uilayerName);
         if (popupObject == null)
         {
-            popupObject = Service.Get<AssetService>().GetRegularAsset<Object>("uilayers", uilayerName);
+            popupObject = Service.Get<AssetService>().GetRegularAsset<Object>(AssetBundleConstants.UI_LAYERS, uilayerName);
         }
         GameObject popup = Instantiate(popupObject) as GameObject;
         if (!popup.activeSelf) {

@@ -190,7 +190,7 @@ public class SoundService : CSingleton<SoundService>
 
 	public AudioClip getUIClip(string soundName)
 	{
-		return Service.Get<AssetService>().GetRegularAsset<AudioClip>("sounds", soundName);
+		return Service.Get<AssetService>().GetRegularAsset<AudioClip>(AssetBundleConstants.SOUNDS, soundName);
 	}
 
 	public AudioSource playLoopingSound(string soundName, float volume = 1f,

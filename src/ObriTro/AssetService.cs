@@ -209,7 +209,7 @@ namespace ObriTro
                 }
             }
 
-            directory += "/MusicRoom/Music Icons";
+            directory += GameConstants.MUSIC_STORAGE_PATH + "/Music Icons";
 
             string fullPath = directory + '/' + filename + ".jpg";
 
