@@ -113,14 +113,12 @@ public class PopupService : CSingleton {
 
 	public GameObject ShowErrorPopup(string title, string message, GameErrorType errorType = GameErrorType.OtherErrors, string buttonName = "", BELRENEXAction action = null, bool aboveEverything = false)
 	{
-		GameObject popup = CreateUiLayer ("General_InfoPopup", aboveEverything);
-		return popup;
+		return CreateUiLayer ("General_InfoPopup", aboveEverything);
 	}
 		
 	public GameObject ShowGeneralInfoPopup(string title, string message, string buttonLabelName = "", bool aboveEverything = false, BELRENEXAction action = null, bool useLabelTextAsKey = false)
 	{
-		GameObject popup = CreateUiLayer("General_InfoPopup", aboveEverything);
-		return popup;
+		return CreateUiLayer("General_InfoPopup", aboveEverything);
 	}
 
     public void ShowPolling()
@@ -252,9 +250,9 @@ public class PopupService : CSingleton {
 	}
 
 	public void ShowAchievementCanvas(){
-		GameObject archiveObject = CreateUiLayer ("AchievementCanvas", true);
-		if (archiveObject) {
-			archiveObject.GetComponent<VNAchievementScript> ().Init ();
+		GameObject achievementObject = CreateUiLayer ("AchievementCanvas", true);
+		if (achievementObject) {
+			achievementObject.GetComponent<VNAchievementScript> ().Init ();
 			Debug.Log ("Achievement Canvas loaded");
 		}
 	}
@@ -440,12 +438,12 @@ public class PopupService : CSingleton {
     }
     #region Helper functions - Private Functions
     //Separate layers and change depth.
-    GameObject CreateUiLayer(string uilayerName, bool aboveEverthing = false) {
+    GameObject CreateUiLayer(string uilayerName, bool aboveEverything = false) {
         // Looks up the mobile layer bundle first and falls back to the shared "uilayers" bundle.
         UnityEngine.Object popupObject = Service.Get<AssetService>().GetRegularAsset<Object>("mobileuilayers", uilayerName);
         if (popupObject == null)
         {
-            popupObject = Service.Get<AssetService>().GetRegularAsset<Object>("uilayers", uilayerName);
+            popupObject = Service.Get<AssetService>().GetRegularAsset<Object>(AssetBundleConstants.UI_LAYERS, uilayerName);
         }
         GameObject popup = Instantiate(popupObject) as GameObject;
         if (!popup.activeSelf) {
@@ -454,7 +452,7 @@ public class PopupService : CSingleton {
 
         // The regular counter grows for every layer, including above-everything ones.
         m_currentLayer++;
-        if (aboveEverthing) {
+        if (aboveEverything) {
             m_currentAboveEverythingDepth++;
         }
 
@@ -462,7 +460,7 @@ public class PopupService : CSingleton {
         if (canvasComponent != null) {
             // Sorting order comes from the above-everything depth or the regular layer counter,
             // depending on the flag.
-            canvasComponent.sortingOrder = aboveEverthing ? m_currentAboveEverythingDepth : m_currentLayer;
+            canvasComponent.sortingOrder = aboveEverything ? m_currentAboveEverythingDepth : m_currentLayer;
         }
 
 		Debug.Log (uilayerName);

@@ -269,7 +269,7 @@ public class SceneService : CSingleton<SceneService>
     /// tasks progressStep is 0.3, so progress reaches 0.9 after the last. An empty list just yields
     /// one frame.
     /// </summary>
-    IEnumerator preScenLoadingFlow(List<Task> loadingTaskList)
+    IEnumerator preSceneLoadingFlow(List<Task> loadingTaskList)
     {
         if (loadingTaskList.Count > 0)
         {
@@ -297,8 +297,7 @@ public class SceneService : CSingleton<SceneService>
         
 
         // LoadLevelAsync replaces every loaded scene with this one.
-        AsyncOperation async = Application.LoadLevelAsync(m_currentScene);
-        yield return async;
+        yield return Application.LoadLevelAsync(m_currentScene);
 
         D.Warn(m_currentScene + " is refreshed successfully!");
 
@@ -381,8 +380,7 @@ public class SceneService : CSingleton<SceneService>
         // change while the old level stays loaded.
         if (sceneName != PVPArenaScene && sceneName != DungeonSelectScene)
         {
-            AsyncOperation async = Application.LoadLevelAsync(sceneName);
-            yield return async;
+            yield return Application.LoadLevelAsync(sceneName);
         }
 
         D.Warn(m_currentScene + " is loaded successfully!");

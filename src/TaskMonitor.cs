@@ -78,9 +78,9 @@ public class TaskMonitor {
         m_tasks.Add(task);
     }
 
-    public void startMonitorTask (IEnumerator corutine)
+    public void startMonitorTask (IEnumerator coroutine)
     {
-        Task task = m_mono.StartTask(corutine);
+        Task task = m_mono.StartTask(coroutine);
         m_tasks.Add(task);
     }
 
@@ -99,17 +99,17 @@ public class TaskMonitor {
 
 		while (m_areRunning) {
 
-            bool tmp = false;
+            bool anyRunning = false;
 
 			foreach (Task task in m_tasks) {
                 if (task.Running)
                 {
-                    tmp = true;
+                    anyRunning = true;
                     break;
                 }
                 finishedTaskList.Add(task);
 			}
-            m_areRunning = tmp;
+            m_areRunning = anyRunning;
 
             foreach(Task finishedTask in finishedTaskList)
             {

@@ -14,11 +14,11 @@ public class TreeTask : ObriTro.Task
     private bool    m_isTrunkRunning;
     private bool    m_runNextTrunkUntilAllBranchesFinished;
 
-    public TreeTask(MonoBehaviour monoClass, bool runNextTrunkUnitlAllBranchesFinishe = false) : base(monoClass)
+    public TreeTask(MonoBehaviour monoClass, bool runNextTrunkUntilAllBranchesFinished = false) : base(monoClass)
     {
         m_currentTrunk   = null;
         m_tipTrunk = null;
-        m_runNextTrunkUntilAllBranchesFinished = runNextTrunkUnitlAllBranchesFinishe;
+        m_runNextTrunkUntilAllBranchesFinished = runNextTrunkUntilAllBranchesFinished;
     }
 
     public TreeNodeTask currentTrunk { get { return m_currentTrunk; } }
@@ -54,19 +54,17 @@ public class TreeTask : ObriTro.Task
 
     private bool unPauseAllBranches(TreeNodeTask currentTrunk)
     {
-        // Despite its name, this becomes true when at least one branch is still running, not all
-        // of them.
-        bool areAllBranchesRunning = false;
+        bool anyBranchRunning = false;
         for (TreeNodeTask node = currentTrunk; node.parent != null; node = node.parent)
         {
             if (node.parent.nextBranches == null)
                 continue;
             node.parent.nextBranches.UnPause();
             if (node.parent.nextBranches.Running)
-                areAllBranchesRunning = true;
+                anyBranchRunning = true;
         }
 
-        return areAllBranchesRunning;
+        return anyBranchRunning;
     }
 
     private void killAllBranches(TreeNodeTask currentTrunk)
@@ -78,7 +76,7 @@ public class TreeTask : ObriTro.Task
         }
     }
 
-    private bool isSiblinRunning(TreeNodeTask node)
+    private bool isSiblingRunning(TreeNodeTask node)
     {
         return (m_currentTrunk.parent != null && m_currentTrunk.parent.nextBranches != null && m_currentTrunk.parent.nextBranches.Running);
     }
@@ -89,7 +87,7 @@ public class TreeTask : ObriTro.Task
         
     }
 
-    private IEnumerator doTaskWaitUnitlTrunkFinished()
+    private IEnumerator doTaskWaitUntilTrunkFinished()
     {
         if (m_currentTrunk == null)
         {
@@ -126,7 +124,7 @@ public class TreeTask : ObriTro.Task
                 {
                     // Branches get unpaused even after the trunk ends, so they go on running while
                     // the task waits for them.
-                    bool areAllBranchesRunning = unPauseAllBranches(m_currentTrunk);
+                    bool anyBranchRunning = unPauseAllBranches(m_currentTrunk);
                     if (m_currentTrunk.nextTrunk != null)
                     {
                         // ready next node
@@ -136,7 +134,7 @@ public class TreeTask : ObriTro.Task
                     {
                         // At the last node the task keeps running until every branch up the parent
                         // chain has finished, although the trunk itself counts as done.
-                        m_running = areAllBranchesRunning;
+                        m_running = anyBranchRunning;
                         m_isTrunkRunning = false;
                     }         
                 }
@@ -161,7 +159,7 @@ public class TreeTask : ObriTro.Task
     /// In this mode the chain moves forward only once both the current trunk and its parent's
     /// branch have stopped, and only the direct parent's branch is checked.
     /// </summary>
-    private IEnumerator doTaskWaitUnitlAllFinished()
+    private IEnumerator doTaskWaitUntilAllFinished()
     {
         if (m_currentTrunk == null)
         {
@@ -174,7 +172,7 @@ public class TreeTask : ObriTro.Task
 
         while (m_running)
         {
-            if (m_currentTrunk.Running || isSiblinRunning(m_currentTrunk))
+            if (m_currentTrunk.Running || isSiblingRunning(m_currentTrunk))
             {
                 if (m_paused)
                 {
@@ -235,9 +233,9 @@ public class TreeTask : ObriTro.Task
 
         // The mode is fixed by the constructor flag; Start only picks which loop to run.
         if (m_runNextTrunkUntilAllBranchesFinished)
-            m_monoClass.StartCoroutine(doTaskWaitUnitlAllFinished());
+            m_monoClass.StartCoroutine(doTaskWaitUntilAllFinished());
         else
-            m_monoClass.StartCoroutine(doTaskWaitUnitlTrunkFinished());
+            m_monoClass.StartCoroutine(doTaskWaitUntilTrunkFinished());
     }
 
     public void addNode(TreeNodeTask node)
