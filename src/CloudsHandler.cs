@@ -23,18 +23,18 @@ public class CloudsHandler : MonoBehaviour {
         // m_createPos on the first Update. With toPos -10 and gap 5, clouds start at -10, -5, 0.
         m_posx = m_toPos;
         for (int i=0; i<m_numofClouds; i++) {
-            GameObject tmpClouds = GameObject.Instantiate(m_cloudObject);
-            tmpClouds.transform.SetParent(this.transform);
-            tmpClouds.transform.localPosition = new Vector3(m_posx,Random.Range(m_minYpos,m_maxYpos),-0.2f);
+            GameObject cloud = GameObject.Instantiate(m_cloudObject);
+            cloud.transform.SetParent(this.transform);
+            cloud.transform.localPosition = new Vector3(m_posx,Random.Range(m_minYpos,m_maxYpos),-0.2f);
 
             // Integer Random.Range excludes the max, so the index stays in range; at least one
             // sprite is required.
-            int ranNum = Random.Range(0,m_cloudSprites.Length);
-            tmpClouds.GetComponent<SpriteRenderer>().sprite = m_cloudSprites[ranNum];
-            tmpClouds.transform.localScale = new Vector3(0.5f,0.5f,0.5f);
+            int spriteIndex = Random.Range(0,m_cloudSprites.Length);
+            cloud.GetComponent<SpriteRenderer>().sprite = m_cloudSprites[spriteIndex];
+            cloud.transform.localScale = new Vector3(0.5f,0.5f,0.5f);
             m_posx += m_gapBetweenClouds;
-            tmpClouds.SetActive(true);
-            m_clouds[i] = tmpClouds;
+            cloud.SetActive(true);
+            m_clouds[i] = cloud;
         }
         m_isLoaded = true;
     }
@@ -42,18 +42,18 @@ public class CloudsHandler : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         if(m_isLoaded){
-            foreach (GameObject obj in m_clouds)
+            foreach (GameObject cloud in m_clouds)
             {
                 // Moves at most m_cloudSpeed units per second, keeping z at -0.2.
-                obj.transform.localPosition = Vector3.MoveTowards(obj.transform.localPosition, new Vector3(m_toPos, obj.transform.localPosition.y, -0.2f), Time.deltaTime * m_cloudSpeed);
+                cloud.transform.localPosition = Vector3.MoveTowards(cloud.transform.localPosition, new Vector3(m_toPos, cloud.transform.localPosition.y, -0.2f), Time.deltaTime * m_cloudSpeed);
                 // Exact comparison holds because MoveTowards returns the target itself once within
                 // one step.
-                if(obj.transform.localPosition.x ==m_toPos)
+                if(cloud.transform.localPosition.x ==m_toPos)
                 {
-                    obj.transform.localPosition = new Vector3(m_createPos, Random.Range(m_minYpos, m_maxYpos), -0.2f);
+                    cloud.transform.localPosition = new Vector3(m_createPos, Random.Range(m_minYpos, m_maxYpos), -0.2f);
 
-                    int ranNum = Random.Range(0, m_cloudSprites.Length);
-                    obj.GetComponent<SpriteRenderer>().sprite = m_cloudSprites[ranNum];
+                    int spriteIndex = Random.Range(0, m_cloudSprites.Length);
+                    cloud.GetComponent<SpriteRenderer>().sprite = m_cloudSprites[spriteIndex];
                 }
             }
         }
