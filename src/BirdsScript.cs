@@ -31,8 +31,8 @@ public class BirdsScript : MonoBehaviour {
 	public void RepositionBirds() {
 		this.transform.localPosition = m_startPos;
 		// Integer Random.Range excludes the max, so the delay is 2 to 5 whole seconds.
-		int randNum = Random.Range (2, 6);
+		int delay = Random.Range (2, 6);
 
-		Invoke ("BirdsFly",randNum) ;
+		Invoke ("BirdsFly",delay) ;
 	}
 }

@@ -35,8 +35,8 @@ public class CameraPan : MonoBehaviour {
                 // Maps the mouse x to about -1 at the left edge, 0 at the center and 1 at the
                 // right. With rate 45 and sensitivity 1, the right edge turns 45 degrees per
                 // second.
-                float _mousposx = Input.mousePosition.x - Screen.width / 2;
-                axis = _mousposx / (Screen.width / 2);
+                float mouseOffsetX = Input.mousePosition.x - Screen.width / 2;
+                axis = mouseOffsetX / (Screen.width / 2);
             }
             transform.rotation *= Quaternion.AngleAxis((axis) * m_Sensitisity * rate * Time.deltaTime, Vector3.up);
             

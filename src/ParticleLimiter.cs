@@ -13,12 +13,12 @@ public class ParticleLimiter : MonoBehaviour
 	{
 		// The module is a handle into the particle system, so setting z on it changes the system
 		// directly.
-		ParticleSystem.VelocityOverLifetimeModule pluginModule = particleSystem.velocityOverLifetime;
+		ParticleSystem.VelocityOverLifetimeModule velocityModule = particleSystem.velocityOverLifetime;
 		// Only constantMax is set here, with 0 as the maximum of the z velocity over lifetime.
 		var particleLifetimeVelocity = new ParticleSystem.MinMaxCurve
 		{
 			constantMax = 0.0f,
 		};
-		pluginModule.z = particleLifetimeVelocity;
+		velocityModule.z = particleLifetimeVelocity;
 	}
 }

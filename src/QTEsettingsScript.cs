@@ -38,15 +38,15 @@ public class QTEsettingsScript : MonoBehaviour {
 	/// </summary>
 	public int CheckForSetting ()
 	{
-		int num = 0;
+		int setting = 0;
 
 		for (int i = 0; i < m_Toggles.Length; i++) {
 			if (m_Toggles [i].isOn) {
-				num = i;
+				setting = i;
 				break;
 			}
 		}
 
-		return num;
+		return setting;
 	}
 }
