@@ -8,21 +8,21 @@ public class CandleLightScript : MonoBehaviour {
 
     [SerializeField]
     private SpriteRenderer m_SpriteRenderer;
-    private Color m_GetColor;
+    private Color m_Color;
 
-    private float m_DeltaTime;
+    private float m_Phase;
 
 	// Use this for initialization
 	void Start () {
         // A random phase keeps several candles from flickering in step.
-        m_DeltaTime = Random.Range(0, 999);
-        m_GetColor = m_SpriteRenderer.color;
+        m_Phase = Random.Range(0, 999);
+        m_Color = m_SpriteRenderer.color;
 	}
 	
 	// Update is called once per frame
 	void Update () {
-        m_DeltaTime += Time.deltaTime;
-        m_GetColor.a = 0.15f + (0.2f * Mathf.Abs(Mathf.Sin(m_DeltaTime)));
-        m_SpriteRenderer.color = m_GetColor;
+        m_Phase += Time.deltaTime;
+        m_Color.a = 0.15f + (0.2f * Mathf.Abs(Mathf.Sin(m_Phase)));
+        m_SpriteRenderer.color = m_Color;
 	}
 }
