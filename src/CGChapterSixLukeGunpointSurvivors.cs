@@ -33,30 +33,30 @@ public class CGChapterSixLukeGunpointSurvivors : VNBackgroundControl
 		{
 			base.changeState(state);
 		}
-		SkeletonAnimation dialogueBox = null;
+		SkeletonAnimation character = null;
 		
 		switch(state)
 		{
 			case 1:
-				dialogueBox = m_IsabellaObject;
+				character = m_IsabellaObject;
 				break;
 			case 2:
-				dialogueBox = m_ZachObject;
+				character = m_ZachObject;
 				break;
 			case 3:
-				dialogueBox = m_RebeccaObject;
+				character = m_RebeccaObject;
 				break;
 			case 4:
-				dialogueBox = m_MarianneObject;
+				character = m_MarianneObject;
 				break;
 		}
 		// A state with no matching character leaves this null, so only the background below is
 		// refreshed.
-		if(dialogueBox != null)
+		if(character != null)
 		{
-			dialogueBox.gameObject.SetActive(true);
-			dialogueBox.state.SetAnimation(0, "Scene0101Initial", false);
-			dialogueBox.state.AddAnimation(0, "Scene0102Idle", true, 0f);
+			character.gameObject.SetActive(true);
+			character.state.SetAnimation(0, "Scene0101Initial", false);
+			character.state.AddAnimation(0, "Scene0102Idle", true, 0f);
 		}
 		
 		// The background animation restarts on every call, including repeats of the current state.
