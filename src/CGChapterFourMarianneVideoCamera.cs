@@ -89,20 +89,20 @@ public class CGChapterFourMarianneVideoCamera : VNBackgroundControl
 	/// </summary>
 	public override void HandleEvent (Spine.AnimationState state, int trackIndex, Spine.Event e)  
 	{
-		string[] eventString = e.Data.Name.Split(new char[] {'_'});
+		string[] args = e.Data.Name.Split(new char[] {'_'});
 		
-		if(eventString == null || eventString.Length < 2)
+		if(args == null || args.Length < 2)
 		{
 			return;
 		}
-		if(eventString[0].CompareTo("sfx") == 0)
+		if(args[0].CompareTo("sfx") == 0)
 		{
-			if(eventString[1] == "cameradrop")
+			if(args[1] == "cameradrop")
 			{		
 				Service.Get<SoundService>().PlayOneShot("CameraDropSFX");
 			}
 			
-			if(eventString[1] == "ghost")
+			if(args[1] == "ghost")
 			{
 				// Starts a looping clip on the dedicated rattle source so that a later "ghoststop"
 				// event can stop it alone.
@@ -113,15 +113,15 @@ public class CGChapterFourMarianneVideoCamera : VNBackgroundControl
 				m_rattleSource.loop = true;
 				m_rattleSource.Play();
 			}
-			if(eventString[1] == "ghostscream")
+			if(args[1] == "ghostscream")
 			{
 				Service.Get<SoundService>().PlayOneShot("GhostWailSFX");
 			}
-			if(eventString[1] == "ghoststop")
+			if(args[1] == "ghoststop")
 			{
 				m_rattleSource.Stop();
 			}
-			if(eventString[1] == "staticloop")
+			if(args[1] == "staticloop")
 			{
 				// The static loop has its own source, so "staticstop" leaves the rattle loop
 				// running.
@@ -130,7 +130,7 @@ public class CGChapterFourMarianneVideoCamera : VNBackgroundControl
 				m_staticSource.loop = true;
 				m_staticSource.Play();
 			}
-			if(eventString[1] == "staticglitch1")
+			if(args[1] == "staticglitch1")
 			{
 				// Random.value lies between 0 and 1, so each glitch clip plays about half the
 				// time.
@@ -139,7 +139,7 @@ public class CGChapterFourMarianneVideoCamera : VNBackgroundControl
 				else
 					Service.Get<SoundService>().PlayOneShot("GlitchNoise2SFX");
 			}
-			if(eventString[1] == "staticstop")
+			if(args[1] == "staticstop")
 			{
 				m_staticSource.Stop();
 			}
