@@ -53,9 +53,9 @@ public class QuicktimeEventTwo : VNQuicktimeEventControl
     void GetLetter()
     {
         // The upper bound is exclusive for ints, so this gives 0–25 and the letters a–z.
-        int rando = Random.Range(0, 26);
-        char temp = (char)('a' + rando);
-        m_currentKey = temp.ToString();
+        int letterIndex = Random.Range(0, 26);
+        char letter = (char)('a' + letterIndex);
+        m_currentKey = letter.ToString();
         isSuccess = true;
     }
 
