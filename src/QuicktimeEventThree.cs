@@ -122,7 +122,7 @@ public class QuicktimeEventThree : VNQuicktimeEventControl
         Debug.Log("Work, damn it!");
     }
 
-    public void CheckCurrentValue(bool flag)
+    public void CheckCurrentValue(bool timedOut)
     {
         if (!isStarted)
         {
@@ -137,9 +137,9 @@ public class QuicktimeEventThree : VNQuicktimeEventControl
 
 
         // The band is the centre ±20% of half the range. For maxValue 1 that is 0.4 to 0.6. A
-        // timeout (flag true) is always a miss.
+        // timeout (timedOut true) is always a miss.
         if (m_QuicktimeSlider.value <= (m_QuicktimeSlider.maxValue / 2) + ((m_QuicktimeSlider.maxValue / 2) * 0.2f) &&
-                    m_QuicktimeSlider.value >= (m_QuicktimeSlider.maxValue / 2) - ((m_QuicktimeSlider.maxValue / 2) * 0.2f) && flag == false
+                    m_QuicktimeSlider.value >= (m_QuicktimeSlider.maxValue / 2) - ((m_QuicktimeSlider.maxValue / 2) * 0.2f) && timedOut == false
             )
         {
 			m_Countdown.enabled = false;
