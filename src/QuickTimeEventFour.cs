@@ -132,8 +132,8 @@ public class QuickTimeEventFour : VNQuicktimeEventControl
 		textKey.fontSize = 30;
 
 		if (PlayerPrefs.HasKey (GameData.PLAYER_PREFS_VERSION + "QuickTimeDifficulty")) {
-			int val = PlayerPrefs.GetInt (GameData.PLAYER_PREFS_VERSION + "QuickTimeDifficulty");
-			if (val == 0) { //normal
+			int difficulty = PlayerPrefs.GetInt (GameData.PLAYER_PREFS_VERSION + "QuickTimeDifficulty");
+			if (difficulty == 0) { //normal
 				difficultyRate = 1.5f;
 			}
 		}
@@ -188,29 +188,29 @@ public class QuickTimeEventFour : VNQuicktimeEventControl
 		imageTimer.fillAmount = 0;
 		// Range with int arguments excludes the maximum, so the result is already below
 		// positions.Length. An empty positions array makes the following index fail.
-		int random = UnityEngine.Random.Range (0, positions.Length);
-		if (random == positions.Length) {
-			random--;
+		int positionIndex = UnityEngine.Random.Range (0, positions.Length);
+		if (positionIndex == positions.Length) {
+			positionIndex--;
 		}
 
 		// The ghost is hidden during this gap, and the waiting time falls between rounds.
 		yield return new WaitForSeconds (delayTime);
 
-		ghostObject.transform.position =  new Vector3(positions [random].x, positions [random].y, 0);
-		ghostObject.transform.localScale = new Vector3 (scales [random].x, scales[random].y, 0);
-		ghostObject.GetComponent<MeshRenderer>().sortingOrder = (int)positions[random].z;
+		ghostObject.transform.position =  new Vector3(positions [positionIndex].x, positions [positionIndex].y, 0);
+		ghostObject.transform.localScale = new Vector3 (scales [positionIndex].x, scales[positionIndex].y, 0);
+		ghostObject.GetComponent<MeshRenderer>().sortingOrder = (int)positions[positionIndex].z;
 		ghostObject.SetActive (true);
 		Service.Get<SoundService>().playLoopingSound("GhostMainSFX" , 1f , 1f , 128);
 
 		// The key only affects keyboard input through Update; on-screen taps go through
 		// OnButtonDown. Each letter in keys must be a valid KeyCode name for Enum.Parse.
-		int randomKey = UnityEngine.Random.Range (0, keys.Length);
-		if (randomKey == positions.Length) {
-			randomKey--;
+		int keyIndex = UnityEngine.Random.Range (0, keys.Length);
+		if (keyIndex == positions.Length) {
+			keyIndex--;
 		}
-		keyCode = (KeyCode)System.Enum.Parse(typeof(KeyCode), keys [randomKey].ToString());
+		keyCode = (KeyCode)System.Enum.Parse(typeof(KeyCode), keys [keyIndex].ToString());
 
-		visualQue.anchoredPosition = visualQuePositions [random];
+		visualQue.anchoredPosition = visualQuePositions [positionIndex];
 		textKey.text = "TAP";
 
 		//random for decoy

@@ -93,8 +93,8 @@ public class QuickTimeEventSeven : VNQuicktimeEventControl
 		deductionTime = deductionDuration;
 
 		if (PlayerPrefs.HasKey (GameData.PLAYER_PREFS_VERSION + "QuickTimeDifficulty")) {
-			int val = PlayerPrefs.GetInt (GameData.PLAYER_PREFS_VERSION + "QuickTimeDifficulty");
-			if (val == 0) { //normal
+			int difficulty = PlayerPrefs.GetInt (GameData.PLAYER_PREFS_VERSION + "QuickTimeDifficulty");
+			if (difficulty == 0) { //normal
 				difficultyIncreasingCoef = 1.25f;
 				difficultyDecayCoef = 0.5f;
 			}
