@@ -91,10 +91,9 @@ public class QuickTimeEventSix : VNQuicktimeEventControl
     {
         Service.Get<SoundService>().playLoopingSound("GhostlyShriekSFX");
 
-        Spine.TrackEntry trackEntry;
-        trackEntry = m_skeletonData.state.SetAnimation(0, "Scene0201Initial", false);
+        m_skeletonData.state.SetAnimation(0, "Scene0201Initial", false);
         // The idle clip is queued to loop after the one-shot intro on the same track.
-        trackEntry = m_skeletonData.state.AddAnimation(0, "Scene0202Idle", true, 0);
+        m_skeletonData.state.AddAnimation(0, "Scene0202Idle", true, 0);
 
         IsStarted = true;
         StartCoroutine(FadeIn());
@@ -229,8 +228,7 @@ public class QuickTimeEventSix : VNQuicktimeEventControl
         m_TextBoxCanvasGroup.alpha = 1;
         m_TextBox.text = "Why won't you love me?!";
 
-        Spine.TrackEntry trackEntry;
-        trackEntry = m_skeletonData.state.SetAnimation(0, "Scene0401Initial", false);
+        m_skeletonData.state.SetAnimation(0, "Scene0401Initial", false);
 
         GameUtility.GetGameData().setQTECompleted("6QTE");
 
@@ -247,8 +245,7 @@ public class QuickTimeEventSix : VNQuicktimeEventControl
         m_TextBoxCanvasGroup.alpha = 1;
         m_TextBox.text = "You're coming with me.";
 
-        Spine.TrackEntry trackEntry;
-        trackEntry = m_skeletonData.state.SetAnimation(0, "Scene0301Initial", false);
+        m_skeletonData.state.SetAnimation(0, "Scene0301Initial", false);
 
         m_skeletonData.state.Complete += delegate {
             OnQuickTimeEnd(VNQuicktimeEventControl.Status.Failed);
