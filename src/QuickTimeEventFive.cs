@@ -434,15 +434,15 @@ public class QuickTimeEventFive : VNQuicktimeEventControl
     IEnumerator AnimateFlashDeduction()
     {
         Vector3 initialPosition = m_DeductionText.rectTransform.position;
-        float duration = 0.0f;
+        float elapsed = 0.0f;
 
         while (true)
         {
-            duration += Time.deltaTime;
+            elapsed += Time.deltaTime;
 
             // The deduction text rises 10 units per second for 2 s, about 20 units. It is then
             // hidden and put back at its starting position for the next miss.
-            if(duration >= 2)
+            if(elapsed >= 2)
             {
                 m_DeductionText.gameObject.SetActive(false);
                 m_DeductionText.rectTransform.position = initialPosition;
