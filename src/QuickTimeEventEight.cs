@@ -30,7 +30,7 @@ public class QuickTimeEventEight : VNQuicktimeEventControl
 
     private bool hasStarted = false;
     private List<int> keySequence = new List<int>();
-    private int KeyDown;
+    private int pressedKey;
     private float roundTimeIncreaseCoef = 0.25f;
     private int wins = 0;
     private float initialWiggleDuration;
@@ -87,7 +87,7 @@ public class QuickTimeEventEight : VNQuicktimeEventControl
                 {
                     // Only the last matching key this frame is kept. LateUpdate clears it, so one
                     // press counts for one frame.
-                    KeyDown = intKeys[i];
+                    pressedKey = intKeys[i];
                 }
             }
         }
@@ -111,7 +111,7 @@ public class QuickTimeEventEight : VNQuicktimeEventControl
 
     void LateUpdate()
     {
-        KeyDown = 0;
+        pressedKey = 0;
     }
 
     private IEnumerator QuickTime()
@@ -169,9 +169,9 @@ public class QuickTimeEventEight : VNQuicktimeEventControl
                     break;
                 }
 
-                if (KeyDown != 0)
+                if (pressedKey != 0)
                 {
-                    if (KeyDown == keySequence[index])
+                    if (pressedKey == keySequence[index])
                     {
                         m_VisualQueAnimators[index].SetTrigger("startCorrect");
                         m_VisualQueTimers[index].gameObject.SetActive(false);
@@ -242,7 +242,7 @@ public class QuickTimeEventEight : VNQuicktimeEventControl
     {
         if (value > intKeys.Length || !hasStarted)
             return;
-        KeyDown = intKeys[value - 1];
+        pressedKey = intKeys[value - 1];
     }
 
     private IEnumerator SetQTESuccess()
