@@ -118,7 +118,7 @@ public class BranchTreeChapterScript : MonoBehaviour {
 
         //Nodes with true/false data will not have this "imageId"
         if (node.imageId > 0){
-            GameObject icon = Instantiate(iconTemplate) as GameObject;
+            GameObject icon = Instantiate(iconTemplate);
             icon.SetActive(true);
             icon.transform.SetParent(iconContainer);
             // Column 1, row 1 sits at the origin, and rows go downward, e.g. column 3, row 2 is
@@ -200,7 +200,7 @@ public class BranchTreeChapterScript : MonoBehaviour {
         
         position.x += 20;
 
-        GameObject line = Instantiate(lineTemplate) as GameObject;
+        GameObject line = Instantiate(lineTemplate);
         line.SetActive(true);
         line.transform.SetParent(lineContainer);
         line.transform.localPosition = new Vector2(position.x, -position.y);

@@ -261,7 +261,7 @@ public class JournalController : MonoBehaviour {
     {
         // m_JournalContents[1] is the header template, and m_JournalContents[0] is the text
         // template.
-        GameObject _NewHeader = GameObject.Instantiate(m_JournalContents[1]) as GameObject;
+        GameObject _NewHeader = GameObject.Instantiate(m_JournalContents[1]);
         _NewHeader.SetActive(true);
         if (journalSide == JournalSides.Left)
         {
@@ -670,32 +670,32 @@ public class JournalController : MonoBehaviour {
                             switch (_Page.id)
                             {
                                 case 1:
-                                    GameObject _Portrait = GameObject.Instantiate(m_ProfilePortrait) as GameObject;
+                                    GameObject _Portrait = GameObject.Instantiate(m_ProfilePortrait);
                                     _Portrait.SetActive(true);
                                     _Portrait.transform.SetParent(m_JournalSides[0], false);
                                     _Portrait.GetComponent<Image>().sprite = Service.Get<AssetService>().GetSharedAsset(_Page.VNJournalItems[1].Value);
                                     m_CurrentSpreadContents.Add(_Portrait);
 
-                                    GameObject _Name = GameObject.Instantiate(m_ProfileName) as GameObject;
+                                    GameObject _Name = GameObject.Instantiate(m_ProfileName);
                                     _Name.SetActive(true);
                                     _Name.transform.SetParent(m_JournalSides[0], false);
                                     _Name.GetComponent<Text>().text = _Package.name;
                                     m_CurrentSpreadContents.Add(_Name);
 
-                                    GameObject _Bio = GameObject.Instantiate(m_ProfileBio) as GameObject;
+                                    GameObject _Bio = GameObject.Instantiate(m_ProfileBio);
                                     _Bio.SetActive(true);
                                     _Bio.transform.SetParent(m_JournalSides[0], false);
                                     _Bio.GetComponent<Text>().text = _Page.VNJournalItems[0].Value;
                                     m_CurrentSpreadContents.Add(_Bio);
                                     break;
                                 case 2:
-                                    GameObject _Desc = GameObject.Instantiate(m_ProfileDesc) as GameObject;
+                                    GameObject _Desc = GameObject.Instantiate(m_ProfileDesc);
                                     _Desc.SetActive(true);
                                     _Desc.transform.SetParent(m_JournalSides[1], false);
                                     _Desc.GetComponent<Text>().text = _Page.VNJournalItems[0].Value;
                                     m_CurrentSpreadContents.Add(_Desc);
 
-                                    GameObject _Footprint = GameObject.Instantiate(m_ProfileFoot) as GameObject;
+                                    GameObject _Footprint = GameObject.Instantiate(m_ProfileFoot);
                                     _Footprint.SetActive(true);
                                     _Footprint.transform.SetParent(m_JournalSides[1], false);
                                     _Footprint.GetComponent<Image>().sprite = Service.Get<AssetService>().GetSharedAsset(_Page.VNJournalItems[1].Value);
@@ -738,7 +738,7 @@ public class JournalController : MonoBehaviour {
                 {
                     GameUtility.GetGamePlayer().SetNewJournalEntryAsSeen(_Page.id, (int)tab + 1);
                     // Instantiate container
-                    GameObject _EmansContainer = GameObject.Instantiate(m_EMansionContainer) as GameObject;
+                    GameObject _EmansContainer = GameObject.Instantiate(m_EMansionContainer);
                     _EmansContainer.SetActive(true);
                     _EmansContainer.transform.SetParent(m_JournalSides[(int)position], false);
                     m_CurrentSpreadContents.Add(_EmansContainer);
@@ -750,13 +750,13 @@ public class JournalController : MonoBehaviour {
                             // Item type 1 is text and type 2 is an image sprite name. Other types
                             // are ignored.
                             case 1:
-                                GameObject _Text = GameObject.Instantiate(m_EMansionText) as GameObject;
+                                GameObject _Text = GameObject.Instantiate(m_EMansionText);
                                 _Text.SetActive(true);
                                 _Text.transform.SetParent(_EmansContainer.transform, false);
                                 _Text.GetComponent<Text>().text = _Item.Value;
                                 break;
                             case 2:
-                                GameObject _Image = GameObject.Instantiate(m_EMansionImage) as GameObject;
+                                GameObject _Image = GameObject.Instantiate(m_EMansionImage);
                                 _Image.SetActive(true);
                                 _Image.transform.SetParent(_EmansContainer.transform, false);
                                 _Image.GetComponent<Image>().sprite = Service.Get<AssetService>().GetSharedAsset(_Item.Value);
@@ -804,14 +804,14 @@ public class JournalController : MonoBehaviour {
                         switch (_Item.type)
                         {
                             case 1:
-                                GameObject _Text = GameObject.Instantiate(m_JournalContents[0]) as GameObject;
+                                GameObject _Text = GameObject.Instantiate(m_JournalContents[0]);
                                 _Text.SetActive(true);
                                 _Text.transform.SetParent(m_JournalSides[(int)position], false);
                                 _Text.GetComponent<Text>().text = _Item.Value;
                                 m_CurrentSpreadContents.Add(_Text);
                                 break;
                             case 2:
-                                GameObject _Image = GameObject.Instantiate(m_JournalImage) as GameObject;
+                                GameObject _Image = GameObject.Instantiate(m_JournalImage);
                                 _Image.SetActive(true);
                                 _Image.GetComponentInChildren<Image>().sprite = Service.Get<AssetService>().GetSharedAsset(_Item.Value);
                                 _Image.transform.SetParent(m_JournalSides[(int)position], false);
@@ -852,7 +852,7 @@ public class JournalController : MonoBehaviour {
     /// </summary>
     void DisplayUndiscoveredEntry(JournalSides position)
     {
-        GameObject _Text = GameObject.Instantiate(m_JournalContents[0]) as GameObject;
+        GameObject _Text = GameObject.Instantiate(m_JournalContents[0]);
         _Text.SetActive(true);
         _Text.transform.SetParent(m_JournalSides[(int)position], false);
         _Text.GetComponent<Text>().text = "Undiscovered journal entry...";

@@ -36,7 +36,7 @@ public class VNAchievementScript : MonoBehaviour
 	{
 		for(int i=0; i<m_achievementsData.achievements.Length; i++)
 		{
-			GameObject newButton = GameObject.Instantiate(m_AchievementButton) as GameObject;
+			GameObject newButton = GameObject.Instantiate(m_AchievementButton);
 			newButton.SetActive(true);
 			newButton.transform.SetParent (m_AchievementsPanel, false);
 

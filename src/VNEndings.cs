@@ -83,7 +83,7 @@ public class VNEndings : MonoBehaviour {
 		VNEndingsTabs currentBatch = GameUtility.GetEndingsData().VNEndingsTabs[_GetBatch];
 		for (int i = 0; i < currentBatch.VNEndingsItems.Count; i++)
 		{
-			GameObject AddImage = Instantiate(m_SingleImage) as GameObject;
+			GameObject AddImage = Instantiate(m_SingleImage);
 			AddImage.SetActive(true);
 			AddImage.transform.SetParent(m_ImagesRect, false);
 			m_CurrentImages.Add(AddImage);

@@ -94,7 +94,7 @@ public class VNGalleryScript : MonoBehaviour
 		VNGalleryBatch currentBatch = GameUtility.GetGalleryData().VNGalleryBatches[_GetBatch];
 		for ( int i = 0; i < currentBatch.VNGalleryItems.Count; i++)
 		{
-			GameObject AddImage = Instantiate(m_SingleImage) as GameObject;
+			GameObject AddImage = Instantiate(m_SingleImage);
 			AddImage.SetActive(true);
 			AddImage.transform.SetParent(m_ImagesRect, false);
 			m_CurrentImages.Add(AddImage);
