@@ -393,7 +393,7 @@ public class JournalController : MonoBehaviour {
 
         if (m_CurrentTab == 1)
         {
-            fixedValue = ( (float)(m_UnlockedPages.Count) / (float)6f );
+            fixedValue = ( (float)(m_UnlockedPages.Count) / 6f );
 
             if ((fixedValue % 1f) > 0f)
             {

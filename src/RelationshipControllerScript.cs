@@ -122,7 +122,7 @@ public class RelationshipControllerScript : MonoBehaviour
 		else{
 			// Any chapter other than Prologue must name a CharactersList member, or Enum.Parse
 			// throws.
-			m_CurrentCharacter = (CharactersList)(int)Enum.Parse(typeof(CharactersList), m_CurrentChapter.CurrentChapterName);
+			m_CurrentCharacter = (CharactersList)Enum.Parse(typeof(CharactersList), m_CurrentChapter.CurrentChapterName);
 		}
 		m_relationshipData = GameUtility.GetRelationshipData();
 

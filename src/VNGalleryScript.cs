@@ -73,7 +73,7 @@ public class VNGalleryScript : MonoBehaviour
         ResetGlow();
         // Glow 0 is lit regardless of which batch m_CurrentBatch starts on.
         m_glowImg[0].enabled = true;
-        PopulateCollection((int)m_CurrentBatch);
+        PopulateCollection(m_CurrentBatch);
     }
 
 	private void PopulateCollection(int _GetBatch)
