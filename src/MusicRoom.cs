@@ -196,7 +196,7 @@ public class MusicRoom : MonoBehaviour {
 				path += "/";
 			}
 		}
-		path += "/MusicRoom";
+		path += GameConstants.MUSIC_STORAGE_PATH;
 		Application.OpenURL("file://" + path);
 	}
 }
