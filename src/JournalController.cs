@@ -374,7 +374,6 @@ public class JournalController : MonoBehaviour {
         {
             m_CurrentProfile = _WhoseProfile;
             Service.Get<SoundService>().PlayOneShot("MouseButtonClick");
-            RelationshipControllerScript.CharactersList _whichList = (RelationshipControllerScript.CharactersList)_WhoseProfile;
             ClearJournalSpread();
             OpenProfileTab(m_CurrentProfile);
         }

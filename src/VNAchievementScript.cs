@@ -73,8 +73,7 @@ public class VNAchievementScript : MonoBehaviour
 			VNAchievements tempObject = m_achievementsData.achievements[_AchievementIndex];
 			m_AchievementName.text = tempObject.name;
 			// " | " becomes a blank line: "A | B" shows as "A\n\nB".
-			string tempString = tempObject.description.Replace(" | ","\n\n");
-			m_AchievementDesc.text = tempString;
+			m_AchievementDesc.text = tempObject.description.Replace(" | ","\n\n");
 			
 			m_AchievementIcon.sprite = Service.Get<AssetService>().GetSharedAsset("AchievementsImage/"+_AchievementIndex);
 		}
