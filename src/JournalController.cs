@@ -226,7 +226,7 @@ public class JournalController : MonoBehaviour {
     /// Raycasts stay blocked and m_isTransitioning stays true for the whole sequence, roughly 2 *
     /// (m_FadeTime + 0.05) + 0.5 s, so clicks cannot start a second transition.
     /// </summary>
-    IEnumerator TransitionContent(UnityEngine.Events.UnityAction _Action, bool m_isReverse)
+    IEnumerator TransitionContent(UnityEngine.Events.UnityAction _Action, bool isReverse)
     {
         m_CanvasGroup.blocksRaycasts = false;
         m_isTransitioning = true;
@@ -234,7 +234,7 @@ public class JournalController : MonoBehaviour {
         yield return new WaitForSeconds(m_FadeTime + 0.05f);
 
         Service.Get<SoundService>().PlayOneShot("PageFlipSFX");
-        PageFlipControl(m_isReverse);
+        PageFlipControl(isReverse);
 
         yield return new WaitForSeconds(0.5f);
         _Action();
@@ -838,10 +838,10 @@ public class JournalController : MonoBehaviour {
 		}
 	}
 
-    public void PageFlipControl(bool m_IsInverse)
+    public void PageFlipControl(bool isInverse)
     {
         // Reverse plays the flip backwards when paging to a previous spread.
-        m_PageFlip.GetComponent<UIFrameByFrameAnimation>().m_isReverse = m_IsInverse;
+        m_PageFlip.GetComponent<UIFrameByFrameAnimation>().m_isReverse = isInverse;
         m_PageFlip.GetComponent<UIFrameByFrameAnimation>().enabled = true;
     }
 
