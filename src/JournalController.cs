@@ -383,20 +383,20 @@ public class JournalController : MonoBehaviour {
     {
 		// Counts spreads as two pages each, rounded up: 5 pages give 2.5 -> 3. The mansion tab
 		// uses six entries per spread: 7 entries give 1.17 -> 2.
-		float fixedValue = (float)(m_UnlockedPages.Count) / 2f;
+		float spreadCount = (float)(m_UnlockedPages.Count) / 2f;
 
-        if ((fixedValue % 1f) > 0f)
+        if ((spreadCount % 1f) > 0f)
         {
-            fixedValue = fixedValue + .5f;
+            spreadCount = spreadCount + .5f;
         }
 
         if (m_CurrentTab == 1)
         {
-            fixedValue = ( (float)(m_UnlockedPages.Count) / 6f );
+            spreadCount = ( (float)(m_UnlockedPages.Count) / 6f );
 
-            if ((fixedValue % 1f) > 0f)
+            if ((spreadCount % 1f) > 0f)
             {
-                fixedValue = fixedValue + (1 - (fixedValue % 1f));
+                spreadCount = spreadCount + (1 - (spreadCount % 1f));
             }
         }
 
@@ -423,7 +423,7 @@ public class JournalController : MonoBehaviour {
             {
                 SetControlsVisibility(true, false, true);
             }, false));
-            else if (m_CurrentSpread == fixedValue) StartCoroutine(TransitionContent(() =>
+            else if (m_CurrentSpread == spreadCount) StartCoroutine(TransitionContent(() =>
             {
                 SetControlsVisibility(false, true, true);
             }, false));
@@ -454,7 +454,7 @@ public class JournalController : MonoBehaviour {
             {
                 SetControlsVisibility(true, false, true);
             }, true));
-            else if (m_CurrentSpread == fixedValue) StartCoroutine(TransitionContent(() =>
+            else if (m_CurrentSpread == spreadCount) StartCoroutine(TransitionContent(() =>
             {
                 SetControlsVisibility(false, true, true);
             }, true));
@@ -523,25 +523,25 @@ public class JournalController : MonoBehaviour {
     void ControlFade(bool isInverse)
     {
         TweenFade _Fade = m_CanvasGroup.GetComponent<TweenFade>();
-        TweenFade _SubFade1 = m_BookMark.GetComponent<TweenFade>();
+        TweenFade _BookMarkFade = m_BookMark.GetComponent<TweenFade>();
         // Only the timeline and profile tabs fade their section controls. The timeline also blocks
         // clicks on its day list while faded out.
         if (m_CurrentTab == 0)
         {
-            TweenFade _SubFade0 = m_JournalSectionControls[m_CurrentTab].GetComponent<TweenFade>();
+            TweenFade _ControlsFade = m_JournalSectionControls[m_CurrentTab].GetComponent<TweenFade>();
             CanvasGroup _HeaderCG = m_JournalSectionControls[m_CurrentTab].GetComponent<CanvasGroup>();
-            _SubFade0.isInverse = isInverse;
-            _SubFade0.enabled = true;
+            _ControlsFade.isInverse = isInverse;
+            _ControlsFade.enabled = true;
             _HeaderCG.blocksRaycasts = isInverse;
         }
         else if (m_CurrentTab == 2)
         {
-            TweenFade _SubFade0 = m_JournalSectionControls[m_CurrentTab].GetComponent<TweenFade>();
-            _SubFade0.isInverse = isInverse;
-            _SubFade0.enabled = true;
+            TweenFade _ControlsFade = m_JournalSectionControls[m_CurrentTab].GetComponent<TweenFade>();
+            _ControlsFade.isInverse = isInverse;
+            _ControlsFade.enabled = true;
         }
-        _SubFade1.isInverse = isInverse;
-        _SubFade1.enabled = true;
+        _BookMarkFade.isInverse = isInverse;
+        _BookMarkFade.enabled = true;
         _Fade.isInverse = isInverse;
         _Fade.enabled = true;
     }
@@ -580,7 +580,7 @@ public class JournalController : MonoBehaviour {
                 m_TimelineUnlocked.Add(key, false);
         }
 
-        List<int> m_UnlockedPackages = new List<int>();
+        List<int> dayUnlockedPages = new List<int>();
 
         if (tab == JournalSections.Timeline)
         {
@@ -589,11 +589,11 @@ public class JournalController : MonoBehaviour {
             {
                 if (m_UnlockedPages.Contains(_Pages.id))
                 {
-                    m_UnlockedPackages.Add(_Pages.id);
+                    dayUnlockedPages.Add(_Pages.id);
                 }
             }
 
-            m_UnlockedPages = m_UnlockedPackages;
+            m_UnlockedPages = dayUnlockedPages;
         }
         MinUnlockedChecker();
 
