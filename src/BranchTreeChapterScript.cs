@@ -161,16 +161,16 @@ public class BranchTreeChapterScript : MonoBehaviour {
             }
     }
 
-    private void AddItemToBranchTreeDictionary(int tup1, int tup2, BranchTreeIconScript value)
+    private void AddItemToBranchTreeDictionary(int parentId, int nodeId, BranchTreeIconScript value)
     {
         Dictionary<int, BranchTreeIconScript> internalDictionary;
-        if (!m_BranchTreeIcons.TryGetValue(tup1, out internalDictionary))
+        if (!m_BranchTreeIcons.TryGetValue(parentId, out internalDictionary))
         {
             internalDictionary = new Dictionary<int, BranchTreeIconScript>();
-            m_BranchTreeIcons.Add(tup1, internalDictionary);
+            m_BranchTreeIcons.Add(parentId, internalDictionary);
         }
         // Add throws on a repeated key pair, so callers must check for an existing entry first.
-        internalDictionary.Add(tup2, value);
+        internalDictionary.Add(nodeId, value);
     }
 
     /// <summary>
