@@ -155,16 +155,16 @@ public class RelationshipControllerScript : MonoBehaviour
     {
         string lastname = "none";
         int statusID = 0;
-        int idd = 0;
+        int meterID = 0;
 		foreach(var character in m_relationshipData.relationshipstatus)
 		{
 			if(character.main != lastname)
 			{
 				m_RelationshipStatus.Add(new RelationshipStatus(statusID++, character.main, new List<RelationshipMeter>()));
                 lastname = character.main;
-                idd = 0;//reset id for char
+                meterID = 0;//reset id for char
             }
-			m_RelationshipStatus[statusID-1].m_RelationshipMeters.Add(new RelationshipMeter(idd++, character.name, character.initialvalue, character.maxvalue, character.variable));
+			m_RelationshipStatus[statusID-1].m_RelationshipMeters.Add(new RelationshipMeter(meterID++, character.name, character.initialvalue, character.maxvalue, character.variable));
         }
     }
 
