@@ -17,12 +17,12 @@ public class RotationPingPongScript : MonoBehaviour {
 
     void Update ()
 	{
-		float prevDeltaTIme = m_DeltaTime;
+		float previousDeltaTime = m_DeltaTime;
         m_DeltaTime += Time.deltaTime * m_AdditionalMagnitude;
 		if (isPlaySound && SceneStarter.Instance.m_isLoadingDone) {
 			// Fires when the phase passes an odd multiple of pi/2, meaning a swing extreme; the
 			// wrapped remainder drops at that point.
-			if ((m_DeltaTime + halfPI) % Mathf.PI < (prevDeltaTIme + halfPI) % Mathf.PI) {
+			if ((m_DeltaTime + halfPI) % Mathf.PI < (previousDeltaTime + halfPI) % Mathf.PI) {
 				// Which side the swing is on picks between the two chime sounds, so the extremes
 				// alternate.
 				if (m_DeltaTime % (Mathf.PI * 2) > Mathf.PI) {
