@@ -70,10 +70,10 @@ public class VNAchievementScript : MonoBehaviour
 		{
 			Debug.Log("Check Achievement");
 			m_CurrentAchievementIndex = _AchievementIndex;
-			VNAchievements tempObject = m_achievementsData.achievements[_AchievementIndex];
-			m_AchievementName.text = tempObject.name;
+			VNAchievements achievement = m_achievementsData.achievements[_AchievementIndex];
+			m_AchievementName.text = achievement.name;
 			// " | " becomes a blank line: "A | B" shows as "A\n\nB".
-			m_AchievementDesc.text = tempObject.description.Replace(" | ","\n\n");
+			m_AchievementDesc.text = achievement.description.Replace(" | ","\n\n");
 			
 			m_AchievementIcon.sprite = Service.Get<AssetService>().GetSharedAsset("AchievementsImage/"+_AchievementIndex);
 		}
