@@ -94,9 +94,9 @@ public class VNExtras : MonoBehaviour {
 			{
 				m_ExtrasPanels[(int)_WhatSelected].SetActive(true);
 			}
-			Button getButton = m_ExtrasButtons[(int)_WhatSelected];
-			getButton.image.sprite = m_ExtrasButtons[(int)_WhatSelected].spriteState.highlightedSprite;
-			getButton.image.color = new Color(1, 1, 1, 0.75f);
+			Button selectedButton = m_ExtrasButtons[(int)_WhatSelected];
+			selectedButton.image.sprite = m_ExtrasButtons[(int)_WhatSelected].spriteState.highlightedSprite;
+			selectedButton.image.color = new Color(1, 1, 1, 0.75f);
 		}
         switch (_WhatSelected)
         {

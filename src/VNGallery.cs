@@ -108,9 +108,9 @@ public class VNGallery : MonoBehaviour {
             
             m_CategoryButtons[i].image.sprite = m_ExtrasDefaultSprite[i];
         }
-		Button getButton = m_CategoryButtons[(int)_WhatSelected];
-		getButton.image.sprite = m_CategoryButtons[(int)_WhatSelected].spriteState.highlightedSprite;
-		getButton.image.color = new Color(1, 1, 1, 0.75f);
+		Button selectedButton = m_CategoryButtons[(int)_WhatSelected];
+		selectedButton.image.sprite = m_CategoryButtons[(int)_WhatSelected].spriteState.highlightedSprite;
+		selectedButton.image.color = new Color(1, 1, 1, 0.75f);
 	}
 
 	public void SelectCategory(int _IndexSelected)
