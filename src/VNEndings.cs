@@ -83,10 +83,10 @@ public class VNEndings : MonoBehaviour {
 		VNEndingsTabs currentBatch = GameUtility.GetEndingsData().VNEndingsTabs[_GetBatch];
 		for (int i = 0; i < currentBatch.VNEndingsItems.Count; i++)
 		{
-			GameObject AddImage = Instantiate(m_SingleImage);
-			AddImage.SetActive(true);
-			AddImage.transform.SetParent(m_ImagesRect, false);
-			m_CurrentImages.Add(AddImage);
+			GameObject newImage = Instantiate(m_SingleImage);
+			newImage.SetActive(true);
+			newImage.transform.SetParent(m_ImagesRect, false);
+			m_CurrentImages.Add(newImage);
 
 			VNEndingsItems currentItem = currentBatch.VNEndingsItems[i];
 
@@ -97,12 +97,12 @@ public class VNEndings : MonoBehaviour {
                 // gives "End1_Thumbnail".
                 assetPath += "_Thumbnail";
                 Sprite sprite_cg = Service.Get<AssetService>().GetRegularAsset<Sprite>("cgepilogue", assetPath);
-                AddImage.GetComponent<VNEndingsImage>().Init(currentItem, sprite_cg, currentItem.GetAssetName(), currentBatch.tabName, currentItem.EndingName);
+                newImage.GetComponent<VNEndingsImage>().Init(currentItem, sprite_cg, currentItem.GetAssetName(), currentBatch.tabName, currentItem.EndingName);
             }
 			else
 			{
 				Debug.Log("Item is still locked: " + currentItem.GetAssetName());
-				AddImage.GetComponent<VNEndingsImage>().Init(null);
+				newImage.GetComponent<VNEndingsImage>().Init(null);
 			}
 		}
 	}

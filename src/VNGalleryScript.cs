@@ -94,10 +94,10 @@ public class VNGalleryScript : MonoBehaviour
 		VNGalleryBatch currentBatch = GameUtility.GetGalleryData().VNGalleryBatches[_GetBatch];
 		for ( int i = 0; i < currentBatch.VNGalleryItems.Count; i++)
 		{
-			GameObject AddImage = Instantiate(m_SingleImage);
-			AddImage.SetActive(true);
-			AddImage.transform.SetParent(m_ImagesRect, false);
-			m_CurrentImages.Add(AddImage);
+			GameObject newImage = Instantiate(m_SingleImage);
+			newImage.SetActive(true);
+			newImage.transform.SetParent(m_ImagesRect, false);
+			m_CurrentImages.Add(newImage);
 
 			VNGalleryItem currentItem = currentBatch.VNGalleryItems[i];
             
@@ -128,12 +128,12 @@ public class VNGalleryScript : MonoBehaviour
 					BGAction = currentItem.BGAction;
 				}
                 
-                AddImage.GetComponent<VNGalleryImage>().Init(sprite_gallery, currentItem.AssetName, posX, posY, BGAction, currentItem.ItemType);
+                newImage.GetComponent<VNGalleryImage>().Init(sprite_gallery, currentItem.AssetName, posX, posY, BGAction, currentItem.ItemType);
 			}
 			else //<- This will lock Cgs and BG that are not yet available.
 			{
 				Debug.Log("Item is still locked: " + currentItem.AssetName);
-				AddImage.GetComponent<VNGalleryImage>().Init(null);
+				newImage.GetComponent<VNGalleryImage>().Init(null);
 			}
 		}
 	}
