@@ -122,10 +122,9 @@ public class TweenMove : MonoBehaviour
 		this.coroutine = null;
 	}
 
-	public void DoMove(float time = 0.5f)
+	public void DoMove(float speed = 0.5f)
 	{
-		// The parameter is stored as the speed, despite its name.
-		this.objSpeed = time;
+		this.objSpeed = speed;
 		this.LerpT = 0;
 
 		if (!this.enabled)
