@@ -131,8 +131,8 @@ public class ShopController : MonoBehaviour
 
 		if (bundleId != null)
 		{
-			string str1 = string.Empty;
-			string str2 = string.Empty;
+			string title = string.Empty;
+			string subtitle = string.Empty;
 			ShopItem.State state = ShopItem.State.Available;
 
 			bundleItem.gameObject.SetActive(true);
@@ -141,28 +141,28 @@ public class ShopController : MonoBehaviour
 
 			if (bundleId == IAPService.kChapterAllSaleID.id)
 			{
-				str1 = "All";
-				str2 = "CHAPTERS";
+				title = "All";
+				subtitle = "CHAPTERS";
 			}
 			else if (bundleId == IAPService.kChapterAllID.id)
 			{
-				str1 = "All";
-				str2 = "CHAPTERS";
+				title = "All";
+				subtitle = "CHAPTERS";
 			}
 			else if (bundleId == IAPService.kChapter3OnwardsID.id)
 			{
-				str1 = "Chapter 3";
-				str2 = "ONWARDS";
+				title = "Chapter 3";
+				subtitle = "ONWARDS";
 			}
 			else if (bundleId == IAPService.kChapter4OnwardsID.id)
 			{
-				str1 = "Chapter 4";
-				str2 = "ONWARDS";
+				title = "Chapter 4";
+				subtitle = "ONWARDS";
 			}
 
 			bundleItem.Init(product, state, PurchaseProduct);
-			bundleItem.TitleText.text = str1;
-			bundleItem.SubtitleText.text = str2;
+			bundleItem.TitleText.text = title;
+			bundleItem.SubtitleText.text = subtitle;
 
 			if (bundleId == IAPService.kChapterAllSaleID.id)
 			{
