@@ -123,25 +123,25 @@ public class VNOptions : MonoBehaviour
 		// Set before anything else so other scripts can reach this screen while it is open.
 		m_Instance = this;
 
-		int l_iClamp;
+		int l_VoiceIdx;
 		// Slider i maps to VolumeName entry i by name, so the slider order in the inspector must
 		// match the enum order.
-		for (l_iClamp = 0; l_iClamp < m_CharacterVoiceSlider.Length; l_iClamp++)
+		for (l_VoiceIdx = 0; l_VoiceIdx < m_CharacterVoiceSlider.Length; l_VoiceIdx++)
 		{
 			// A missing key stores 0.5, which the slider shows.
 			float l_Value = 0.5f;
 
-			if (!PlayerPrefs.HasKey(GameData.PLAYER_PREFS_VERSION + "VolumeName_" + Enum.GetName(typeof(VolumeName), l_iClamp)))
+			if (!PlayerPrefs.HasKey(GameData.PLAYER_PREFS_VERSION + "VolumeName_" + Enum.GetName(typeof(VolumeName), l_VoiceIdx)))
 			{
 				Debug.Log("Set Default!");
-				PlayerPrefs.SetFloat(GameData.PLAYER_PREFS_VERSION + "VolumeName_" + Enum.GetName(typeof(VolumeName), l_iClamp), 0.5f);
+				PlayerPrefs.SetFloat(GameData.PLAYER_PREFS_VERSION + "VolumeName_" + Enum.GetName(typeof(VolumeName), l_VoiceIdx), 0.5f);
 			}
 			else
 			{
-				l_Value = PlayerPrefs.GetFloat(GameData.PLAYER_PREFS_VERSION + "VolumeName_" + Enum.GetName(typeof(VolumeName), l_iClamp));
+				l_Value = PlayerPrefs.GetFloat(GameData.PLAYER_PREFS_VERSION + "VolumeName_" + Enum.GetName(typeof(VolumeName), l_VoiceIdx));
 			}
 
-			m_CharacterVoiceSlider[l_iClamp].value = l_Value;
+			m_CharacterVoiceSlider[l_VoiceIdx].value = l_Value;
 		}
 
 		// Inside the story scene the resolution list is not built, so m_ResolutionToggles stays
@@ -415,8 +415,8 @@ public class VNOptions : MonoBehaviour
 	{
 		List<ScreenResolutionSize> l_resolutions = getAvailableResolutions();
 
-		int l_get = l_resolutions.FindIndex(x => x.m_index == index);
-		if (l_get == -1)
+		int l_FoundIdx = l_resolutions.FindIndex(x => x.m_index == index);
+		if (l_FoundIdx == -1)
 		{
 			return false;
 		}
@@ -594,10 +594,10 @@ public class VNOptions : MonoBehaviour
 		m_debugInfoToggle.isOn = false;
 
 		//character voice
-		int l_Clamp;
-		for (l_Clamp = 0; l_Clamp < m_CharacterVoiceSlider.Length; l_Clamp++)
+		int l_VoiceIdx;
+		for (l_VoiceIdx = 0; l_VoiceIdx < m_CharacterVoiceSlider.Length; l_VoiceIdx++)
 		{
-			m_CharacterVoiceSlider[l_Clamp].value = 1f;
+			m_CharacterVoiceSlider[l_VoiceIdx].value = 1f;
 		}
 
 		// Index 7 must exist in m_CharacterVoiceSlider, otherwise this throws.
