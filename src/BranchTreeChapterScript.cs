@@ -118,7 +118,7 @@ public class BranchTreeChapterScript : MonoBehaviour {
 
         //Nodes with true/false data will not have this "imageId"
         if (node.imageId > 0){
-            GameObject icon = Instantiate(iconTemplate) as GameObject;
+            GameObject icon = Instantiate(iconTemplate);
             icon.SetActive(true);
             icon.transform.SetParent(iconContainer);
             // Column 1, row 1 sits at the origin, and rows go downward, e.g. column 3, row 2 is
@@ -161,16 +161,16 @@ public class BranchTreeChapterScript : MonoBehaviour {
             }
     }
 
-    private void AddItemToBranchTreeDictionary(int tup1, int tup2, BranchTreeIconScript value)
+    private void AddItemToBranchTreeDictionary(int parentId, int nodeId, BranchTreeIconScript value)
     {
         Dictionary<int, BranchTreeIconScript> internalDictionary;
-        if (!m_BranchTreeIcons.TryGetValue(tup1, out internalDictionary))
+        if (!m_BranchTreeIcons.TryGetValue(parentId, out internalDictionary))
         {
             internalDictionary = new Dictionary<int, BranchTreeIconScript>();
-            m_BranchTreeIcons.Add(tup1, internalDictionary);
+            m_BranchTreeIcons.Add(parentId, internalDictionary);
         }
         // Add throws on a repeated key pair, so callers must check for an existing entry first.
-        internalDictionary.Add(tup2, value);
+        internalDictionary.Add(nodeId, value);
     }
 
     /// <summary>
@@ -200,7 +200,7 @@ public class BranchTreeChapterScript : MonoBehaviour {
         
         position.x += 20;
 
-        GameObject line = Instantiate(lineTemplate) as GameObject;
+        GameObject line = Instantiate(lineTemplate);
         line.SetActive(true);
         line.transform.SetParent(lineContainer);
         line.transform.localPosition = new Vector2(position.x, -position.y);

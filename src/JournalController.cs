@@ -226,7 +226,7 @@ public class JournalController : MonoBehaviour {
     /// Raycasts stay blocked and m_isTransitioning stays true for the whole sequence, roughly 2 *
     /// (m_FadeTime + 0.05) + 0.5 s, so clicks cannot start a second transition.
     /// </summary>
-    IEnumerator TransitionContent(UnityEngine.Events.UnityAction _Action, bool m_isReverse)
+    IEnumerator TransitionContent(UnityEngine.Events.UnityAction _Action, bool isReverse)
     {
         m_CanvasGroup.blocksRaycasts = false;
         m_isTransitioning = true;
@@ -234,7 +234,7 @@ public class JournalController : MonoBehaviour {
         yield return new WaitForSeconds(m_FadeTime + 0.05f);
 
         Service.Get<SoundService>().PlayOneShot("PageFlipSFX");
-        PageFlipControl(m_isReverse);
+        PageFlipControl(isReverse);
 
         yield return new WaitForSeconds(0.5f);
         _Action();
@@ -261,7 +261,7 @@ public class JournalController : MonoBehaviour {
     {
         // m_JournalContents[1] is the header template, and m_JournalContents[0] is the text
         // template.
-        GameObject _NewHeader = GameObject.Instantiate(m_JournalContents[1]) as GameObject;
+        GameObject _NewHeader = GameObject.Instantiate(m_JournalContents[1]);
         _NewHeader.SetActive(true);
         if (journalSide == JournalSides.Left)
         {
@@ -374,7 +374,6 @@ public class JournalController : MonoBehaviour {
         {
             m_CurrentProfile = _WhoseProfile;
             Service.Get<SoundService>().PlayOneShot("MouseButtonClick");
-            RelationshipControllerScript.CharactersList _whichList = (RelationshipControllerScript.CharactersList)_WhoseProfile;
             ClearJournalSpread();
             OpenProfileTab(m_CurrentProfile);
         }
@@ -384,20 +383,20 @@ public class JournalController : MonoBehaviour {
     {
 		// Counts spreads as two pages each, rounded up: 5 pages give 2.5 -> 3. The mansion tab
 		// uses six entries per spread: 7 entries give 1.17 -> 2.
-		float fixedValue = (float)(m_UnlockedPages.Count) / 2f;
+		float spreadCount = (float)(m_UnlockedPages.Count) / 2f;
 
-        if ((fixedValue % 1f) > 0f)
+        if ((spreadCount % 1f) > 0f)
         {
-            fixedValue = fixedValue + .5f;
+            spreadCount = spreadCount + .5f;
         }
 
         if (m_CurrentTab == 1)
         {
-            fixedValue = ( (float)(m_UnlockedPages.Count) / (float)6f );
+            spreadCount = ( (float)(m_UnlockedPages.Count) / 6f );
 
-            if ((fixedValue % 1f) > 0f)
+            if ((spreadCount % 1f) > 0f)
             {
-                fixedValue = fixedValue + (1 - (fixedValue % 1f));
+                spreadCount = spreadCount + (1 - (spreadCount % 1f));
             }
         }
 
@@ -424,7 +423,7 @@ public class JournalController : MonoBehaviour {
             {
                 SetControlsVisibility(true, false, true);
             }, false));
-            else if (m_CurrentSpread == fixedValue) StartCoroutine(TransitionContent(() =>
+            else if (m_CurrentSpread == spreadCount) StartCoroutine(TransitionContent(() =>
             {
                 SetControlsVisibility(false, true, true);
             }, false));
@@ -455,7 +454,7 @@ public class JournalController : MonoBehaviour {
             {
                 SetControlsVisibility(true, false, true);
             }, true));
-            else if (m_CurrentSpread == fixedValue) StartCoroutine(TransitionContent(() =>
+            else if (m_CurrentSpread == spreadCount) StartCoroutine(TransitionContent(() =>
             {
                 SetControlsVisibility(false, true, true);
             }, true));
@@ -524,25 +523,25 @@ public class JournalController : MonoBehaviour {
     void ControlFade(bool isInverse)
     {
         TweenFade _Fade = m_CanvasGroup.GetComponent<TweenFade>();
-        TweenFade _SubFade1 = m_BookMark.GetComponent<TweenFade>();
+        TweenFade _BookMarkFade = m_BookMark.GetComponent<TweenFade>();
         // Only the timeline and profile tabs fade their section controls. The timeline also blocks
         // clicks on its day list while faded out.
         if (m_CurrentTab == 0)
         {
-            TweenFade _SubFade0 = m_JournalSectionControls[m_CurrentTab].GetComponent<TweenFade>();
+            TweenFade _ControlsFade = m_JournalSectionControls[m_CurrentTab].GetComponent<TweenFade>();
             CanvasGroup _HeaderCG = m_JournalSectionControls[m_CurrentTab].GetComponent<CanvasGroup>();
-            _SubFade0.isInverse = isInverse;
-            _SubFade0.enabled = true;
+            _ControlsFade.isInverse = isInverse;
+            _ControlsFade.enabled = true;
             _HeaderCG.blocksRaycasts = isInverse;
         }
         else if (m_CurrentTab == 2)
         {
-            TweenFade _SubFade0 = m_JournalSectionControls[m_CurrentTab].GetComponent<TweenFade>();
-            _SubFade0.isInverse = isInverse;
-            _SubFade0.enabled = true;
+            TweenFade _ControlsFade = m_JournalSectionControls[m_CurrentTab].GetComponent<TweenFade>();
+            _ControlsFade.isInverse = isInverse;
+            _ControlsFade.enabled = true;
         }
-        _SubFade1.isInverse = isInverse;
-        _SubFade1.enabled = true;
+        _BookMarkFade.isInverse = isInverse;
+        _BookMarkFade.enabled = true;
         _Fade.isInverse = isInverse;
         _Fade.enabled = true;
     }
@@ -581,7 +580,7 @@ public class JournalController : MonoBehaviour {
                 m_TimelineUnlocked.Add(key, false);
         }
 
-        List<int> m_UnlockedPackages = new List<int>();
+        List<int> dayUnlockedPages = new List<int>();
 
         if (tab == JournalSections.Timeline)
         {
@@ -590,11 +589,11 @@ public class JournalController : MonoBehaviour {
             {
                 if (m_UnlockedPages.Contains(_Pages.id))
                 {
-                    m_UnlockedPackages.Add(_Pages.id);
+                    dayUnlockedPages.Add(_Pages.id);
                 }
             }
 
-            m_UnlockedPages = m_UnlockedPackages;
+            m_UnlockedPages = dayUnlockedPages;
         }
         MinUnlockedChecker();
 
@@ -670,32 +669,32 @@ public class JournalController : MonoBehaviour {
                             switch (_Page.id)
                             {
                                 case 1:
-                                    GameObject _Portrait = GameObject.Instantiate(m_ProfilePortrait) as GameObject;
+                                    GameObject _Portrait = GameObject.Instantiate(m_ProfilePortrait);
                                     _Portrait.SetActive(true);
                                     _Portrait.transform.SetParent(m_JournalSides[0], false);
                                     _Portrait.GetComponent<Image>().sprite = Service.Get<AssetService>().GetSharedAsset(_Page.VNJournalItems[1].Value);
                                     m_CurrentSpreadContents.Add(_Portrait);
 
-                                    GameObject _Name = GameObject.Instantiate(m_ProfileName) as GameObject;
+                                    GameObject _Name = GameObject.Instantiate(m_ProfileName);
                                     _Name.SetActive(true);
                                     _Name.transform.SetParent(m_JournalSides[0], false);
                                     _Name.GetComponent<Text>().text = _Package.name;
                                     m_CurrentSpreadContents.Add(_Name);
 
-                                    GameObject _Bio = GameObject.Instantiate(m_ProfileBio) as GameObject;
+                                    GameObject _Bio = GameObject.Instantiate(m_ProfileBio);
                                     _Bio.SetActive(true);
                                     _Bio.transform.SetParent(m_JournalSides[0], false);
                                     _Bio.GetComponent<Text>().text = _Page.VNJournalItems[0].Value;
                                     m_CurrentSpreadContents.Add(_Bio);
                                     break;
                                 case 2:
-                                    GameObject _Desc = GameObject.Instantiate(m_ProfileDesc) as GameObject;
+                                    GameObject _Desc = GameObject.Instantiate(m_ProfileDesc);
                                     _Desc.SetActive(true);
                                     _Desc.transform.SetParent(m_JournalSides[1], false);
                                     _Desc.GetComponent<Text>().text = _Page.VNJournalItems[0].Value;
                                     m_CurrentSpreadContents.Add(_Desc);
 
-                                    GameObject _Footprint = GameObject.Instantiate(m_ProfileFoot) as GameObject;
+                                    GameObject _Footprint = GameObject.Instantiate(m_ProfileFoot);
                                     _Footprint.SetActive(true);
                                     _Footprint.transform.SetParent(m_JournalSides[1], false);
                                     _Footprint.GetComponent<Image>().sprite = Service.Get<AssetService>().GetSharedAsset(_Page.VNJournalItems[1].Value);
@@ -738,7 +737,7 @@ public class JournalController : MonoBehaviour {
                 {
                     GameUtility.GetGamePlayer().SetNewJournalEntryAsSeen(_Page.id, (int)tab + 1);
                     // Instantiate container
-                    GameObject _EmansContainer = GameObject.Instantiate(m_EMansionContainer) as GameObject;
+                    GameObject _EmansContainer = GameObject.Instantiate(m_EMansionContainer);
                     _EmansContainer.SetActive(true);
                     _EmansContainer.transform.SetParent(m_JournalSides[(int)position], false);
                     m_CurrentSpreadContents.Add(_EmansContainer);
@@ -750,13 +749,13 @@ public class JournalController : MonoBehaviour {
                             // Item type 1 is text and type 2 is an image sprite name. Other types
                             // are ignored.
                             case 1:
-                                GameObject _Text = GameObject.Instantiate(m_EMansionText) as GameObject;
+                                GameObject _Text = GameObject.Instantiate(m_EMansionText);
                                 _Text.SetActive(true);
                                 _Text.transform.SetParent(_EmansContainer.transform, false);
                                 _Text.GetComponent<Text>().text = _Item.Value;
                                 break;
                             case 2:
-                                GameObject _Image = GameObject.Instantiate(m_EMansionImage) as GameObject;
+                                GameObject _Image = GameObject.Instantiate(m_EMansionImage);
                                 _Image.SetActive(true);
                                 _Image.transform.SetParent(_EmansContainer.transform, false);
                                 _Image.GetComponent<Image>().sprite = Service.Get<AssetService>().GetSharedAsset(_Item.Value);
@@ -804,14 +803,14 @@ public class JournalController : MonoBehaviour {
                         switch (_Item.type)
                         {
                             case 1:
-                                GameObject _Text = GameObject.Instantiate(m_JournalContents[0]) as GameObject;
+                                GameObject _Text = GameObject.Instantiate(m_JournalContents[0]);
                                 _Text.SetActive(true);
                                 _Text.transform.SetParent(m_JournalSides[(int)position], false);
                                 _Text.GetComponent<Text>().text = _Item.Value;
                                 m_CurrentSpreadContents.Add(_Text);
                                 break;
                             case 2:
-                                GameObject _Image = GameObject.Instantiate(m_JournalImage) as GameObject;
+                                GameObject _Image = GameObject.Instantiate(m_JournalImage);
                                 _Image.SetActive(true);
                                 _Image.GetComponentInChildren<Image>().sprite = Service.Get<AssetService>().GetSharedAsset(_Item.Value);
                                 _Image.transform.SetParent(m_JournalSides[(int)position], false);
@@ -839,10 +838,10 @@ public class JournalController : MonoBehaviour {
 		}
 	}
 
-    public void PageFlipControl(bool m_IsInverse)
+    public void PageFlipControl(bool isInverse)
     {
         // Reverse plays the flip backwards when paging to a previous spread.
-        m_PageFlip.GetComponent<UIFrameByFrameAnimation>().m_isReverse = m_IsInverse;
+        m_PageFlip.GetComponent<UIFrameByFrameAnimation>().m_isReverse = isInverse;
         m_PageFlip.GetComponent<UIFrameByFrameAnimation>().enabled = true;
     }
 
@@ -852,7 +851,7 @@ public class JournalController : MonoBehaviour {
     /// </summary>
     void DisplayUndiscoveredEntry(JournalSides position)
     {
-        GameObject _Text = GameObject.Instantiate(m_JournalContents[0]) as GameObject;
+        GameObject _Text = GameObject.Instantiate(m_JournalContents[0]);
         _Text.SetActive(true);
         _Text.transform.SetParent(m_JournalSides[(int)position], false);
         _Text.GetComponent<Text>().text = "Undiscovered journal entry...";

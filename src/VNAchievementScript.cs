@@ -36,7 +36,7 @@ public class VNAchievementScript : MonoBehaviour
 	{
 		for(int i=0; i<m_achievementsData.achievements.Length; i++)
 		{
-			GameObject newButton = GameObject.Instantiate(m_AchievementButton) as GameObject;
+			GameObject newButton = GameObject.Instantiate(m_AchievementButton);
 			newButton.SetActive(true);
 			newButton.transform.SetParent (m_AchievementsPanel, false);
 
@@ -70,11 +70,10 @@ public class VNAchievementScript : MonoBehaviour
 		{
 			Debug.Log("Check Achievement");
 			m_CurrentAchievementIndex = _AchievementIndex;
-			VNAchievements tempObject = m_achievementsData.achievements[_AchievementIndex];
-			m_AchievementName.text = tempObject.name;
+			VNAchievements achievement = m_achievementsData.achievements[_AchievementIndex];
+			m_AchievementName.text = achievement.name;
 			// " | " becomes a blank line: "A | B" shows as "A\n\nB".
-			string tempString = tempObject.description.Replace(" | ","\n\n");
-			m_AchievementDesc.text = tempString;
+			m_AchievementDesc.text = achievement.description.Replace(" | ","\n\n");
 			
 			m_AchievementIcon.sprite = Service.Get<AssetService>().GetSharedAsset("AchievementsImage/"+_AchievementIndex);
 		}

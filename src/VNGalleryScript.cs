@@ -73,7 +73,7 @@ public class VNGalleryScript : MonoBehaviour
         ResetGlow();
         // Glow 0 is lit regardless of which batch m_CurrentBatch starts on.
         m_glowImg[0].enabled = true;
-        PopulateCollection((int)m_CurrentBatch);
+        PopulateCollection(m_CurrentBatch);
     }
 
 	private void PopulateCollection(int _GetBatch)
@@ -94,10 +94,10 @@ public class VNGalleryScript : MonoBehaviour
 		VNGalleryBatch currentBatch = GameUtility.GetGalleryData().VNGalleryBatches[_GetBatch];
 		for ( int i = 0; i < currentBatch.VNGalleryItems.Count; i++)
 		{
-			GameObject AddImage = Instantiate(m_SingleImage) as GameObject;
-			AddImage.SetActive(true);
-			AddImage.transform.SetParent(m_ImagesRect, false);
-			m_CurrentImages.Add(AddImage);
+			GameObject newImage = Instantiate(m_SingleImage);
+			newImage.SetActive(true);
+			newImage.transform.SetParent(m_ImagesRect, false);
+			m_CurrentImages.Add(newImage);
 
 			VNGalleryItem currentItem = currentBatch.VNGalleryItems[i];
             
@@ -128,12 +128,12 @@ public class VNGalleryScript : MonoBehaviour
 					BGAction = currentItem.BGAction;
 				}
                 
-                AddImage.GetComponent<VNGalleryImage>().Init(sprite_gallery, currentItem.AssetName, posX, posY, BGAction, currentItem.ItemType);
+                newImage.GetComponent<VNGalleryImage>().Init(sprite_gallery, currentItem.AssetName, posX, posY, BGAction, currentItem.ItemType);
 			}
 			else //<- This will lock Cgs and BG that are not yet available.
 			{
 				Debug.Log("Item is still locked: " + currentItem.AssetName);
-				AddImage.GetComponent<VNGalleryImage>().Init(null);
+				newImage.GetComponent<VNGalleryImage>().Init(null);
 			}
 		}
 	}
