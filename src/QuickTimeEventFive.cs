@@ -366,9 +366,7 @@ public class QuickTimeEventFive : VNQuicktimeEventControl
 
     IEnumerator CameraFlash()
     {
-        float targetIntensity = maxLightIntensity;
         float flashDuration = 0.35f;
-        float flashTime = 0.0f;
 
         // The flash cost is taken one frame after the shot.
         yield return null;
@@ -382,7 +380,6 @@ public class QuickTimeEventFive : VNQuicktimeEventControl
             while (true)
             {
                 delta = Time.deltaTime;
-                flashTime += delta;
                 // The step is 8 / (0.35 / 4) ≈ 91.4 per second, so each rise from 0 to 8 takes
                 // about 0.09 s. With two pulses of rise and fall, the flash lasts about 0.35 s.
                 flashIntensity += ((8.0f / (flashDuration / 4)) * delta);
@@ -399,7 +396,6 @@ public class QuickTimeEventFive : VNQuicktimeEventControl
             while (true)
             {
                 delta = Time.deltaTime;
-                flashTime += delta;
                 flashIntensity -= ((8.0f / (flashDuration / 4)) * delta);
 
                 // The fall stops once the level reaches the base intensity. flashIntensity is then
