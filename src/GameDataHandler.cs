@@ -52,22 +52,13 @@ public class GameDataHandler
 					GameData gameData = new GameData ();
 					gameData.FromDict (new ObriTro.DictionaryExtended (dict));
 					return gameData;
-				} else {
-					//Invalid Data.
-					//Call backup
-					if(!isBackup) {
-						return GetData(true);
-					}else {
-						GameData _gameData = new GameData();
-						_gameData.RunDefaultStateScript();
-						return _gameData;
-					}
 				}
 			}
 		} catch (ZlibException) {
 			throw new SystemException("Invalid Data compression");
 		}
-		// Reached only for an empty file, as an interrupted write leaves; read like invalid data.
+		//Invalid Data, or an empty file as an interrupted write leaves.
+		//Call backup
 		if(!isBackup) {
 			return GetData(true);
 		}

@@ -91,23 +91,13 @@ public class GameDataV2Handler
 					string str = GZipStream.UncompressString (output);
 					Dictionary<string, object> dict = JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>> (str);
 					return new DictionaryExtended(dict);
-				}else{
-					//Invalid Data.
-					//Call backup
-					if(!isBackup) {
-						return GetDataGame(true);
-					}else {
-						GameData _gameData = new GameData();
-						_gameData.RunDefaultStateScript();
-						Dictionary<string, object> game = _gameData.ToDict();
-						return new DictionaryExtended(game);
-					}
 				}
 			}
 		} catch (ZlibException) {
 			throw new SystemException("Invalid Data compression");
 		}
-		// An empty file, as an interrupted write leaves, is read like invalid data.
+		//Invalid Data, or an empty file as an interrupted write leaves.
+		//Call backup
 		if(!isBackup) {
 			return GetDataGame(true);
 		}
