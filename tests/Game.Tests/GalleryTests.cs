@@ -1,6 +1,5 @@
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -93,7 +92,6 @@ public class GalleryTests
             Assert.Contains("Stay Together", run.Texts());
             Assert.Equal(1, Locked(run));
 
-            // A press during the opening fade skips no line; one while a line types starts the next alone.
             // A press during the opening fade skips no line; one while a line types starts the next
             // alone, which finishes once, with its bold word typed inside its tags.
             int finished = 0;
@@ -103,7 +101,7 @@ public class GalleryTests
             EndingVN ending = GameRun.Live<EndingVN>();
             Assert.Equal("Together", ending.GetComponentsInChildren<Image>().Single().sprite.name);
             Assert.Contains("ISABELLA", run.Texts());
-            VNEndingsItems lines = (VNEndingsItems)typeof(EndingVN).GetField("m_EndingsData", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ending);
+            VNEndingsItems lines = GameRun.Field<VNEndingsItems>(ending, "m_EndingsData");
             lines.VNEndingsText[1].VNText = "The house [b] never [/b] called for us again.";
             run.Do("key Space");
             Assert.True(run.UntilText("The house <b>never </b>called for us again. "));

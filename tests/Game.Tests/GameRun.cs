@@ -66,6 +66,12 @@ public sealed class GameRun : IDisposable
         return Host.Behaviours().OfType<T>().FirstOrDefault(b => b.isActiveAndEnabled);
     }
 
+    /// <summary>Reads a private instance field, for the cases that look at inner state.</summary>
+    public static T Field<T>(object owner, string name)
+    {
+        return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+    }
+
     /// <summary>Clicks the text box until the words show, as a reader taps through lines.</summary>
     public void ReadTo(string words)
     {

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Firebase.Messaging;
 using Spine;
 using ObriTro;
@@ -214,8 +213,7 @@ public class ServicesTests
             Service.Get<SoundService>().PlayVoiceEndEvent += p => ends += (string)p[0] == "CH2S1_ISABELLA_001" ? 1 : 0;
             run.Do("send VATestControl.CharTalk");
             Assert.True(run.Until(() => UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying && a.clip.name == "CH2S1_ISABELLA_001"), 1f));
-            FieldInfo mouth = typeof(VNCharacterSpineController).GetField("currentMouthAnim", BindingFlags.NonPublic | BindingFlags.Instance);
-            Assert.True(run.Until(() => (mouth.GetValue(GameRun.Live<VNCharacterSpineController>()) as Spine.Animation)?.Name.StartsWith("Lipshout") == true, 1f));
+            Assert.True(run.Until(() => GameRun.Field<Spine.Animation>(GameRun.Live<VNCharacterSpineController>(), "currentMouthAnim")?.Name.StartsWith("Lipshout") == true, 1f));
             Assert.True(run.Until(() => ends == 1, 5f));
             run.Do("send VATestControl.CharTalk");
             Assert.False(run.Until(() => ends > 1, 0.2f));

@@ -24,11 +24,6 @@ public class StoryTests
 
     static VNManager Story { get { return VNManager.Instance; } }
 
-    static T Field<T>(object owner, string name)
-    {
-        return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-    }
-
     /// <summary>Whether the background's Spine sound cue "sfx_DoorSFX" plays a new sound now.</summary>
     static bool CuePlays()
     {
@@ -144,7 +139,7 @@ public class StoryTests
     {
         using (GameRun run = new GameRun().ToMenu().ToStory())
         {
-            VNItem[] items = Field<VNStageData>(Story, "m_currentStageData").items;
+            VNItem[] items = GameRun.Field<VNStageData>(Story, "m_currentStageData").items;
             items[2].vntext = "The door [b] closes [/b] behind her.";
             items[3] = new VNItem { id = 1, name = "None", vntext = "Silence." };
             foreach (VNItem line in new[] { items[2], items[3] }) { line.transition = "TRANSITION"; line.autonext = 10000; }
@@ -243,7 +238,7 @@ public class StoryTests
             Story.Init(2);
             Assert.True(run.UntilText("I should write this down."));
             run.Do("send VNManager.ChangePopup BACKLOG");
-            Assert.All(Field<List<GameObject>>(GameRun.Live<VNBacklogText>(), "textObjects"), line => Assert.True(line.activeSelf));
+            Assert.All(GameRun.Field<List<GameObject>>(GameRun.Live<VNBacklogText>(), "textObjects"), line => Assert.True(line.activeSelf));
         }
     }
 
@@ -315,7 +310,7 @@ public class StoryTests
             run.Do("wait 1\nsend VNDialogController.OnClick");
             Assert.True(run.UntilText("Objective: Escape from the ghost!"));
             for (int i = 0; i < 6; i++) run.Do("key Z");
-            Assert.True(run.Until(() => Field<float>(GameRun.Live<QuicktimeEventOne>(), "m_timeLimit") - Time.fixedDeltaTime - Time.fixedDeltaTime <= 0));
+            Assert.True(run.Until(() => GameRun.Field<float>(GameRun.Live<QuicktimeEventOne>(), "m_timeLimit") - Time.fixedDeltaTime - Time.fixedDeltaTime <= 0));
             run.Do("key Z\nwait 1");
             Assert.Equal(1, GameUtility.GetGamePlayer().getPlayerVNVariable("qteEscape"));
             Assert.Null(GameRun.Live<VNGameOverScript>());
